@@ -13,7 +13,6 @@ using DalriZo.Configuration;
 using DalriZo.User_Controls;
 using DalriZo.Utilities;
 using DalriZo.Common;
-using DalriZo.FirmwareLoadOperation;
 using DalriZo.Manufacturing;
 using TelleNo.Common;
 using static DalriZo.MainForm;

@@ -20,7 +20,6 @@ using System.Management;
 using Microsoft.Win32.SafeHandles;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using DalriZo.UserControlItems;
 using DalriZo.Common;
 
 namespace DalriZo

@@ -15,7 +15,6 @@ using System.IO;
 using System.Management;
 using System.Drawing.Drawing2D;
 using System.Threading;
-using DalriZo.Utilities.USBPD;
 
 namespace DalriZo
 {

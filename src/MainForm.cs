@@ -16,12 +16,10 @@ using System.Windows.Forms;
 using DalriZo.Common;
 using DalriZo.Communication;
 using DalriZo.Configuration;
-using DalriZo.Configuration.TransactConfigDevReg;
 using DalriZo.Forms;
 using DalriZo.Forms.Sales;
 using DalriZo.Security;
 using DalriZo.Utilities;
-using DalriZo.Utilities.Bitmap;
 using DalriZo.Utilities.Manufacturing;
 using DalriZo.Workstation;
 

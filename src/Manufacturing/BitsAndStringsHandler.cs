@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using DalriZo.Communication;
-using DalriZo.Serializers;
 using DalriZo.Utilities;
 
 namespace DalriZo.Manufacturing

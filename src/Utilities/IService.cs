@@ -1,0 +1,8 @@
+namespace DalriZo.Utilities
+{
+    public interface IService
+    {
+        void InitializeService();
+        void UnloadService();
+    }
+}
