@@ -1078,12 +1078,12 @@ namespace DalriZo
             Comm oldCommInterface = ComMenuItmChk;
             ComMenuItmChk = Comm.LPTx;
 
-            LPT_Setup LPT_Setup = new LPT_Setup()
+            LPT_Setup lptSetup = new LPT_Setup()
             {
                 StartPosition = FormStartPosition.CenterParent
             };
 
-            DialogResult dr = LPT_Setup.ShowDialog();
+            DialogResult dr = lptSetup.ShowDialog();
             if (dr != DialogResult.OK)
             {
                 Model = oldModel;

@@ -769,8 +769,6 @@ namespace DalriZo
         }
 
 
-        private readonly List<byte> _serialInputBuffer = new List<byte>();
-
         /// <summary>
         /// Splits the byte stream on serialPort3 into frames that start with '~' (0x7E) and hands
         /// each one to SerialCollector. Incomplete frames stay in _serialInputBuffer until more

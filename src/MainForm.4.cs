@@ -21,16 +21,6 @@ namespace DalriZo
 {
     public partial class MainForm : Form, IPrinterWriter
     {
-        public string MapFileNameStatus { get; set; }
-        public static string IPAddrText;
-        public static string[][] ParsedMapTable;
-        public static string[][] ParsedOptTable;
-        public static byte[][] TableNBytes;
-        public static string[][] ConfigGroupNValues;
-        string mapFileName;
-        private ConfigSnapshot _actualSnapshot; // holds read-back values after read/verify
-		public static ConfigurationTelleNo Config;
-        
 
         // Helpers to avoid invalid-thread/dispose exceptions when accessed from non-UI threads
         private void InvokeIfRequired(Action action)
@@ -56,22 +46,8 @@ namespace DalriZo
                 }
                 return func();
         }
-        public static string Model { get; set; }
 
 #region CommTypeMenu
-        // instantiate control variables
-        private ToolStripMenuItem NetworkToolStripMenuItem;
-        private ToolStripMenuItem UsbToolStripMenuItem;
-        private ToolStripMenuItem SerialToolStripMenuItem;
-        private Button ConfigReadButton;
-        private RichTextBox PrintConfigTextBox;
-        private Button ConfigWriteButton;
-
-        public SerialPort serialPort3;
-        public TelleNoStatusStrip MainStatusStrip;
-        public SerialResponseCollector SerialCollector;
-        private ToolStripMenuItem lPTxToolStripMenuItem;
-
         public static Comm ComMenuItmChk;
 #endregion CommTypeMenu
         public static bool ConfigOpenTab;
@@ -805,6 +781,15 @@ namespace DalriZo
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The write command for one map field, the same bytes DeviceConfigManager writes; null
+        /// when the field cannot be encoded.
+        /// </summary>
+        private byte[] BuildWriteCommandForField(string[][] map, string[][] opt, int index, out string name)
+        {
+            return DeviceConfigManager.BuildWriteCommand(map, index, out name);
         }
        
         public bool SendBytesToPrinter(string header, byte[] stringBytesToSend)

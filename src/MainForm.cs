@@ -65,6 +65,91 @@ public partial class MainForm : Form, IPrinterWriter
     private readonly List<byte> _serialInputBuffer = new List<byte>();
     public static WorkstationTelleNo Workstation;
     public static ConfigurationTelleNo Config;
+    private static string model;
+
+    // Serial link settings (set by the Serial port dialog and the command line).
+    public static string SerialComPort, SerialComPortBaudRt, SerialComPortParity, SerialComPortHS, SerialComPortStopBits, SerialComPortDataBits;
+    public static int vid = 0x0613, pid;
+    public static string LPTPortName;
+    public static bool RemovePreamble;
+    private string fileNameString;
+    private string RtnPrn;
+    private bool SerialComPortEnabled;
+    private int KillPrint, NetwrkErr;
+    // BOHA! WS_T2 mechanism select prefix sent ahead of a command.
+    private readonly byte[] SendMech = { 5, 0x65 };
+
+    // Docking board packets and counters.
+    private byte[] Data2Send = new byte[AppDefaults.DataBufferLength];
+    private byte[] GetUsbData = new byte[AppDefaults.DataBufferLength];
+    private byte[] Datareturn = new byte[AppDefaults.DataBufferLength];
+    private int TransferSent, ReceiveSent, ProgDevice, GetSwVersion, CountPacket;
+    private byte calval;
+
+    // File transfer progress.
+    private int ProgressStatus, progressBarVal, totalbytesrd, filelen, myval, serialPort3RecBytesThres;
+    private bool PortRead;
+
+    public enum Comm { USB, Serial, Network, LPTx }
+
+    public struct NetWrkRecieve
+    {
+        public int nmbItems;
+        public byte[] RtnItems;
+    }
+
+    private enum OutputViewType { TextBox, DataGrid }
+
+    private enum FormActions { AddItemToListBox, ScrollToBottomOfListBox, EnableCmdSendandReceiveViaBulkTransfers }
+
+    private delegate void MarshalToForm(string action, string text);
+
+    private delegate void SendToDeviceDelegate(WinUsbCommunications.SafeWinUsbHandle winUsbHandle, WinUsbCommunications.DeviceInfo deviceInfo,
+        uint bytesToWrite, ref byte[] dataBuffer, ref uint bytesWritten, ref bool success);
+
+    private delegate void ReceiveFromDeviceDelegate(WinUsbCommunications.SafeWinUsbHandle winUsbHandle, WinUsbCommunications.DeviceInfo deviceInfo,
+        uint bytesToRead, ref byte[] dataBuffer, ref uint bytesRead, ref bool success);
+
+    /// <summary>
+    /// Command bytes of the USB-PD docking board; the board echoes the command in reply[0].
+    /// </summary>
+    private enum DataCommands : byte
+    {
+        GetButtonStatus = 0x81,
+        ReadStatus = 0x82,
+        ReadUsbPdResetVer = 0x83,
+        ReadUsbPdBLVer = 0x84,
+        BootLoadStart = 0x90,
+        BootLoadSendDatalo = 0x91,
+        BootLoadComplete = 0x92
+    }
+
+    /// <summary>
+    /// WinUSB device speeds (WinUsb_QueryDeviceInformation DEVICE_SPEED).
+    /// </summary>
+    private enum DeviceSpeed : byte { Low = 1, High = 3 }
+
+    /// <summary>
+    /// The Win32_PnPEntity properties listed when the docking board is found.
+    /// </summary>
+    private enum WmiDeviceProperties { Name, Caption, Description, Manufacturer, PNPDeviceID, DeviceID, ClassGuid }
+
+    private delegate void ProgBarEventHandler(object source, ProgBarEventArgs e);
+
+    private class ProgBarEventArgs : EventArgs { }
+
+    /// <summary>
+    /// Raises TestChar each time NewVal is set, so the progress bar follows a transfer.
+    /// </summary>
+    private class EventChecker
+    {
+        public event ProgBarEventHandler TestChar;
+
+        public int NewVal
+        {
+            set { TestChar?.Invoke(this, new ProgBarEventArgs()); }
+        }
+    }
 
     private IContainer components;
     private MenuStrip mainMenuStrip;

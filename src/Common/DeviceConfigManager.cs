@@ -720,21 +720,31 @@ namespace DalriZo.Common
         /// </summary>
         private static bool WriteCommandToPrinter(int index, IPrinterWriter printerWriter)
         {
+            byte[] command = BuildWriteCommand(MainForm.ParsedMapTable, index, out string mapKeyString);
+            return command != null && printerWriter.SendBytesToPrinter(mapKeyString, command);
+        }
+
+        /// <summary>
+        /// The write command bytes for one map entry, or null when the entry cannot be encoded.
+        /// </summary>
+        internal static byte[] BuildWriteCommand(string[][] map, int index, out string mapKeyString)
+        {
+            mapKeyString = null;
             try
             {
                 byte[] commandByte = new byte[] { 0x1b, 0x7e, 0x77 };
                 byte[] ascii3 = new byte[2];
                 byte tempValue = 0;
 
-                string mapKeyString = MainForm.ParsedMapTable[index][0].ToLower();
+                mapKeyString = map[index][0].ToLower();
 
                 // Column 3 holds the bank or page byte, and the last column holds the value to
                 // write.
-                if (MainForm.ParsedMapTable[index][1] == "00")
+                if (map[index][1] == "00")
                 {
                     // Writing to the zero page:  must convert entire string to ascii codes
-                    byte bank = (byte)Convert.ToInt32(MainForm.ParsedMapTable[index][3]);
-                    string label = MainForm.ParsedMapTable[index][MainForm.ParsedMapTable[index].Length - 1];
+                    byte bank = (byte)Convert.ToInt32(map[index][3]);
+                    string label = map[index][map[index].Length - 1];
 
                     // The label is given a trailing zero byte unless it already contains one, so
                     // the printer receives a terminated string. The command is 1B 7E 77 followed
@@ -749,19 +759,19 @@ namespace DalriZo.Common
                     ascii3[commandByte.Length] = bank;
                     ascii.CopyTo(ascii3, commandByte.Length + 1);
                 }
-                else if (MainForm.ParsedMapTable[index][1].Contains('.'))
+                else if (map[index][1].Contains('.'))
                 {
                     byte[] commandByte2Byte = new byte[] { 0x1b, 0x7e, 0x62 };
                     byte[] commandByte2Bits = new byte[] { 0x1b, 0x7e, 0x63 };
 
-                    byte page = (byte)Convert.ToInt32(MainForm.ParsedMapTable[index][3]);
-                    int bits = Convert.ToInt32(MainForm.ParsedMapTable[index][2]);
-                    if (!int.TryParse(MainForm.ParsedMapTable[index][MainForm.ParsedMapTable[index].Length - 1], out int number))
+                    byte page = (byte)Convert.ToInt32(map[index][3]);
+                    int bits = Convert.ToInt32(map[index][2]);
+                    if (!int.TryParse(map[index][map[index].Length - 1], out int number))
                     {
-                        return false;
+                        return null;
                     }
 
-                    string[] addrBit = MainForm.ParsedMapTable[index][1].Split('.');
+                    string[] addrBit = map[index][1].Split('.');
                     byte addr = (byte)Convert.ToInt32(addrBit[0].Trim());
                     int setBit = Convert.ToInt32(addrBit[1].Trim());
 
@@ -818,15 +828,15 @@ namespace DalriZo.Common
                 }
                 else
                 {
-                    return false;
+                    return null;
                 }// end of chain
 
-                return printerWriter.SendBytesToPrinter(mapKeyString, ascii3);
+                return ascii3;
             }
             catch (Exception ex)
             {
                 Console.WriteLine("WriteCommandToPrinter Exception: " + ex.Message);
-                return false;
+                return null;
             }
         }
 
