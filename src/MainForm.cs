@@ -119,9 +119,9 @@ public partial class MainForm : Form, IPrinterWriter
         ReadStatus = 0x82,
         ReadUsbPdResetVer = 0x83,
         ReadUsbPdBLVer = 0x84,
-        BootLoadStart = 0x90,
-        BootLoadSendDatalo = 0x91,
-        BootLoadComplete = 0x92
+        BootLoadStart = 0x03,
+        BootLoadSendDatalo = 0x04,
+        BootLoadComplete = 0x05
     }
 
     /// <summary>
