@@ -55,7 +55,13 @@ namespace StandIn
         public int UsbPort { get; private set; }
         public string SerialLink { get; }
 
-        /// <summary>The value for StandInDevices.PrinterUsbVariable.</summary>
+        /// <summary>
+        /// The environment variable the LibUsbDotNet stand-in reads (StandInDevices.PrinterUsbVariable,
+        /// not linked here: a public type in two assemblies is ambiguous to a test that sees both).
+        /// </summary>
+        public const string UsbVariable = "TELLENO_USB_STANDIN";
+
+        /// <summary>The value for UsbVariable.</summary>
         public string UsbEndpoint => $"127.0.0.1:{UsbPort}";
 
         /// <summary>The endpoints ReadFileFromUSB expects of each model.</summary>

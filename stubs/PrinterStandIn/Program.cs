@@ -26,7 +26,7 @@ namespace StandIn
             };
             Console.WriteLine($"{printer.Model} (VID {printer.Vid:X4} PID {printer.Pid:X4}) firmware {printer.Firmware}");
             Console.WriteLine($"network: 127.0.0.1:{printer.NetworkPort} and :{printer.ConfigPort}");
-            Console.WriteLine($"usb:     export {StandInDevices.PrinterUsbVariable}={printer.UsbEndpoint}");
+            Console.WriteLine($"usb:     export {PrinterStandIn.UsbVariable}={printer.UsbEndpoint}");
             if (serial != "-")
             {
                 Console.WriteLine($"serial:  {serial}; run TelleNo with LD_PRELOAD={Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libptyshim.so")}");
