@@ -5,7 +5,7 @@ using System.Net.Sockets;
 
 namespace StandIn
 {
-    public static class StandInDevices
+    internal static class StandInDevices
     {
         /// <summary>
         /// "host:port" of the printer stand-in's USB link; unset means no printer on USB.
