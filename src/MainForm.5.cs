@@ -752,7 +752,7 @@ namespace DalriZo
             string fwModelRev = DeviceConfigManager.FindModelFwRev(this);
             // Trailing CR, LF and '*' are removed before the revision is used to pick a map file.
             fwModelRev = fwModelRev.TrimEnd(new char[] { '\r', '\n', '*' });
-            OutputControl.PrintMessage("Hardware Firmware Rev: \"" + fwModelRev + "\"", dontShowInStatusStrip: false);
+            OutputControl.PrintMessage("Hardware Firmware Rev: \"" + fwModelRev + "\"", false);
 
             // Check for empty string indicating an error occured while retrieving the model string
             if (string.IsNullOrEmpty(fwModelRev))

@@ -558,7 +558,7 @@ namespace DalriZo.Common
                                 if (!serialIface.SerialCollector.WaitForResponse(500))
                                     throw new IOException($"No Serial response for field {fieldName}");
 
-                                byte[] responseBytes = serialIface.SerialCollector.GetFlattenedBytes(wantControlCharacters: false, startIndex: 0);
+                                byte[] responseBytes = serialIface.SerialCollector.GetFlattenedBytes();
 
                                 if (responseBytes.Length < 4)
                                     throw new IOException($"No data received for field {fieldName}");

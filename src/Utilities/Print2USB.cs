@@ -357,6 +357,32 @@ namespace DalriZo.Utilities
             return true;
         }
 
+        /// <summary>
+        /// The open device's IN and OUT endpoints, from its descriptors as ReadUsbData finds them;
+        /// false when either is missing.
+        /// </summary>
+        private bool GetEndPoints(out ReadEndpointID readEndpoint, out WriteEndpointID writeEndpoint)
+        {
+            byte readEndPointRecord = 0;
+            byte writeEndPointRecord = 0;
+            foreach (UsbConfigInfo configInfo in MyUsbDevice.Configs)
+            {
+                foreach (UsbInterfaceInfo info in configInfo.InterfaceInfoList)
+                {
+                    foreach (UsbEndpointInfo endpointInfo in info.EndpointInfoList)
+                    {
+                        if ((endpointInfo.Descriptor.EndpointID & 0x80) == 0x80)
+                            readEndPointRecord = endpointInfo.Descriptor.EndpointID;
+                        else
+                            writeEndPointRecord = endpointInfo.Descriptor.EndpointID;
+                    }
+                }
+            }
+            readEndpoint = (ReadEndpointID)readEndPointRecord;
+            writeEndpoint = (WriteEndpointID)writeEndPointRecord;
+            return readEndPointRecord > 0 && writeEndPointRecord > 0;
+        }
+
         public void ClearUsbReceived()
         {
             //Empty out any Receiving Data and counters

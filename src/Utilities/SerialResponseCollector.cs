@@ -127,5 +127,15 @@ namespace DalriZo.Utilities
             // Convert the byte array to a string
             return Encoding.ASCII.GetString(flatBytes).Trim('\0').Trim();
         }
+
+        /// <summary>
+        /// As GetAsciiString(), with the control characters (below 0x20, and 0x7F) left out
+        /// unless wanted.
+        /// </summary>
+        public string GetAsciiString(bool wantControlCharacters)
+        {
+            string text = GetAsciiString();
+            return wantControlCharacters ? text : new string(text.Where(c => c >= 0x20 && c != 0x7F).ToArray());
+        }
     }
 }

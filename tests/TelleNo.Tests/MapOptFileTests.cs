@@ -1,0 +1,62 @@
+using System.IO;
+using DalriZo;
+using DalriZo.Configuration;
+using DalriZo.Utilities;
+using TelleNo.Common;
+using Xunit;
+
+namespace TelleNo.Tests
+{
+    public class MapOptFileTests
+    {
+        private static string Shipped(string name) => Path.Combine(TelleNoDirectories.ConfigPath, name);
+
+        [Fact]
+        public void ShippedMapAndOptPassTheLockCheckAndAChangedLineFails()
+        {
+            var cvm = new ConfigVerifyMapOptFile();
+            string changedMap = Path.GetTempFileName();
+            string changedOpt = Path.GetTempFileName();
+            File.WriteAllText(changedMap, File.ReadAllText(Shipped("PLUS-2-22-1.map")).Replace("Font            1.0     8", "Font            1.0     4"));
+            File.WriteAllText(changedOpt, File.ReadAllText(Shipped("PLUS-2-22-1.opt")).Replace("1 Normal", "1 Medium"));
+
+            MainForm.ParsedMapTable = PrinterConfigTool.ParseMapFile(Shipped("PLUS-2-22-1.map"));
+            Assert.True(cvm.ConfigVerifyMap(out _, out _));
+            Assert.True(cvm.ConfigVerifyOpt(Shipped("PLUS-2-22-1.opt"), out _, out _));
+
+            MainForm.ParsedMapTable = PrinterConfigTool.ParseMapFile(changedMap);
+            Assert.False(cvm.ConfigVerifyMap(out string calculated, out string stored));
+            Assert.NotEqual(calculated, stored);
+            Assert.False(cvm.ConfigVerifyOpt(changedOpt, out _, out _));
+
+            MainForm.ParsedMapTable = null;
+            File.Delete(changedMap);
+            File.Delete(changedOpt);
+        }
+
+        [Fact]
+        public void LatestMapFilePathPicksTheNewestMapOfTheRevision()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            foreach (string name in new[] { "PLUS-2-22-1.map", "PLUS_2_22_1_3.map", "PLUS_2_22_1_12.map", "PLUS-2-22-10.map", "PLUS_2_22_1_20.opt" })
+            {
+                File.WriteAllText(Path.Combine(dir, name), string.Empty);
+            }
+
+            Assert.Equal(Path.Combine(dir, "PLUS_2_22_1_12.map"), FileUtilities.GetLatestMapFilePath("PLUS-2-22-1", dir));
+            Assert.Equal(Path.Combine(dir, "TR80-01-2.08.map"), FileUtilities.GetLatestMapFilePath("TR80-01-2.08", dir));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void ListFilesParsesADirectoryReply()
+        {
+            byte[] reply = System.Text.Encoding.ASCII.GetBytes("CONFIG.TXT,22\r\n\r\nLOGO.BIN,1200\r\n\0");
+
+            string[][] files = new FileManager().ListFiles(reply);
+
+            Assert.Equal(new[] { new[] { "CONFIG.TXT", "22" }, new[] { "LOGO.BIN", "1200" } }, files);
+        }
+    }
+}
