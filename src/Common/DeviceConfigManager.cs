@@ -558,7 +558,7 @@ namespace DalriZo.Common
                                 if (!serialIface.SerialCollector.WaitForResponse(500))
                                     throw new IOException($"No Serial response for field {fieldName}");
 
-                                byte[] responseBytes = serialIface.SerialCollector.GetFlattenedBytes(wantControlCharacters: false, startIndex: 0);
+                                byte[] responseBytes = serialIface.SerialCollector.GetFlattenedBytes();
 
                                 if (responseBytes.Length < 4)
                                     throw new IOException($"No data received for field {fieldName}");
@@ -785,7 +785,7 @@ namespace DalriZo.Common
                         // not whole bytes are dropped by the integer division.
                         byte[] numberBytes = BitConverter.GetBytes(number);
                         Array.Resize(ref numberBytes, nbBytes);
-                        byte[] reverssedNumberBytes = numberBytes.Reverse().ToArray();
+                        byte[] reverssedNumberBytes = Enumerable.Reverse(numberBytes).ToArray();
 
                         ascii3 = new byte[commandByte2Bits.Length + reverssedNumberBytes.Length + 3];
                         commandByte2Bits.CopyTo(ascii3, 0);
