@@ -55,6 +55,9 @@ namespace StandIn
         public int UsbPort { get; private set; }
         public string SerialLink { get; }
 
+        /// <summary>The loopback address the links listen on (127.0.0.1 unless set before Start).</summary>
+        public IPAddress Address { get; set; } = IPAddress.Loopback;
+
         /// <summary>
         /// The environment variable the LibUsbDotNet stand-in reads (StandInDevices.PrinterUsbVariable,
         /// not linked here: a public type in two assemblies is ambiguous to a test that sees both).
@@ -62,7 +65,7 @@ namespace StandIn
         public const string UsbVariable = "TELLENO_USB_STANDIN";
 
         /// <summary>The value for UsbVariable.</summary>
-        public string UsbEndpoint => $"127.0.0.1:{UsbPort}";
+        public string UsbEndpoint => $"{Address}:{UsbPort}";
 
         /// <summary>The endpoints ReadFileFromUSB expects of each model.</summary>
         private byte InEndpoint => (byte)(Model == "E880" || Model == "E8850" || Model == "M9000 V1" ? 0x82 : 0x81);
@@ -109,7 +112,7 @@ namespace StandIn
 
         private int Listen(int port, Action<TcpClient> serve)
         {
-            var listener = new TcpListener(IPAddress.Loopback, port);
+            var listener = new TcpListener(Address, port);
             listener.Start();
             _listeners.Add(listener);
             Run(() =>

@@ -1,6 +1,6 @@
-// Printer stand-in program: PrinterStandIn.exe [model [pid [firmware [serial-link|- [usb-port]]]]]
-// (defaults Edge+ 1051 PLUS-2-22-1 /dev/ttyUSB7 9300; "-" plays no serial printer). Network ports
-// are 9100 and 9101. Reads commands from stdin to change its state while it runs; quit or Ctrl+C
+// Printer stand-in program: PrinterStandIn.exe [model [pid [firmware [serial-link|- [usb-port [address]]]]]]
+// (defaults Edge+ 1051 PLUS-2-22-1 /dev/ttyUSB7 9300 127.0.0.1; "-" plays no serial printer). Network
+// ports are 9100 and 9101 on that loopback address. Reads commands from stdin to change its state while it runs; quit or Ctrl+C
 // ends it (a closed stdin does not).
 using System;
 using System.IO;
@@ -17,6 +17,7 @@ namespace StandIn
             string serial = Arg(3, "/dev/ttyUSB7");
             var printer = new PrinterStandIn(Arg(0, "Edge+"), Convert.ToInt32(Arg(1, "1051"), 16), Arg(2, "PLUS-2-22-1"),
                 9100, 9101, int.Parse(Arg(4, "9300")), serial == "-" ? null : serial);
+            printer.Address = System.Net.IPAddress.Parse(Arg(5, "127.0.0.1"));
             printer.Start();
             var stop = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) =>
@@ -25,7 +26,7 @@ namespace StandIn
                 stop.Set();
             };
             Console.WriteLine($"{printer.Model} (VID {printer.Vid:X4} PID {printer.Pid:X4}) firmware {printer.Firmware}");
-            Console.WriteLine($"network: 127.0.0.1:{printer.NetworkPort} and :{printer.ConfigPort}");
+            Console.WriteLine($"network: {printer.Address}:{printer.NetworkPort} and :{printer.ConfigPort}");
             Console.WriteLine($"usb:     export {PrinterStandIn.UsbVariable}={printer.UsbEndpoint}");
             if (serial != "-")
             {

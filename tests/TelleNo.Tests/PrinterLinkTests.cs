@@ -1,11 +1,14 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Threading.Tasks;
+using System.Text;
 using DalriZo;
 using DalriZo.Communication;
+using DalriZo.Configuration;
 using DalriZo.Manufacturing;
+using DalriZo.Utilities;
+using StandIn;
 using Xunit;
 
 namespace TelleNo.Tests
@@ -14,37 +17,57 @@ namespace TelleNo.Tests
     {
         private static readonly byte[] FirmwareQuery = { 0x1B, 0x7E, 0x72, 0x05 };
 
-        [Fact]
-        public async Task NetworkListenerReturnsThePrintersWholeReply()
+        private static readonly byte[] FirmwareReply = new byte[] { 0x7E, 0x72, 0x05 }
+            .Concat(Encoding.ASCII.GetBytes("PLUS-2-22-1")).Concat(new byte[] { 0x00 }).ToArray();
+
+        /// <summary>
+        /// The printer stand-in on the network port TelleNo uses, at a loopback address of its own
+        /// so that other printers on this machine do not matter.
+        /// </summary>
+        private static PrinterStandIn StartPrinter()
         {
-            // Plays the printer on the port NetworkComm uses (on an address of its own, so that a
-            // printer stand-in on 127.0.0.1 does not matter): the reply carries the 3-byte header.
-            var printer = new TcpListener(IPAddress.Parse("127.0.0.3"), 9100);
-            printer.Start();
-            Task<byte[]> served = Task.Run(() =>
+            var random = new Random();
+            var printer = new PrinterStandIn(networkPort: 9100)
             {
-                using (TcpClient client = printer.AcceptTcpClient())
-                {
-                    var command = new byte[4];
-                    client.GetStream().Read(command, 0, command.Length);
-                    byte[] reply = { 0x7E, 0x72, 0x05, (byte)'P', (byte)'1', 0x00 };
-                    client.GetStream().Write(reply, 0, reply.Length);
-                    return command;
-                }
-            });
+                Address = new IPAddress(new byte[] { 127, (byte)random.Next(1, 255), (byte)random.Next(1, 255), (byte)random.Next(2, 255) }),
+                Log = null
+            };
+            printer.Start();
+            return printer;
+        }
 
-            MainForm.NetWrkRecieve received = NetworkComm.NetworkListener("127.0.0.3", FirmwareQuery, "read", false);
-            printer.Stop();
+        [Fact]
+        public void NetworkListenerReturnsThePrintersWholeReply()
+        {
+            using (PrinterStandIn printer = StartPrinter())
+            {
+                MainForm.NetWrkRecieve received = NetworkComm.NetworkListener(printer.Address.ToString(), FirmwareQuery, "read", false);
 
-            Assert.Equal(FirmwareQuery, await served);
-            Assert.Equal(new byte[] { 0x7E, 0x72, 0x05, (byte)'P', (byte)'1', 0x00 }, received.RtnItems.Take(received.nmbItems));
+                Assert.Equal(FirmwareReply, received.RtnItems.Take(received.nmbItems));
+            }
+        }
+
+        [Fact]
+        public void SendUsbDataReturnsThePrintersReply()
+        {
+            ConfigurationTelleNo.Initialize();
+            using (PrinterStandIn printer = StartPrinter())
+            {
+                Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, printer.UsbEndpoint);
+                MainForm.pid = printer.Pid;
+                var usb = new Print2USB();
+
+                Assert.True(usb.SendUsbData(FirmwareQuery));
+                Assert.Equal(FirmwareReply, usb.UsbReceiveDataBuffer.Take(usb.UsbReceivedByteCount));
+                Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, null);
+            }
         }
 
         [Fact]
         public void NetworkListenerWithNoPrinterGivesAnEmptyReply()
         {
-            // Nothing listens on 127.0.0.2; callers take an empty RtnItems as a failed write.
-            MainForm.NetWrkRecieve received = NetworkComm.NetworkListener("127.0.0.2", FirmwareQuery, "write", false);
+            // Nothing listens on 127.0.0.254; callers take an empty RtnItems as a failed write.
+            MainForm.NetWrkRecieve received = NetworkComm.NetworkListener("127.0.0.254", FirmwareQuery, "write", false);
 
             Assert.Equal(0, received.nmbItems);
             Assert.Empty(received.RtnItems);
