@@ -264,9 +264,9 @@ namespace DalriZo.Common
                 Handshake = s.Handshake,
                 DtrEnable = s.DtrEnable,
                 // If flow-control is using RTS, don't *assert* RTS manually (driver/either-side controls it)
-                RtsEnable = (s.Handshake == Handshake.None) ? s.RtsEnable : false,
-                // Copy Gen1 behavior: do NOT enable DiscardNull
-                DiscardNull = false
+                RtsEnable = (s.Handshake == Handshake.None) ? s.RtsEnable : false
+                // Copy Gen1 behavior: do NOT enable DiscardNull (false is its default; Mono's
+                // SerialPort throws NotImplementedException on setting it)
             };
             // Buffers are only raised to 64 KiB, never shrunk, so larger coalesced writes fit. The
             // sizes must be set before Open.
