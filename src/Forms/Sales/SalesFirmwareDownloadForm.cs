@@ -2731,6 +2731,7 @@ namespace DalriZo.Forms.Sales
             this.versionItem.Name = "versionItem";
             this.versionItem.Size = new System.Drawing.Size(164, 40);
             this.versionItem.Text = "Exit";
+            this.versionItem.Click += (s, e) => Close();
             // 
             // helpToolStripMenuItem
             // 
