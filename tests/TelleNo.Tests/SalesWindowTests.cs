@@ -107,7 +107,7 @@ namespace TelleNo.Tests
         {
             var random = new Random();
             var printer = new PrinterStandIn("M950", 0x6001, "E950-1-00", networkPort: 9100,
-                serialLink: "/dev/ttyTelleNoTest" + random.Next(100000))
+                serialLink: Path.Combine(Path.GetTempPath(), "ttyTelleNoTest" + random.Next(100000)))
             {
                 Address = new IPAddress(new byte[] { 127, (byte)random.Next(1, 255), (byte)random.Next(1, 255), (byte)random.Next(2, 255) }),
                 Log = null
