@@ -405,9 +405,9 @@ namespace DalriZo.Manufacturing
                         OutputControl.PrintMessage($"[CLI] Serial Config: {MainForm.SerialComPort}, {MainForm.SerialComPortBaudRt}, {MainForm.SerialComPortParity}, {MainForm.SerialComPortHS}, {MainForm.SerialComPortStopBits}, {MainForm.SerialComPortDataBits}");
                         break;
 
-                    // For Network and LPTx, nothing is configured here.
                     case MainForm.Comm.Network:
-                        // Nothing else needed here — BitsAndStringsHandler already handles "-ser"
+                        // The address comes from the settings, as the Port -> Network menu takes it.
+                        MainForm.IPAddrText = MainForm.Config.IPAddress;
                         break;
 
                     case MainForm.Comm.LPTx:
@@ -526,7 +526,7 @@ namespace DalriZo.Manufacturing
                         BitsAndStringsHandler.LptComm = new LptComm();
                         break;
                     case MainForm.Comm.Network:
-                        // The network:listen marker is already handled as part of Comm.Network in DeviceInitializer. No extra steps needed here.
+                        // The address was taken from the settings during init. No extra steps needed here.
                         break;
                     default:
                         CommandLineErrorHandler.ExitWithError(3, 20, "Unsupported comm port: " + comm);
