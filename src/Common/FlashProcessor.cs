@@ -332,7 +332,7 @@ namespace DalriZo.Common
                 _statusCb?.Invoke(text);
             }
         }
-        private void ResetPrinterAfterFlash()
+        internal void ResetPrinterAfterFlash()
         {
             FileManager FileMgr = new FileManager();
             byte[] CmdBuffer = FileMgr.FileCmd("Reset");

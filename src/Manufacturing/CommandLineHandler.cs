@@ -826,6 +826,11 @@ namespace DalriZo.Manufacturing
                 if (!success)
                     CommandLineErrorHandler.ExitWithError(3, 52, "[CLI] Firmware flashing failed.");
 
+                // A USB flash ends with the printer's Reset, as the Download button sends it; a
+                // serial flash ends when the image stops.
+                if (MainForm.ComMenuItmChk == MainForm.Comm.USB)
+                    context2.ResetPrinterAfterFlash();
+
                 OutputControl.PrintMessage(Environment.NewLine + "[CLI]Firmware flash completed successfully.");
             };
         }
