@@ -178,6 +178,7 @@ namespace DalriZo
                 ResetReadState();
                 return;
 			}
+			ParsedOptTable = PrinterConfigTool.ParseOptFile(optFile);
 
 			// Each entry holds a table number at index 0 and a byte count at index 1. Both are
 			// used to build the bulk read command.
@@ -525,8 +526,6 @@ namespace DalriZo
 
             try
 			{
-				// Grouping uses ParsedOptTable, which is not set anywhere in this method. It keeps
-				// whatever value it already held.
 				ptool.ConfigGroupItemsNValues(ParsedOptTable);
 				UpdateTextBoxWithCurrentValues();
                 // capture read-back snapshot for verify enablement
