@@ -922,6 +922,13 @@ namespace DalriZo
             SerialToolStripMenuItem.Checked = false;
             NetworkToolStripMenuItem.Checked = false;
 
+            // As for the IP address: the saved port is restored only when no unsaved change is
+            // pending, so a port just entered in LPT Setup is not overwritten.
+            if (!MainStatusStrip.DirtyData)
+            {
+                LPTPortName = Config.LptPort;
+            }
+
             MainStatusStrip.StatusInterface = "Parallel Port  " + LPTPortName;
             
             UpdateLptConfig(Config.LptPort, ComMenuItmChk.ToString());

@@ -98,5 +98,24 @@ namespace TelleNo.Tests
                 Assert.Equal(Printers.EDGEPLUS.ToString(), form.MainStatusStrip.ModelName);
             }
         }
+
+        [Fact]
+        public void SavedLptPortIsTheLinkShownAtStart()
+        {
+            ConfigurationTelleNo config = WorkstationTelleNo.Instance.Config;
+            config.CommInterface = "LPTx";
+            config.LptPort = "/tmp/lpt-" + Guid.NewGuid().ToString("N");
+            config.Save();
+            MainForm.LPTPortName = null;
+
+            var form = new MainForm("Tech", "tech1");
+            form.Show();
+
+            Assert.Equal("Parallel Port  " + config.LptPort, form.MainStatusStrip.StatusInterface);
+            Assert.Equal(config.LptPort, MainForm.LPTPortName);
+            // Closing the main window ends the process (MainForm_FormClosed), so it is only hidden.
+            form.Hide();
+            MainForm.LPTPortName = null;
+        }
     }
 }
