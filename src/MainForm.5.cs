@@ -708,7 +708,7 @@ namespace DalriZo
         /// <param name="e"></param>
         private void AboutToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            string rtnString = TelleNoDirectories.ConfigPath + '\\' + "VersionFile.txt";
+            string rtnString = Path.Combine(TelleNoDirectories.ConfigPath, "VersionFile.txt");
             string assemblyName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
 
             VersionDisplayHelper.ShowAboutDialog(this, assemblyName, rtnString);
