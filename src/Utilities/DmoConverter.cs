@@ -81,7 +81,7 @@ namespace DalriZo.Utilities
             FileInfo dmoFileInfo = new FileInfo(File2Copy);
 
             // The destination for the copied .dmo
-            string destinationDmo = TelleNoDirectories.InstalledPath + "\\TACT.dmo";
+            string destinationDmo = Path.Combine(TelleNoDirectories.InstalledPath, "TACT.dmo");
 
             // If the TACT.dmo already exists, remove it to prevent stale data
             if (File.Exists(destinationDmo))
@@ -93,7 +93,7 @@ namespace DalriZo.Utilities
             dmoFileInfo.CopyTo(destinationDmo);
 
             // Return the path to the to-be-generated .prn file
-            string prnFile = TelleNoDirectories.InstalledPath + "\\TACT.prn";
+            string prnFile = Path.Combine(TelleNoDirectories.InstalledPath, "TACT.prn");
 
             // The returned path is where DMOtoPRN writes, not a file created here.
             return prnFile;
