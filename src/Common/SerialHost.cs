@@ -265,8 +265,6 @@ namespace DalriZo.Common
                 DtrEnable = s.DtrEnable,
                 // If flow-control is using RTS, don't *assert* RTS manually (driver/either-side controls it)
                 RtsEnable = (s.Handshake == Handshake.None) ? s.RtsEnable : false,
-                // Copy Gen1 behavior: do NOT enable DiscardNull
-                DiscardNull = false
             };
             // Buffers are only raised to 64 KiB, never shrunk, so larger coalesced writes fit. The
             // sizes must be set before Open.
