@@ -234,6 +234,8 @@ namespace DalriZo
                     MessageBox.Show("Select Download File");
                     return;
                 }
+                if (ComMenuItmChk == Comm.Serial && GetSelectedBaudRateCommand() == null)
+                    return;
 
                 // A new token source is made for every download, so an earlier cancel does not
                 // carry over.
