@@ -218,9 +218,9 @@ namespace DalriZo
                 while (FileLen - totalbytesrd > 0)
                 {
                     prnusb.SendUsbData(FileBuffRd);
-                    // The array is reallocated here and then grown in step with each received
-                    // count, so TotalPacketLength always indexes the next free slot.
-                    FileBytes = new byte[FileBytes.Length + prnusb.UsbReceivedByteCount];
+                    // The array is grown here and then in step with each received count, so
+                    // TotalPacketLength always indexes the next free slot.
+                    Array.Resize(ref FileBytes, FileBytes.Length + prnusb.UsbReceivedByteCount);
                     while (prnusb.UsbReceivedByteCount > 0)
                     {
                         for (int ByteCount = 0; ByteCount < prnusb.UsbReceivedByteCount; ByteCount++)
