@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using DalriZo;
+using DalriZo.Common;
+using DalriZo.Configuration;
+using DalriZo.Security;
+using DalriZo.Utilities;
+using DalriZo.Workstation;
+using StandIn;
+using Xunit;
+
+namespace TelleNo.Tests
+{
+    /// <summary>
+    /// The main window's printer jobs, each through the handler its button calls (the window is
+    /// not shown), against the printer stand-in on USB at a loopback address of its own.
+    /// </summary>
+    public class MainWindowJobTests : IDisposable
+    {
+        private PrinterStandIn _printer;
+        private MainForm _window;
+
+        private void StartPrinter(string model = "Edge+", int pid = 0x1051)
+        {
+            var random = new Random();
+            _printer = new PrinterStandIn(model, pid, networkPort: 9100)
+            {
+                Address = new IPAddress(new byte[] { 127, (byte)random.Next(1, 255), (byte)random.Next(1, 255), (byte)random.Next(2, 255) }),
+                Log = null
+            };
+            _printer.Start();
+            Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, _printer.UsbEndpoint);
+            MainForm.pid = pid;
+            MainForm.Model = model;
+            MainForm.ComMenuItmChk = MainForm.Comm.USB;
+        }
+
+        /// <summary>The main window of a user with a role (all tabs), on the USB link.</summary>
+        private void OpenMainWindow()
+        {
+            ServiceManager.Initialize();
+            ConfigurationTelleNo.Initialize();
+            var config = WorkstationTelleNo.Instance.Config;
+            config.WelcomeMessageShown = true;
+            config.UserRoles.Add(new UserRole("Engineering", "secret"));
+            config.LastLoggedRole = "Engineering";
+            config.Save();
+            _window = new MainForm();
+            ((ToolStripMenuItem)typeof(MainForm).GetField("UsbToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_window)).Checked = true;
+        }
+
+        public void Dispose()
+        {
+            _window?.Dispose();
+            _printer?.Dispose();
+            Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, null);
+            File.Delete(ConfigurationTelleNo.SettingsFile);
+        }
+
+        private T Control<T>(string name) where T : Control
+        {
+            return (T)_window.Controls.Find(name, true)[0];
+        }
+
+        /// <summary>Clicks a button and waits (pumping messages) until its handler has done.</summary>
+        private void Click(string button, Func<bool> done = null)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Control<Button>(button), new object[] { EventArgs.Empty });
+            for (DateTime end = DateTime.Now.AddSeconds(10); done != null && !done() && DateTime.Now < end; Thread.Sleep(20))
+            {
+                Application.DoEvents();
+            }
+        }
+
+        /// <summary>Answers the next file dialog with a path, as a user typing it and pressing Save.</summary>
+        private static void AnswerFileDialog(string path)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                if (dialog == null) return;
+                timer.Dispose();
+                Descendants(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                ((Button)dialog.AcceptButton).PerformClick();
+            };
+            timer.Start();
+        }
+
+        private static IEnumerable<Control> Descendants(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => Descendants(c).Concat(new[] { c }));
+        }
+
+        [Fact]
+        public void DmoFileIsConvertedAndSentAsPrintData()
+        {
+            StartPrinter();
+            OpenMainWindow();
+            string dmo = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dmo");
+            File.WriteAllText(dmo, "DEMO TICKET\r\n");
+
+            AnswerFileDialog(dmo);
+            Click("SelectPRN");
+            Click("SendPrnButton", () => _printer.PrintJobs.Count > 0);
+
+            Assert.Equal(new[] { 13 }, _printer.PrintJobs);
+            File.Delete(dmo);
+        }
+
+        [Fact]
+        public void NetworkPrintSendsThePreambleAndFileAndReturnsThePrintersReply()
+        {
+            StartPrinter();
+            string prn = Path.GetTempFileName();
+            File.WriteAllBytes(prn, Encoding.ASCII.GetBytes("TICKET\r\n").Concat(new byte[] { 0x1D, 0x79 }).ToArray());
+
+            MainForm.NetWrkRecieve reply = MainForm.SendTCP(prn, _printer.Address.ToString(), 0, 1);
+
+            Assert.Equal(new byte[] { 0x1D, 0x79, 0x03, 0x04 }, reply.RtnItems.Take(reply.nmbItems));
+            File.Delete(prn);
+        }
+
+        [Fact]
+        public void CommandIsSentAsParsedAndAnEmptyOneAsLineEnd()
+        {
+            StartPrinter();
+            OpenMainWindow();
+            var output = Control<TextBox>("MainRespTextBox");
+
+            Control<TextBox>("CommandTextBox").Text = "[ESC]~r<5>";
+            Click("cMD_button", () => output.Text.Contains("00h"));
+            Assert.Contains("1Bh   7Eh   72h   05h", output.Text.Replace("\t", " "));
+            Assert.Contains("50h   4Ch   55h   53h", output.Text);
+
+            Control<TextBox>("CommandTextBox").Text = string.Empty;
+            Click("cMD_button", () => _printer.PrintJobs.Count > 0);
+            Assert.Equal(new[] { 2 }, _printer.PrintJobs);
+        }
+
+        [Fact]
+        public void PrinterInfoShowsFirmwareBootloaderAndFlashId()
+        {
+            StartPrinter();
+            OpenMainWindow();
+            Click("g_PrntInfobutton", () => Control<TextBox>("fLASHIDtextBox").Text.Length == 3);
+
+            Assert.Equal("PLUS-2-22-1", Control<TextBox>("FWRevtextBox").Text);
+            Assert.Equal("BOOT-1.04", Control<TextBox>("bLoadertextBox").Text);
+            Assert.Equal("\u00EF@\u0016", Control<TextBox>("fLASHIDtextBox").Text);
+        }
+
+        [Fact]
+        public void FirmwareDownloadSendsEveryByteOfTheFile()
+        {
+            StartPrinter();
+            ConfigurationTelleNo.Initialize();
+            string image = Path.GetTempFileName();
+            File.WriteAllBytes(image, Enumerable.Range(0, 5000).Select(i => (byte)(0x20 + i % 0x5F)).ToArray());
+
+            Assert.True(new FlashProcessor("Edge+", null, new CancellationTokenSource().Token).FlashFirmware(image));
+            new Print2USB().SendUsbData(new FileManager().FileCmd("Reset"));
+
+            Assert.Equal(5000, _printer.FlashBytes);
+            File.Delete(image);
+        }
+
+        [Fact]
+        public void FirmwareDownloadRefusesAMissingFileAndStopsWhenAborted()
+        {
+            StartPrinter();
+            ConfigurationTelleNo.Initialize();
+            string image = Path.GetTempFileName();
+            File.WriteAllBytes(image, new byte[] { 0x41, 0x42, 0x43 });
+            var abort = new CancellationTokenSource();
+            abort.Cancel();
+
+            Assert.False(new FlashProcessor("Edge+", null, new CancellationTokenSource().Token).FlashFirmware(image + ".missing"));
+            Assert.False(new FlashProcessor("Edge+", null, abort.Token).FlashFirmware(image));
+            Thread.Sleep(1200);
+            Assert.Empty(_printer.PrintJobs);
+            File.Delete(image);
+        }
+
+        [Fact]
+        public void RtcIsSetReadBackAndCalibrated()
+        {
+            StartPrinter("BOHA! WS_T2", 0x9900);
+            OpenMainWindow();
+            var output = Control<TextBox>("RtcOutputTextBox");
+
+            Click("RTCSetbutton");
+            Assert.Contains("Set RTC Successful", output.Text);
+            Click("RTCGetbutton");
+            Assert.Contains(DateTime.Now.ToString("dddd MMMM d yyyy"), output.Text);
+            Control<TextBox>("MeasFrq").Text = "32.770";
+            Click("SendCal");
+            Assert.Contains("Set RTC Calibration Successful", output.Text);
+            Assert.Equal(2, _printer.Calibration);
+        }
+
+        [Fact]
+        public void NoPrinterFailsTheUsbSendAndTheSerialDownload()
+        {
+            ConfigurationTelleNo.Initialize();
+            Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, null);
+            string image = Path.GetTempFileName();
+
+            Assert.False(new Print2USB().SendUsbData(new byte[] { 0x02, 0x4B }));
+
+            // The Download button shows the exception's message.
+            MainForm.ComMenuItmChk = MainForm.Comm.Serial;
+            MainForm.SerialComPort = "/dev/ttyUSB-none";
+            Assert.Throws<IOException>(() => new FlashProcessor("Edge+", null).FlashFirmware(image));
+            MainForm.ComMenuItmChk = MainForm.Comm.USB;
+            File.Delete(image);
+        }
+
+        [Fact]
+        public void ReadFileSavesWhatThePrinterHolds()
+        {
+            StartPrinter();
+            OpenMainWindow();
+            byte[] content = Enumerable.Range(0, 200).Select(i => (byte)i).ToArray();
+            _printer.Change(p => p.Files["LOG.BIN"] = new List<byte>(content));
+            var files = Control<ListBox>("FileslistBox");
+            files.Items.Add(string.Format("{0,-30}\t{1}\r\n", "LOG.BIN", content.Length));
+            files.SelectedIndex = 0;
+            string saved = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+            AnswerFileDialog(saved);
+            Click("ReadSavebutton");
+
+            Assert.Equal(content, File.ReadAllBytes(saved));
+            File.Delete(saved);
+        }
+    }
+}
