@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
-using System.Net;
 using System.Text;
 using StandIn;
 using Xunit;
@@ -28,18 +27,6 @@ namespace TelleNo.Tests
             public int ExitCode;
             public string Out;
             public string Error;
-        }
-
-        private static PrinterStandIn StartPrinter()
-        {
-            var random = new Random();
-            var printer = new PrinterStandIn(networkPort: 9100)
-            {
-                Address = new IPAddress(new byte[] { 127, (byte)random.Next(1, 255), (byte)random.Next(1, 255), (byte)random.Next(2, 255) }),
-                Log = null
-            };
-            printer.Start();
-            return printer;
         }
 
         /// <summary>
@@ -120,7 +107,7 @@ namespace TelleNo.Tests
         [Fact]
         public void SerialNumberIsWrittenToThePrinterAtTheNetworkAddressOfTheSettings()
         {
-            using (PrinterStandIn printer = StartPrinter())
+            using (PrinterStandIn printer = TestPrinter.Start())
             {
                 Result result = Run(printer, false, "-m:M9K2", "-comm:network", "-ser:SN4711", "-x");
 
@@ -132,7 +119,7 @@ namespace TelleNo.Tests
         [Fact]
         public void ConfigurationIsWrittenAndVerifiedAndAChangedFieldFailsVerification()
         {
-            using (PrinterStandIn printer = StartPrinter())
+            using (PrinterStandIn printer = TestPrinter.Start())
             {
                 Result written = Run(printer, false, "-m:PLUS", "-comm:usb", "-readconfig:PLUS-2-22-1.cfg", "-writeconfig", "-verifyconfig", "-x");
 
@@ -158,7 +145,7 @@ namespace TelleNo.Tests
             string same = Path.Combine(folder, "PLUS-2-22-1.cbt");
             File.WriteAllText(newer, new string('A', 5000));
             File.WriteAllText(same, new string('A', 3000));
-            using (PrinterStandIn printer = StartPrinter())
+            using (PrinterStandIn printer = TestPrinter.Start())
             {
                 Result flashed = Run(printer, false, "-m:PLUS", "-comm:usb", "-f:" + newer, "-x");
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -29,13 +28,7 @@ namespace TelleNo.Tests
 
         private void StartPrinter(string model = "Edge+", int pid = 0x1051)
         {
-            var random = new Random();
-            _printer = new PrinterStandIn(model, pid, networkPort: 9100)
-            {
-                Address = new IPAddress(new byte[] { 127, (byte)random.Next(1, 255), (byte)random.Next(1, 255), (byte)random.Next(2, 255) }),
-                Log = null
-            };
-            _printer.Start();
+            _printer = TestPrinter.Start(model, pid);
             Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, _printer.UsbEndpoint);
             MainForm.pid = pid;
             MainForm.Model = model;

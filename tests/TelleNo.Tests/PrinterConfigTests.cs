@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -117,14 +116,8 @@ namespace TelleNo.Tests
         [Fact]
         public void ReadEditWriteReadRoundTripsThroughThePrinter()
         {
-            var random = new Random();
-            using (var printer = new PrinterStandIn(networkPort: 9100)
+            using (PrinterStandIn printer = TestPrinter.Start())
             {
-                Address = new IPAddress(new byte[] { 127, (byte)random.Next(1, 255), (byte)random.Next(1, 255), (byte)random.Next(2, 255) }),
-                Log = null
-            })
-            {
-                printer.Start();
                 printer.Change(p => { p.Table(1)[0] = 0x11; p.Table(1)[3] = 0x2C; p.Table(1)[2] = 0x01; p.Strings[4] = "SN0001"; });
                 ConfigurationTelleNo.Initialize();
                 WorkstationTelleNo.Instance.Config.WelcomeMessageShown = true;

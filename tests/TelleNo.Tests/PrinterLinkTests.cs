@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Text;
 using DalriZo;
 using DalriZo.Communication;
@@ -20,26 +19,10 @@ namespace TelleNo.Tests
         private static readonly byte[] FirmwareReply = new byte[] { 0x7E, 0x72, 0x05 }
             .Concat(Encoding.ASCII.GetBytes("PLUS-2-22-1")).Concat(new byte[] { 0x00 }).ToArray();
 
-        /// <summary>
-        /// The printer stand-in on the network port TelleNo uses, at a loopback address of its own
-        /// so that other printers on this machine do not matter.
-        /// </summary>
-        private static PrinterStandIn StartPrinter()
-        {
-            var random = new Random();
-            var printer = new PrinterStandIn(networkPort: 9100)
-            {
-                Address = new IPAddress(new byte[] { 127, (byte)random.Next(1, 255), (byte)random.Next(1, 255), (byte)random.Next(2, 255) }),
-                Log = null
-            };
-            printer.Start();
-            return printer;
-        }
-
         [Fact]
         public void NetworkListenerReturnsThePrintersWholeReply()
         {
-            using (PrinterStandIn printer = StartPrinter())
+            using (PrinterStandIn printer = TestPrinter.Start())
             {
                 MainForm.NetWrkRecieve received = NetworkComm.NetworkListener(printer.Address.ToString(), FirmwareQuery, "read", false);
 
@@ -51,7 +34,7 @@ namespace TelleNo.Tests
         public void SendUsbDataReturnsThePrintersReply()
         {
             ConfigurationTelleNo.Initialize();
-            using (PrinterStandIn printer = StartPrinter())
+            using (PrinterStandIn printer = TestPrinter.Start())
             {
                 Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, printer.UsbEndpoint);
                 MainForm.pid = printer.Pid;

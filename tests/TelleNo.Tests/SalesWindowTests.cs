@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -105,15 +104,7 @@ namespace TelleNo.Tests
 
         private static PrinterStandIn StartSerialPrinter()
         {
-            var random = new Random();
-            var printer = new PrinterStandIn("M950", 0x6001, "E950-1-00", networkPort: 9100,
-                serialLink: Path.Combine(Path.GetTempPath(), "ttyTelleNoTest" + random.Next(100000)))
-            {
-                Address = new IPAddress(new byte[] { 127, (byte)random.Next(1, 255), (byte)random.Next(1, 255), (byte)random.Next(2, 255) }),
-                Log = null
-            };
-            printer.Start();
-            return printer;
+            return TestPrinter.Start("M950", 0x6001, "E950-1-00", Path.Combine(Path.GetTempPath(), "ttyTelleNoTest" + new Random().Next(100000)));
         }
 
         /// <summary>The print-validation tab with the stand-in's port and the 950 model, confirmed.</summary>
