@@ -1,6 +1,3 @@
-using System;
-using System.Drawing;
-using System.Windows.Forms;
 using DalriZo.Workstation;
 
 namespace DalriZo
@@ -10,60 +7,22 @@ namespace DalriZo
     /// such as /dev/lp0 elsewhere), opening on the one in use (MainForm.LPTPortName, or the saved
     /// one while that is empty). OK stores it in MainForm.LPTPortName.
     /// </summary>
-    public class LPT_Setup : Form
+    public class LPT_Setup : OneValueDialog
     {
-        private TextBox LptPortTextBox;
-        private Label ErrorLabel;
-        private Button OkButton;
-        private Button CancelBtn;
-
         public LPT_Setup()
+            : base("LPT Setup", "Port name", "LptPortTextBox",
+                string.IsNullOrEmpty(MainForm.LPTPortName) ? WorkstationTelleNo.Instance.Config.LptPort : MainForm.LPTPortName)
         {
-            InitializeComponent();
-
-            LptPortTextBox.Text = string.IsNullOrEmpty(MainForm.LPTPortName) ? WorkstationTelleNo.Instance.Config.LptPort : MainForm.LPTPortName;
         }
 
-        private void OkButton_Click(object sender, EventArgs e)
+        protected override string Accept(string text)
         {
-            if (LptPortTextBox.Text.Trim().Length == 0)
+            if (text.Length == 0)
             {
-                ErrorLabel.Text = "Enter the parallel port name.";
-                return;
+                return "Enter the parallel port name.";
             }
-
-            MainForm.LPTPortName = LptPortTextBox.Text.Trim();
-            DialogResult = DialogResult.OK;
-        }
-
-        /// <summary>
-        /// Builds the controls and layout of the form
-        /// </summary>
-        private void InitializeComponent()
-        {
-            this.SuspendLayout();
-            this.Controls.Add(new Label { Text = "Port name", Location = new Point(12, 15), AutoSize = true });
-            this.LptPortTextBox = new TextBox { Name = "LptPortTextBox", Location = new Point(110, 12), Size = new Size(170, 20) };
-            this.ErrorLabel = new Label { Name = "ErrorLabel", Location = new Point(12, 40), Size = new Size(268, 17) };
-            this.OkButton = new Button { Name = "OkButton", Text = "OK", Location = new Point(124, 65), Size = new Size(75, 23) };
-            this.OkButton.Click += new EventHandler(this.OkButton_Click);
-            this.CancelBtn = new Button { Name = "CancelBtn", Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(205, 65), Size = new Size(75, 23) };
-            this.Controls.Add(this.LptPortTextBox);
-            this.Controls.Add(this.ErrorLabel);
-            this.Controls.Add(this.OkButton);
-            this.Controls.Add(this.CancelBtn);
-            this.AcceptButton = this.OkButton;
-            this.CancelButton = this.CancelBtn;
-            this.ClientSize = new Size(292, 100);
-            this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
-            this.ShowInTaskbar = false;
-            this.Name = "LPT_Setup";
-            this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = "LPT Setup";
-            this.ResumeLayout(false);
-            this.PerformLayout();
+            MainForm.LPTPortName = text;
+            return null;
         }
     }
 }
