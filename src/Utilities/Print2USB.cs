@@ -245,8 +245,6 @@ namespace DalriZo.Utilities
         public bool ReadUsbData()
         {
             ErrorCode ec;
-            byte ReadEndPointRecord = 0;
-            byte WriteEndPointRecord = 0;
 
             //Empty out any Receiving Data and counters
             Array.Clear(UsbReceiveDataBuffer, 0, UsbReceiveDataBuffer.Length);
@@ -274,42 +272,8 @@ namespace DalriZo.Utilities
                     wholeUsbDevice.ClaimInterface(0);
                 }
 
-                // When several endpoints share a direction, the last IN and last OUT found across
-                // all configurations win.
-                foreach (UsbConfigInfo configInfo in MyUsbDevice.Configs)
-                {
-                    foreach (UsbInterfaceInfo info in configInfo.InterfaceInfoList)
-                    {
-                        foreach (UsbEndpointInfo endpointInfo in info.EndpointInfoList)
-                        {
-                            // Bit 7 of the endpoint address marks IN: 0x81 is IN endpoint 1, 0x02
-                            // is OUT endpoint 2.
-                            string epDir = (endpointInfo.Descriptor.EndpointID & 0x80) == 0x80 ? "IN" : "OUT";
-
-                            if(epDir.Equals("IN"))
-                            {
-                                ReadEndPointRecord = endpointInfo.Descriptor.EndpointID;
-                            }
-                            else
-                            {
-                                WriteEndPointRecord = endpointInfo.Descriptor.EndpointID;
-                            }
-                        }
-                    }
-                }
-
-                // Get end point values
-                ReadEndpointID readEndpoint = (ReadEndpointID)0x81;
-                WriteEndpointID writeEndpoint = (WriteEndpointID)0x02;
-
-                // Both directions must be found, so the 0x81 and 0x02 defaults above are either
-                // replaced or never used.
-                if (ReadEndPointRecord > 0 && WriteEndPointRecord > 0)
-                {
-                    readEndpoint = (ReadEndpointID)ReadEndPointRecord;
-                    writeEndpoint = (WriteEndpointID)WriteEndPointRecord;
-                }
-                else
+                // Both directions must be found.
+                if (!GetEndPoints(out ReadEndpointID readEndpoint, out WriteEndpointID writeEndpoint))
                 {
                     if (!CommandLineUtilities.IsRunningCli)
                     {
@@ -358,8 +322,8 @@ namespace DalriZo.Utilities
         }
 
         /// <summary>
-        /// The open device's IN and OUT endpoints, from its descriptors as ReadUsbData finds them;
-        /// false when either is missing.
+        /// The open device's IN and OUT endpoints, from its descriptors (bit 7 of the address marks
+        /// IN); when several share a direction, the last found wins. False when either is missing.
         /// </summary>
         private bool GetEndPoints(out ReadEndpointID readEndpoint, out WriteEndpointID writeEndpoint)
         {
