@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
-using System.Threading;
 using System.Windows.Forms;
 using DalriZo;
 using DalriZo.Common;
@@ -32,20 +30,24 @@ namespace TelleNo.Tests
         private static string Value(string field) => MainForm.ParsedMapTable.First(row => row[0] == field).Last();
 
         /// <summary>
-        /// Runs a job on a thread of its own, so that a message box it stops at fails the test
-        /// instead of hanging it.
+        /// Runs a job on the test thread (under Mono a window made on another thread breaks the
+        /// marshalling of later windows); a message box it stops at is closed and fails the test.
         /// </summary>
-        private static void OnOwnThread(Action job)
+        private static void WithoutMessageBoxes(Action job)
         {
-            ExceptionDispatchInfo error = null;
-            var thread = new Thread(() =>
+            string shown = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            timer.Tick += (sender, e) =>
             {
-                try { job(); }
-                catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
-            }) { IsBackground = true };
-            thread.Start();
-            Assert.True(thread.Join(TimeSpan.FromSeconds(60)), "the job stopped at a message box");
-            error?.Throw();
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                if (box == null) return;
+                shown = box.Text;
+                box.Close();
+            };
+            timer.Start();
+            try { job(); }
+            finally { timer.Dispose(); }
+            Assert.Null(shown);
         }
 
         [Fact]
@@ -128,7 +130,7 @@ namespace TelleNo.Tests
                 // A fresh start: no option table parsed yet.
                 MainForm.ParsedOptTable = null;
 
-                OnOwnThread(() =>
+                WithoutMessageBoxes(() =>
                 {
                     var form = new MainForm();
                     form.Show();
