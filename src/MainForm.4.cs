@@ -953,7 +953,7 @@ namespace DalriZo
             if (!this.InvokeIfRequired(() => EnterDiagnosticMode()))
             {
                 this.InvokeIfRequired(() => MessageBox.Show("Enter diagmode failed", "Write Config", MessageBoxButtons.OK, MessageBoxIcon.Error));
-                // On this return the button stays disabled and showing "Writing...".
+                InvokeIfRequired(() => ResetWriteState());
                 return;
             }
 

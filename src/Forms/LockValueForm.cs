@@ -4,12 +4,14 @@ using System.IO;
 using System.Windows.Forms;
 using DalriZo.Configuration;
 using DalriZo.Utilities;
+using DalriZo.Workstation;
 
 namespace DalriZo.Forms
 {
     /// <summary>
-    /// Shows the calculated and stored lock values of a map or opt file picked from the config
-    /// folder, and whether they match (see ConfigVerifyMapOptFile).
+    /// Shows the stored lock value of a map or opt file picked from the config folder (the
+    /// calculated one only to the Engineering role), and whether they match (see
+    /// ConfigVerifyMapOptFile).
     /// </summary>
     public class LockValueForm : Form
     {
@@ -55,7 +57,11 @@ namespace DalriZo.Forms
             }
 
             FileTextBox.Text = Path.GetFileName(dlg.FileName);
-            CalculatedTextBox.Text = calculated;
+            // Only the Engineering role sees the calculated lock value, as in the config read.
+            if (WorkstationTelleNo.Instance.Config.LastLoggedRole == "Engineering")
+            {
+                CalculatedTextBox.Text = calculated;
+            }
             StoredTextBox.Text = stored;
             ResultLabel.Text = matches ? "Lock value OK" : "Lock value does not match: do not use this file";
             ResultLabel.ForeColor = matches ? Color.DarkGreen : Color.Red;

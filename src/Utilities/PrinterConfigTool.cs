@@ -188,7 +188,7 @@ namespace DalriZo.Utilities
                         {
                             if (count == 1)
                             {
-                                CMDval[i] = (byte)Convert.ToInt32(ch);
+                                CMDval[i + offset] = (byte)Convert.ToInt32(ch);
                             }
                             else if (count > 1)
                             {

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using DalriZo;
 using DalriZo.Configuration;
@@ -47,6 +48,17 @@ namespace TelleNo.Tests
             Assert.Equal(Path.Combine(dir, "PLUS_2_22_1_12.map"), FileUtilities.GetLatestMapFilePath("PLUS-2-22-1", dir));
             Assert.Equal(Path.Combine(dir, "TR80-01-2.08.map"), FileUtilities.GetLatestMapFilePath("TR80-01-2.08", dir));
             Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void TypedCommandPutsEachTokenAfterTheCharactersBeforeIt()
+        {
+            // As CommandButton_Click parses the command box's text.
+            object parse = Activator.CreateInstance(typeof(MainForm).Assembly.GetType("DalriZo.Utilities.ParseCmd"));
+            parse.GetType().GetField("CommandString").SetValue(parse, "Hello[ESC]d<3>");
+            parse.GetType().GetMethod("GetCmdValues").Invoke(parse, null);
+
+            Assert.Equal(new byte[] { 0x48, 0x65, 0x6C, 0x6C, 0x6F, 0x1B, 0x64, 0x03 }, parse.GetType().GetField("CMDval").GetValue(parse));
         }
 
         [Fact]
