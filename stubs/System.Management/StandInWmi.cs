@@ -1,8 +1,10 @@
 // Stand-in for the WMI repository (a Windows host service): answers WQL queries on
 // Win32_PnPEntity and Win32_USBControllerDevice from the USB devices the stand-ins play: the
-// printer stand-in's USB link (when it runs) and the docking board played by the native
-// Windows-API stand-in. Other classes have no instances here.
+// printer stand-in's USB link (when it runs), a USB serial port for each serial link named COMn in
+// the current directory (the path Mono's SerialPort opens for that port name) and the docking board
+// played by the native Windows-API stand-in. Other classes have no instances here.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
@@ -55,6 +57,12 @@ namespace System.Management
                     entities.Add(PnPEntity(vid, pid, "1", "USB Printing Support", "USB Printing Support", "Microsoft",
                         "usbprint", "{36fc9e60-c465-11cf-8056-444553540000}"));
                 }
+                // The printer's identity when it is reached, none otherwise.
+                foreach (string link in Directory.GetFiles(".", "COM*").Select(Path.GetFileName).Where(n => Regex.IsMatch(n, @"^COM\d+$")))
+                {
+                    entities.Add(PnPEntity(vid, pid, (entities.Count + 3).ToString(), "USB Serial Port (" + link + ")", "USB Serial Port", "Microsoft",
+                        "usbser", "{4d36e978-e325-11ce-bfc1-08002be10318}"));
+                }
             }
             entities.Add(PnPEntity(StandInDevices.DockingBoardVid, StandInDevices.DockingBoardPid, "2", "USB-PD Docking Board",
                 "WinUsb Device", "WinUsb Device", "WINUSB", UsbDeviceClassGuid));
@@ -70,11 +78,11 @@ namespace System.Management
             }
         }
 
-        /// <summary>A device on port <paramref name="port"/> of the first root hub.</summary>
+        /// <summary>A device on port <paramref name="port"/> of the first root hub; VID 0: no USB identity.</summary>
         private static ManagementBaseObject PnPEntity(int vid, int pid, string port, string name, string description,
             string manufacturer, string service, string classGuid)
         {
-            string hardwareId = string.Format(@"USB\VID_{0:X4}&PID_{1:X4}", vid, pid);
+            string hardwareId = vid == 0 ? @"USB\UNKNOWN" : string.Format(@"USB\VID_{0:X4}&PID_{1:X4}", vid, pid);
             string deviceId = hardwareId + @"\5&2C4E3A1B&0&" + port;
             var properties = new PropertyDataCollection();
             properties.Add("Caption", name);
