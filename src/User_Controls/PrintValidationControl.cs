@@ -1449,15 +1449,9 @@ namespace DalriZo.User_Controls
             if (string.IsNullOrWhiteSpace(item))
                 return null;
 
-            // Expect "COMx" … "COMx — Description" etc
-            var dash = item.IndexOf(' ');
-            // Keeps the text before the first space, and only when the caption starts with "COM".
-            // For example, "COM7 — X" gives "COM7".
-            var port = (dash > 0 && item.StartsWith("COM", StringComparison.OrdinalIgnoreCase))
-                       ? item.Substring(0, dash)
-                       : item;
-
-            return port.Trim();
+            // Takes the COMx token wherever the caption holds it, else the trimmed text.
+            // For example, "COM7 — X" gives "COM7", "PLUS (0613:1051) — USB Serial Port (COM25)" gives "COM25".
+            return ExtractComToken(item) ?? item.Trim();
         }
         private string ResolveModelKey()
         {

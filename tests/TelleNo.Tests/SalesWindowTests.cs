@@ -46,9 +46,9 @@ namespace TelleNo.Tests
     }
 
     /// <summary>
-    /// The Sales window (Xvfb). Its port lists come from WMI "(COMn)" captions, which only Windows
-    /// has, so the tests hand the lists in where the window's WMI code would: the print-validation
-    /// port is the printer stand-in's pty (opened under the pty shim: see TelleNo.Tests.csproj).
+    /// The Sales window (Xvfb). The tests hand its port lists in where the window's WMI code would:
+    /// the print-validation port is a known printer's caption naming the printer stand-in's pty, linked
+    /// as COMn in the current directory, where Mono opens that port (under the pty shim: see TelleNo.Tests.csproj).
     /// </summary>
     public class SalesWindowTests : IDisposable
     {
@@ -104,13 +104,13 @@ namespace TelleNo.Tests
 
         private static PrinterStandIn StartSerialPrinter()
         {
-            return TestPrinter.Start("M950", 0x6001, "E950-1-00", Path.Combine(Path.GetTempPath(), "ttyTelleNoTest" + new Random().Next(100000)));
+            return TestPrinter.Start("M950", 0x6001, "E950-1-00", "COM" + new Random().Next(100000));
         }
 
         /// <summary>The print-validation tab with the stand-in's port and the 950 model, confirmed.</summary>
         private PrintValidationControl OpenPrintValidation(PrinterStandIn printer)
         {
-            _port = printer.SerialLink;
+            _port = "M950 (0613:6001) — USB Serial Port (" + printer.SerialLink + ")";
             Find<TabControl>("SalesTabControl").SelectedIndex = 1;
             var pv = Find<PrintValidationControl>("printValidationControl1");
             Until(() =>
