@@ -2054,7 +2054,7 @@ namespace DalriZo.Forms.Sales
 
         private void AboutSalesToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            string versionFile = TelleNoDirectories.ConfigPath + "\\VersionFile.txt";
+            string versionFile = Path.Combine(TelleNoDirectories.ConfigPath, "VersionFile.txt");
             VersionDisplayHelper.ShowAboutDialog(this, "Printer Validation Tool", versionFile);
 
         }
