@@ -8,14 +8,13 @@ namespace DalriZo.Utilities
     public static class ServiceManager
     {
         public static UsbDeviceDescriptor UsbDeviceDescriptor { get; private set; }
-        public static FeatureAllocator FeatureAllocator { get; private set; }
 
         public static void Initialize()
         {
             UsbDeviceDescriptor = new UsbDeviceDescriptor();
-            FeatureAllocator = new FeatureAllocator();
+            var featureAllocator = new FeatureAllocator();
             ((IService)UsbDeviceDescriptor).InitializeService();
-            ((IService)FeatureAllocator).InitializeService();
+            ((IService)featureAllocator).InitializeService();
         }
     }
 }
