@@ -14,6 +14,7 @@ using DalriZo.Utilities;
 using DalriZo.Workstation;
 using StandIn;
 using Xunit;
+using static TelleNo.Tests.TestWindow;
 
 namespace TelleNo.Tests
 {
@@ -57,40 +58,9 @@ namespace TelleNo.Tests
             File.Delete(ConfigurationTelleNo.SettingsFile);
         }
 
-        private T Control<T>(string name) where T : Control
-        {
-            return (T)_window.Controls.Find(name, true)[0];
-        }
+        private T Control<T>(string name) where T : Control => TestWindow.Control<T>(_window, name);
 
-        /// <summary>Clicks a button and waits (pumping messages) until its handler has done.</summary>
-        private void Click(string button, Func<bool> done = null)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Control<Button>(button), new object[] { EventArgs.Empty });
-            for (DateTime end = DateTime.Now.AddSeconds(10); done != null && !done() && DateTime.Now < end; Thread.Sleep(20))
-            {
-                Application.DoEvents();
-            }
-        }
-
-        /// <summary>Answers the next file dialog with a path, as a user typing it and pressing Save.</summary>
-        private static void AnswerFileDialog(string path)
-        {
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (sender, e) =>
-            {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-                if (dialog == null) return;
-                timer.Dispose();
-                Descendants(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                ((Button)dialog.AcceptButton).PerformClick();
-            };
-            timer.Start();
-        }
-
-        private static IEnumerable<Control> Descendants(Control parent)
-        {
-            return parent.Controls.Cast<Control>().SelectMany(c => Descendants(c).Concat(new[] { c }));
-        }
+        private void Click(string button, Func<bool> done = null) => TestWindow.Click(_window, button, done);
 
         [Fact]
         public void DmoFileIsConvertedAndSentAsPrintData()
