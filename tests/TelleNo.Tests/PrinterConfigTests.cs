@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -6,10 +7,10 @@ using System.Windows.Forms;
 using DalriZo;
 using DalriZo.Common;
 using DalriZo.Configuration;
-using DalriZo.Utilities;
 using DalriZo.Workstation;
 using StandIn;
 using Xunit;
+using static TelleNo.Tests.TestWindow;
 
 namespace TelleNo.Tests
 {
@@ -18,56 +19,11 @@ namespace TelleNo.Tests
     /// </summary>
     public class PrinterConfigTests
     {
-        private static string Shipped(string name) => Path.Combine(TelleNoDirectories.ConfigPath, name);
-
         private static object Call(object target, string method, params object[] args)
         {
             Type type = target as Type ?? target.GetType();
             return type.GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
                 .Invoke(target is Type ? null : target, args);
-        }
-
-        private static string Value(string field) => MainForm.ParsedMapTable.First(row => row[0] == field).Last();
-
-        /// <summary>
-        /// Runs a job on the test thread (under Mono a window made on another thread breaks the
-        /// marshalling of later windows); a message box it stops at is closed and fails the test.
-        /// </summary>
-        private static void WithoutMessageBoxes(Action job)
-        {
-            string shown = null;
-            var timer = new System.Windows.Forms.Timer { Interval = 500 };
-            timer.Tick += (sender, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-                if (box == null) return;
-                shown = box.Text;
-                box.Close();
-            };
-            timer.Start();
-            try { job(); }
-            finally { timer.Dispose(); }
-            Assert.Null(shown);
-        }
-
-        [Fact]
-        public void OpenedConfigFileFillsTheTablesAndTheListingByGroup()
-        {
-            // What OpenConfig_Click does once the printer has named its firmware revision.
-            var tool = new PrinterConfigTool();
-            string map = global::TelleNo.Common.FileUtilities.GetLatestMapFilePath("PLUS-2-22-1", TelleNoDirectories.ConfigPath);
-            MainForm.ParsedMapTable = PrinterConfigTool.ParseMapFile(map);
-            MainForm.ParsedOptTable = PrinterConfigTool.ParseOptFile(tool.FindOptFilebyModel(MainForm.ParsedMapTable[0][1], map));
-            tool.ConfigGroupItemsNValues(MainForm.ParsedOptTable);
-            MainForm.ParsedMapTable = PrinterConfigTool.UpdateParsedMapTable(MainForm.ParsedMapTable, PrinterConfigTool.ParseConfigFile(Shipped("PLUS-2-22-1.cfg")));
-
-            Assert.Equal(new[] { "Ticket_Length", "2.0", "16", "1", "300" }, MainForm.ParsedMapTable.First(row => row[0] == "Ticket_Length"));
-            Assert.Equal(new[] { "Serial_Number", "Identity", "S Serial number, up to 16 characters" }, MainForm.ParsedOptTable[0]);
-            Assert.Equal(16, MainForm.ParsedOptTable.Length);
-            Assert.Equal(new[] { new[] { "Identity", "Serial_Number" }, new[] { "Printing", "Print_Darkness", "Auto_Cut", "Font", "Ticket_Length" } },
-                MainForm.ConfigGroupNValues);
-            Assert.Equal("Normal", tool.GetCurrentVal("Print_Darkness"));
-            Assert.Equal("SN0001", tool.GetCurrentVal("Serial_Number"));
         }
 
         [Fact]
@@ -96,31 +52,10 @@ namespace TelleNo.Tests
         }
 
         [Fact]
-        public void VerifyReportsOnlyTheWritableFieldsThatDiffer()
-        {
-            // What ConfigVerifyButton_Click does with the opened file and the read-back values.
-            MainForm.ParsedMapTable = PrinterConfigTool.ParseMapFile(Shipped("PLUS-2-22-1.map"));
-            MainForm.ParsedOptTable = PrinterConfigTool.ParseOptFile(Shipped("PLUS-2-22-1.opt"));
-            ConfigSnapshot expected = DeviceConfigManager.BuildSnapshotFromConfigFile(Shipped("PLUS-2-22-1.cfg"));
-            DeviceConfigManager.PopulateOriginFieldIDs(expected, MainForm.ParsedMapTable, MainForm.ParsedOptTable);
-            var expectedFields = expected.Values.Where(kvp => expected.OriginFieldIDsFromOpt.Contains(kvp.Key)).ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
-            // The printer pads its strings with NULs; the firmware field is not compared.
-            var actual = expected.Values.ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
-            actual["Serial_Number"] = "SN0001\0\0";
-            actual["Font"] = "2";
-            actual["Firmware"] = "PLUS-2-22-9";
-
-            Assert.Empty(DeviceConfigManager.CompareSnapshots(expectedFields, expectedFields));
-            Assert.Equal(new[] { "Font 0 2" },
-                DeviceConfigManager.CompareSnapshots(expectedFields, actual).Select(m => $"{m.FieldID} {m.Expected} {m.Actual}"));
-        }
-
-        [Fact]
-        public void ReadEditWriteReadRoundTripsThroughThePrinter()
+        public void OpenedFileIsEditedWrittenReadBackAndVerifiedAgainstTheFile()
         {
             using (PrinterStandIn printer = TestPrinter.Start())
             {
-                printer.Change(p => { p.Table(1)[0] = 0x11; p.Table(1)[3] = 0x2C; p.Table(1)[2] = 0x01; p.Strings[4] = "SN0001"; });
                 ConfigurationTelleNo.Initialize();
                 WorkstationTelleNo.Instance.Config.WelcomeMessageShown = true;
                 WorkstationTelleNo.Instance.Config.PrinterName = "Edge+";
@@ -129,14 +64,13 @@ namespace TelleNo.Tests
                 WorkstationTelleNo.Instance.Config.Save();
                 // A fresh start: no option table parsed yet.
                 MainForm.ParsedOptTable = null;
+                var form = new MainForm();
+                form.Show();
 
-                WithoutMessageBoxes(() =>
+                Assert.Equal(new[] { "Verify" }, MessageBoxes(() =>
                 {
-                    var form = new MainForm();
-                    form.Show();
-                    Call(form, "ConfigRead_Click", form, EventArgs.Empty);
-                    Assert.Equal(new[] { "SN0001\0", "1", "1", "0", "300" },
-                        new[] { "Serial_Number", "Print_Darkness", "Auto_Cut", "Font", "Ticket_Length" }.Select(Value));
+                    AnswerFileDialog(Path.Combine(TelleNoDirectories.ConfigPath, "PLUS-2-22-1.cfg"));
+                    Click(form, "OpenConfigButton");
 
                     var edit = new ConfigEditForm();
                     edit.Show();
@@ -144,16 +78,19 @@ namespace TelleNo.Tests
                     Call(edit, "CategoryListBox_DoubleClick", edit, EventArgs.Empty);
                     ((ComboBox)edit.Controls["Print_Darkness"]).SelectedItem = "2 Dark";
                     edit.Controls["Ticket_Length"].Text = "450";
-                    Call(edit, "SaveNExitbutton_Click", edit, EventArgs.Empty);
+                    Click(edit, "SaveNExitbutton");
 
-                    Call(form, "PerformWriteConfig");
-                    Assert.Equal(new byte[] { 0x12, 0x00, 0x01, 0xC2 }, printer.Table(1).Take(4));
-                    Assert.Equal("SN0001", printer.Strings[4]);
-
-                    Call(form, "ConfigRead_Click", form, EventArgs.Empty);
-                    Assert.Equal(new[] { "2", "1", "450" }, new[] { "Print_Darkness", "Auto_Cut", "Ticket_Length" }.Select(Value));
-                    form.Dispose();
-                });
+                    // The write runs on a task of its own and leaves diagnostic mode last.
+                    Click(form, "ConfigWriteButton", () => printer.Table(1)[3] == 0xC2 && !printer.DiagnosticMode);
+                    Click(form, "ConfigReadButton");
+                    Click(form, "ConfigVerifyButton");
+                }));
+                Assert.Equal(new byte[] { 0x12, 0x00, 0x01, 0xC2 }, printer.Table(1).Take(4));
+                Assert.Equal("SN0001", printer.Strings[4]);
+                // The serial number reads back padded with a NUL: no mismatch.
+                Assert.Equal(new[] { "Print_Darkness 1 2", "Ticket_Length 300 450" },
+                    ((List<ConfigMismatch>)Control<DataGridView>(form, "verifyGridView").DataSource).Select(m => $"{m.FieldID} {m.Expected} {m.Actual}"));
+                form.Dispose();
                 File.Delete(ConfigurationTelleNo.SettingsFile);
             }
         }
