@@ -124,13 +124,16 @@ namespace TelleNo.Tests
         public void FirmwareDownloadSendsEveryByteOfTheFile()
         {
             StartPrinter();
-            ConfigurationTelleNo.Initialize();
+            OpenMainWindow();
             string image = Path.GetTempFileName();
             File.WriteAllBytes(image, Enumerable.Range(0, 5000).Select(i => (byte)(0x20 + i % 0x5F)).ToArray());
 
-            Assert.True(new FlashProcessor("Edge+", null, new CancellationTokenSource().Token).FlashFirmware(image));
-            new Print2USB().SendUsbData(new FileManager().FileCmd("Reset"));
+            AnswerFileDialog(image);
+            Click("getFileDLbutton");
+            List<string> boxes = MessageBoxes(() => Click("DownloadButton", () => Control<Button>("DownloadButton").Enabled));
 
+            Assert.Equal(new[] { "firmware download" }, boxes);
+            // The stand-in takes the bytes before a Reset as the image.
             Assert.Equal(5000, _printer.FlashBytes);
             File.Delete(image);
         }
@@ -139,17 +142,24 @@ namespace TelleNo.Tests
         public void FirmwareDownloadRefusesAMissingFileAndStopsWhenAborted()
         {
             StartPrinter();
-            ConfigurationTelleNo.Initialize();
+            OpenMainWindow();
             string image = Path.GetTempFileName();
-            File.WriteAllBytes(image, new byte[] { 0x41, 0x42, 0x43 });
-            var abort = new CancellationTokenSource();
-            abort.Cancel();
+            // 200 USB writes: the download is still going when Abort is clicked.
+            File.WriteAllBytes(image, Enumerable.Repeat((byte)0x41, 400000).ToArray());
+            Func<bool> done = () => Control<Button>("DownloadButton").Enabled;
 
-            Assert.False(new FlashProcessor("Edge+", null, new CancellationTokenSource().Token).FlashFirmware(image + ".missing"));
-            Assert.False(new FlashProcessor("Edge+", null, abort.Token).FlashFirmware(image));
-            Thread.Sleep(1200);
-            Assert.Empty(_printer.PrintJobs);
-            File.Delete(image);
+            AnswerFileDialog(image);
+            Click("getFileDLbutton");
+            List<string> boxes = MessageBoxes(() =>
+            {
+                Click("DownloadButton");
+                Click("aBortDLbutton", done);
+                File.Delete(image);
+                Click("DownloadButton", done);
+            });
+
+            Assert.Equal(new[] { "Firmware Downloader", "Firmware Downloader" }, boxes);
+            Assert.Equal(0, _printer.FlashBytes);
         }
 
         [Fact]
