@@ -36,8 +36,8 @@ namespace TelleNo.Tests
             MainForm.ComMenuItmChk = MainForm.Comm.USB;
         }
 
-        /// <summary>The main window of a user with a role (all tabs), on the USB link.</summary>
-        private void OpenMainWindow()
+        /// <summary>The main window of a user with a role (all tabs), on the USB link or another.</summary>
+        private void OpenMainWindow(string link = "UsbToolStripMenuItem")
         {
             ServiceManager.Initialize();
             ConfigurationTelleNo.Initialize();
@@ -47,7 +47,7 @@ namespace TelleNo.Tests
             config.LastLoggedRole = "Engineering";
             config.Save();
             _window = new MainForm();
-            ((ToolStripMenuItem)typeof(MainForm).GetField("UsbToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_window)).Checked = true;
+            ((ToolStripMenuItem)typeof(MainForm).GetField(link, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_window)).Checked = true;
         }
 
         public void Dispose()
@@ -79,15 +79,21 @@ namespace TelleNo.Tests
         }
 
         [Fact]
-        public void NetworkPrintSendsThePreambleAndFileAndReturnsThePrintersReply()
+        public void NetworkPrintSendsThePreambleAndThenTheFile()
         {
             StartPrinter();
+            OpenMainWindow("NetworkToolStripMenuItem");
+            var received = new StringBuilder();
+            _printer.Log = line => received.AppendLine(line);
+            MainForm.IPAddrText = _printer.Address.ToString();
             string prn = Path.GetTempFileName();
             File.WriteAllBytes(prn, Encoding.ASCII.GetBytes("TICKET\r\n").Concat(new byte[] { 0x1D, 0x79 }).ToArray());
 
-            MainForm.NetWrkRecieve reply = MainForm.SendTCP(prn, _printer.Address.ToString(), 0, 1);
+            Control<TextBox>("SelectFileTextBox").Text = prn;
+            Click("SendPrnButton", () => _printer.PrintJobs.Count > 0);
 
-            Assert.Equal(new byte[] { 0x1D, 0x79, 0x03, 0x04 }, reply.RtnItems.Take(reply.nmbItems));
+            Assert.Matches(@"print preamble[\s\S]*repeat count 1[\s\S]*select left mechanism", received.ToString());
+            Assert.Equal(new[] { 8 }, _printer.PrintJobs);
             File.Delete(prn);
         }
 
