@@ -19,8 +19,9 @@ using static TelleNo.Tests.TestWindow;
 namespace TelleNo.Tests
 {
     /// <summary>
-    /// The main window's printer jobs, each through the handler its button calls (the window is
-    /// not shown), against the printer stand-in on USB at a loopback address of its own.
+    /// The main window's jobs, each through the handler its button calls (the window is shown
+    /// only where Load is part of the job), against the printer stand-in at a loopback address of
+    /// its own or the docking board stand-in.
     /// </summary>
     public class MainWindowJobTests : IDisposable
     {
@@ -183,6 +184,45 @@ namespace TelleNo.Tests
             Click("SendCal");
             Assert.Contains("Set RTC Calibration Successful", output.Text);
             Assert.Equal(2, _printer.Calibration);
+        }
+
+        [Fact]
+        public void DockingBoardIsFoundGivesItsVersionAndTakesAHexFile()
+        {
+            OpenMainWindow();
+            WorkstationTelleNo.Instance.Config.PrinterName = "USBPD";
+            // Not USB: there Load would set up the USB filter, and a later window's Load would stop
+            // at a box failing to uninstall it (the test host has no "Third Party" folder).
+            WorkstationTelleNo.Instance.Config.CommInterface = "Network";
+            WorkstationTelleNo.Instance.Config.IPAddress = "127.0.0.1";
+            string hex = Path.GetTempFileName();
+            File.WriteAllLines(hex, new[] { ":0400000001020304F2", ":00000001FF" });
+            var results = Control<ListBox>("LstResults");
+
+            Assert.Empty(MessageBoxes(() =>
+            {
+                // Load finds the board.
+                _window.Show();
+                Control<TabControl>("MainTabControl").SelectedTab = Control<TabPage>("USBPD");
+                Click("SwVerbutton", () => Control<Label>("label1").Text.StartsWith("Rev 1.04"));
+                Click("EraseButton");
+                AnswerFileDialog(hex);
+                Click("DLFbutton");
+                Click("button6", () => results.Items.Contains("DownLoad Complete"));
+                Click("button4");
+                // Leaving the tab stops its polling. Transfers still under way (a read whose reply a
+                // later packet overwrote waits out the board's 2 s pipe timeout) call back into the
+                // window, so it has to outlive them.
+                Control<TabControl>("MainTabControl").SelectedIndex = 0;
+                for (DateTime end = DateTime.Now.AddSeconds(2.5); DateTime.Now < end; Thread.Sleep(20)) Application.DoEvents();
+            }));
+
+            Assert.Contains("Device is low or full speed", results.Items.Cast<string>());
+            Assert.Contains("My device found (WMI):", results.Items.Cast<string>());
+            Assert.StartsWith("Rev 1.04", Control<Label>("label1").Text);
+            // Status 00 after the end: the board took every line, in order, with its checksum.
+            Assert.Equal("BL Rev 01 02 \tStatus\t 00", Control<Label>("label3").Text);
+            File.Delete(hex);
         }
 
         [Fact]
