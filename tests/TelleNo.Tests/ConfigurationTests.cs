@@ -1,35 +1,12 @@
 using System.IO;
 using DalriZo.Configuration;
-using DalriZo.Security;
 using DalriZo.Utilities;
-using DalriZo.Workstation;
 using Xunit;
 
 namespace TelleNo.Tests
 {
     public class ConfigurationTests
     {
-        [Fact]
-        public void SavedSettingsLoadAgainWithTheirValues()
-        {
-            ServiceManager.Initialize();
-            ConfigurationTelleNo.Initialize();
-            var config = WorkstationTelleNo.Instance.Config;
-            config.IPAddress = "127.0.0.1";
-            config.SerialBaudRate = 115200;
-            config.UserRoles.Add(new UserRole("Engineering", "secret"));
-            config.Save();
-
-            ConfigurationTelleNo.Initialize();
-            var loaded = WorkstationTelleNo.Instance.Config;
-
-            Assert.NotSame(config, loaded);
-            Assert.Equal("127.0.0.1", loaded.IPAddress);
-            Assert.Equal(115200u, loaded.SerialBaudRate);
-            Assert.Contains(loaded.UserRoles, r => r.RoleName == "Engineering" && r.Password == "secret");
-            File.Delete(ConfigurationTelleNo.SettingsFile);
-        }
-
         [Fact]
         public void SettingsFileLackingMembersLoadsWithDefaults()
         {

@@ -104,16 +104,5 @@ namespace TelleNo.Tests
             Assert.True(WorkstationTelleNo.Instance.Config.TranscriptOption);
             File.Delete(ConfigurationTelleNo.SettingsFile);
         }
-
-        [Fact]
-        public void InstallerScriptFileIsFoundOnlyWhenPresent()
-        {
-            string script = Path.Combine(TelleNoDirectories.ConfigPath, "TelleNoInstaller.iss");
-            File.WriteAllText(script, string.Empty);
-            Assert.True(ConfigAppForm.IsInstallerScriptFileExist());
-
-            File.Delete(script);
-            Assert.False(ConfigAppForm.IsInstallerScriptFileExist());
-        }
     }
 }

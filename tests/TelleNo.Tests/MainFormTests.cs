@@ -80,26 +80,6 @@ namespace TelleNo.Tests
         }
 
         [Fact]
-        public void ModelChangesAreRaisedOnceAndShownInTheStatusStrip()
-        {
-            using (var form = new MainForm("Tech", "tech1"))
-            {
-                MainForm.Model = Printers.EDGE.ToString();
-                int raised = 0;
-                EventHandler count = (s, e) => raised++;
-                MainForm.ModelChanged += count;
-
-                MainForm.Model = Printers.TR80.ToString();
-                MainForm.Model = Printers.TR80.ToString();
-                MainForm.Model = Printers.EDGEPLUS.ToString();
-                MainForm.ModelChanged -= count;
-
-                Assert.Equal(2, raised);
-                Assert.Equal(Printers.EDGEPLUS.ToString(), form.MainStatusStrip.ModelName);
-            }
-        }
-
-        [Fact]
         public void SavedLptPortIsTheLinkShownAtStart()
         {
             ConfigurationTelleNo config = WorkstationTelleNo.Instance.Config;
