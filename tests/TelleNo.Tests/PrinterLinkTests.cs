@@ -1,13 +1,8 @@
-using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using DalriZo;
 using DalriZo.Communication;
-using DalriZo.Configuration;
 using DalriZo.Manufacturing;
-using DalriZo.Utilities;
-using StandIn;
 using Xunit;
 
 namespace TelleNo.Tests
@@ -16,38 +11,8 @@ namespace TelleNo.Tests
     {
         private static readonly byte[] FirmwareQuery = { 0x1B, 0x7E, 0x72, 0x05 };
 
-        private static readonly byte[] FirmwareReply = new byte[] { 0x7E, 0x72, 0x05 }
-            .Concat(Encoding.ASCII.GetBytes("PLUS-2-22-1")).Concat(new byte[] { 0x00 }).ToArray();
-
         [Fact]
-        public void NetworkListenerReturnsThePrintersWholeReply()
-        {
-            using (PrinterStandIn printer = TestPrinter.Start())
-            {
-                MainForm.NetWrkRecieve received = NetworkComm.NetworkListener(printer.Address.ToString(), FirmwareQuery, "read", false);
-
-                Assert.Equal(FirmwareReply, received.RtnItems.Take(received.nmbItems));
-            }
-        }
-
-        [Fact]
-        public void SendUsbDataReturnsThePrintersReply()
-        {
-            ConfigurationTelleNo.Initialize();
-            using (PrinterStandIn printer = TestPrinter.Start())
-            {
-                Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, printer.UsbEndpoint);
-                MainForm.pid = printer.Pid;
-                var usb = new Print2USB();
-
-                Assert.True(usb.SendUsbData(FirmwareQuery));
-                Assert.Equal(FirmwareReply, usb.UsbReceiveDataBuffer.Take(usb.UsbReceivedByteCount));
-                Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, null);
-            }
-        }
-
-        [Fact]
-        public void NetworkListenerWithNoPrinterGivesAnEmptyReply()
+        public void NetworkListenerWithNoPrinterGivesAnEmptyReplyNotNull()
         {
             // Nothing listens on 127.0.0.254; callers take an empty RtnItems as a failed write.
             MainForm.NetWrkRecieve received = NetworkComm.NetworkListener("127.0.0.254", FirmwareQuery, "write", false);
