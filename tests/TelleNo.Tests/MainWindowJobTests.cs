@@ -14,12 +14,14 @@ using DalriZo.Utilities;
 using DalriZo.Workstation;
 using StandIn;
 using Xunit;
+using static TelleNo.Tests.TestWindow;
 
 namespace TelleNo.Tests
 {
     /// <summary>
-    /// The main window's printer jobs, each through the handler its button calls (the window is
-    /// not shown), against the printer stand-in on USB at a loopback address of its own.
+    /// The main window's jobs, each through the handler its button calls (the window is shown
+    /// only where Load is part of the job), against the printer stand-in at a loopback address of
+    /// its own or the docking board stand-in.
     /// </summary>
     public class MainWindowJobTests : IDisposable
     {
@@ -35,8 +37,8 @@ namespace TelleNo.Tests
             MainForm.ComMenuItmChk = MainForm.Comm.USB;
         }
 
-        /// <summary>The main window of a user with a role (all tabs), on the USB link.</summary>
-        private void OpenMainWindow()
+        /// <summary>The main window of a user with a role (all tabs), on the USB link or another.</summary>
+        private void OpenMainWindow(string link = "UsbToolStripMenuItem")
         {
             ServiceManager.Initialize();
             ConfigurationTelleNo.Initialize();
@@ -46,7 +48,7 @@ namespace TelleNo.Tests
             config.LastLoggedRole = "Engineering";
             config.Save();
             _window = new MainForm();
-            ((ToolStripMenuItem)typeof(MainForm).GetField("UsbToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_window)).Checked = true;
+            ((ToolStripMenuItem)typeof(MainForm).GetField(link, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_window)).Checked = true;
         }
 
         public void Dispose()
@@ -57,40 +59,9 @@ namespace TelleNo.Tests
             File.Delete(ConfigurationTelleNo.SettingsFile);
         }
 
-        private T Control<T>(string name) where T : Control
-        {
-            return (T)_window.Controls.Find(name, true)[0];
-        }
+        private T Control<T>(string name) where T : Control => TestWindow.Control<T>(_window, name);
 
-        /// <summary>Clicks a button and waits (pumping messages) until its handler has done.</summary>
-        private void Click(string button, Func<bool> done = null)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Control<Button>(button), new object[] { EventArgs.Empty });
-            for (DateTime end = DateTime.Now.AddSeconds(10); done != null && !done() && DateTime.Now < end; Thread.Sleep(20))
-            {
-                Application.DoEvents();
-            }
-        }
-
-        /// <summary>Answers the next file dialog with a path, as a user typing it and pressing Save.</summary>
-        private static void AnswerFileDialog(string path)
-        {
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (sender, e) =>
-            {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-                if (dialog == null) return;
-                timer.Dispose();
-                Descendants(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                ((Button)dialog.AcceptButton).PerformClick();
-            };
-            timer.Start();
-        }
-
-        private static IEnumerable<Control> Descendants(Control parent)
-        {
-            return parent.Controls.Cast<Control>().SelectMany(c => Descendants(c).Concat(new[] { c }));
-        }
+        private void Click(string button, Func<bool> done = null) => TestWindow.Click(_window, button, done);
 
         [Fact]
         public void DmoFileIsConvertedAndSentAsPrintData()
@@ -109,15 +80,21 @@ namespace TelleNo.Tests
         }
 
         [Fact]
-        public void NetworkPrintSendsThePreambleAndFileAndReturnsThePrintersReply()
+        public void NetworkPrintSendsThePreambleAndThenTheFile()
         {
             StartPrinter();
+            OpenMainWindow("NetworkToolStripMenuItem");
+            var received = new StringBuilder();
+            _printer.Log = line => received.AppendLine(line);
+            MainForm.IPAddrText = _printer.Address.ToString();
             string prn = Path.GetTempFileName();
             File.WriteAllBytes(prn, Encoding.ASCII.GetBytes("TICKET\r\n").Concat(new byte[] { 0x1D, 0x79 }).ToArray());
 
-            MainForm.NetWrkRecieve reply = MainForm.SendTCP(prn, _printer.Address.ToString(), 0, 1);
+            Control<TextBox>("SelectFileTextBox").Text = prn;
+            Click("SendPrnButton", () => _printer.PrintJobs.Count > 0);
 
-            Assert.Equal(new byte[] { 0x1D, 0x79, 0x03, 0x04 }, reply.RtnItems.Take(reply.nmbItems));
+            Assert.Matches(@"print preamble[\s\S]*repeat count 1[\s\S]*select left mechanism", received.ToString());
+            Assert.Equal(new[] { 8 }, _printer.PrintJobs);
             File.Delete(prn);
         }
 
@@ -154,13 +131,16 @@ namespace TelleNo.Tests
         public void FirmwareDownloadSendsEveryByteOfTheFile()
         {
             StartPrinter();
-            ConfigurationTelleNo.Initialize();
+            OpenMainWindow();
             string image = Path.GetTempFileName();
             File.WriteAllBytes(image, Enumerable.Range(0, 5000).Select(i => (byte)(0x20 + i % 0x5F)).ToArray());
 
-            Assert.True(new FlashProcessor("Edge+", null, new CancellationTokenSource().Token).FlashFirmware(image));
-            new Print2USB().SendUsbData(new FileManager().FileCmd("Reset"));
+            AnswerFileDialog(image);
+            Click("getFileDLbutton");
+            List<string> boxes = MessageBoxes(() => Click("DownloadButton", () => Control<Button>("DownloadButton").Enabled));
 
+            Assert.Equal(new[] { "firmware download" }, boxes);
+            // The stand-in takes the bytes before a Reset as the image.
             Assert.Equal(5000, _printer.FlashBytes);
             File.Delete(image);
         }
@@ -169,17 +149,24 @@ namespace TelleNo.Tests
         public void FirmwareDownloadRefusesAMissingFileAndStopsWhenAborted()
         {
             StartPrinter();
-            ConfigurationTelleNo.Initialize();
+            OpenMainWindow();
             string image = Path.GetTempFileName();
-            File.WriteAllBytes(image, new byte[] { 0x41, 0x42, 0x43 });
-            var abort = new CancellationTokenSource();
-            abort.Cancel();
+            // 200 USB writes: the download is still going when Abort is clicked.
+            File.WriteAllBytes(image, Enumerable.Repeat((byte)0x41, 400000).ToArray());
+            Func<bool> done = () => Control<Button>("DownloadButton").Enabled;
 
-            Assert.False(new FlashProcessor("Edge+", null, new CancellationTokenSource().Token).FlashFirmware(image + ".missing"));
-            Assert.False(new FlashProcessor("Edge+", null, abort.Token).FlashFirmware(image));
-            Thread.Sleep(1200);
-            Assert.Empty(_printer.PrintJobs);
-            File.Delete(image);
+            AnswerFileDialog(image);
+            Click("getFileDLbutton");
+            List<string> boxes = MessageBoxes(() =>
+            {
+                Click("DownloadButton");
+                Click("aBortDLbutton", done);
+                File.Delete(image);
+                Click("DownloadButton", done);
+            });
+
+            Assert.Equal(new[] { "Firmware Downloader", "Firmware Downloader" }, boxes);
+            Assert.Equal(0, _printer.FlashBytes);
         }
 
         [Fact]
@@ -197,6 +184,45 @@ namespace TelleNo.Tests
             Click("SendCal");
             Assert.Contains("Set RTC Calibration Successful", output.Text);
             Assert.Equal(2, _printer.Calibration);
+        }
+
+        [Fact]
+        public void DockingBoardIsFoundGivesItsVersionAndTakesAHexFile()
+        {
+            OpenMainWindow();
+            WorkstationTelleNo.Instance.Config.PrinterName = "USBPD";
+            // Not USB: there Load would set up the USB filter, and a later window's Load would stop
+            // at a box failing to uninstall it (the test host has no "Third Party" folder).
+            WorkstationTelleNo.Instance.Config.CommInterface = "Network";
+            WorkstationTelleNo.Instance.Config.IPAddress = "127.0.0.1";
+            string hex = Path.GetTempFileName();
+            File.WriteAllLines(hex, new[] { ":0400000001020304F2", ":00000001FF" });
+            var results = Control<ListBox>("LstResults");
+
+            Assert.Empty(MessageBoxes(() =>
+            {
+                // Load finds the board.
+                _window.Show();
+                Control<TabControl>("MainTabControl").SelectedTab = Control<TabPage>("USBPD");
+                Click("SwVerbutton", () => Control<Label>("label1").Text.StartsWith("Rev 1.04"));
+                Click("EraseButton");
+                AnswerFileDialog(hex);
+                Click("DLFbutton");
+                Click("button6", () => results.Items.Contains("DownLoad Complete"));
+                Click("button4");
+                // Leaving the tab stops its polling. Transfers still under way (a read whose reply a
+                // later packet overwrote waits out the board's 2 s pipe timeout) call back into the
+                // window, so it has to outlive them.
+                Control<TabControl>("MainTabControl").SelectedIndex = 0;
+                for (DateTime end = DateTime.Now.AddSeconds(2.5); DateTime.Now < end; Thread.Sleep(20)) Application.DoEvents();
+            }));
+
+            Assert.Contains("Device is low or full speed", results.Items.Cast<string>());
+            Assert.Contains("My device found (WMI):", results.Items.Cast<string>());
+            Assert.StartsWith("Rev 1.04", Control<Label>("label1").Text);
+            // Status 00 after the end: the board took every line, in order, with its checksum.
+            Assert.Equal("BL Rev 01 02 \tStatus\t 00", Control<Label>("label3").Text);
+            File.Delete(hex);
         }
 
         [Fact]
