@@ -7,6 +7,7 @@ using DalriZo.Forms;
 using DalriZo.Utilities;
 using DalriZo.Workstation;
 using Xunit;
+using static TelleNo.Tests.TestWindow;
 
 // Every test class shares the one settings file and WorkstationTelleNo.Instance.Config.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -27,11 +28,6 @@ namespace TelleNo.Tests
             ConfigurationTelleNo.Initialize();
         }
 
-        private static T Editor<T>(Form form, string name) where T : Control
-        {
-            return (T)form.Controls.Find(name, true)[0];
-        }
-
         private static DialogResult PressOk(Form form)
         {
             form.AcceptButton.PerformClick();
@@ -48,9 +44,9 @@ namespace TelleNo.Tests
             MainForm.SerialComPortStopBits = MainForm.SerialComPortHS = null;
             var form = new SerialPortSettingsForm();
             form.Show();
-            Editor<ComboBox>(form, "BaudRateComboBox").SelectedItem = "115200";
-            Editor<ComboBox>(form, "ParityComboBox").SelectedItem = "Even";
-            Editor<ComboBox>(form, "HandshakeComboBox").SelectedItem = "XOnXOff";
+            Control<ComboBox>(form, "BaudRateComboBox").SelectedItem = "115200";
+            Control<ComboBox>(form, "ParityComboBox").SelectedItem = "Even";
+            Control<ComboBox>(form, "HandshakeComboBox").SelectedItem = "XOnXOff";
 
             Assert.Equal(DialogResult.OK, PressOk(form));
             Assert.Equal("/dev/ttyUSB7", MainForm.SerialComPort);
@@ -67,12 +63,12 @@ namespace TelleNo.Tests
             MainForm.IPAddrText = "10.0.0.1";
             var form = new NetworkSetup();
             form.Show();
-            Editor<TextBox>(form, "IpAddressTextBox").Text = "printer.local:9100";
+            Control<TextBox>(form, "IpAddressTextBox").Text = "printer.local:9100";
             form.AcceptButton.PerformClick();
             Assert.Equal(DialogResult.None, form.DialogResult);
             Assert.Equal("10.0.0.1", MainForm.IPAddrText);
 
-            Editor<TextBox>(form, "IpAddressTextBox").Text = "192.168.1.50";
+            Control<TextBox>(form, "IpAddressTextBox").Text = "192.168.1.50";
             Assert.Equal(DialogResult.OK, PressOk(form));
             Assert.Equal("192.168.1.50", MainForm.IPAddrText);
         }
@@ -83,7 +79,7 @@ namespace TelleNo.Tests
             WorkstationTelleNo.Instance.Config.UsbDeviceDescriptors.RegisterDescriptorsConfig();
             var form = new UsbHardwareIdForm();
             form.Show();
-            Editor<TextBox>(form, "EdgePid").Text = "0A62";
+            Control<TextBox>(form, "EdgePid").Text = "0A62";
 
             Assert.Equal(DialogResult.OK, PressOk(form));
             Assert.Equal(0x0A62, ServiceManager.UsbDeviceDescriptor.GetProductId(Printers.EDGE));

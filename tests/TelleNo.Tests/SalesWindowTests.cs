@@ -81,10 +81,7 @@ namespace TelleNo.Tests
             SynchronizationContext.SetSynchronizationContext(_testContext);
         }
 
-        private T Find<T>(string name) where T : Control
-        {
-            return (T)_form.Controls.Find(name, true)[0];
-        }
+        private T Find<T>(string name) where T : Control => TestWindow.Control<T>(_form, name);
 
         /// <summary>
         /// Runs the window's message loop until the condition holds (at most 10 s), resting between
