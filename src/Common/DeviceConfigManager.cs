@@ -152,12 +152,13 @@ namespace DalriZo.Common
                     mainForm.Serial3Write(SendFWstring, SendFWstring.Length);
                     System.Threading.Thread.Sleep(100);
 
-                    // A serial timeout returns empty without exiting diagnostic mode. On this path
-                    // the mode is only entered for serial models outside the list above.
+                    // A serial timeout exits the diagnostic mode that serial models outside the
+                    // list above entered, then returns empty.
                     if (!mainForm.SerialCollector.WaitForResponse(2000))
                     {
                         if (CommandLineUtilities.IsRunningCli)
                             OutputControl.PrintMessage($"No firmware revision received from \"{MainForm.Model}\"", false);
+                        CleanupDiagMode();
                         return string.Empty;
                     }
 
@@ -201,6 +202,7 @@ namespace DalriZo.Common
                     if (Pr2UsbEdge.UsbReceivedByteCount < 4)
                     {
                         OutputControl.PrintMessage("[USB] Invalid response or incomplete firmware string.", false);
+                        CleanupDiagMode();
                         return RdFWstring;
                     }
 
