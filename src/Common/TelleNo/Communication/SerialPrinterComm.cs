@@ -10,7 +10,7 @@ namespace DalriZo.Common.TelleNo.Communication
         private readonly SerialPort _serialPort;
         private readonly bool _ownsPort;
 
-        // <null> when using original SerialPort implementation
+        // With an existing port the caller's collector; otherwise one fed by this port
         public SerialResponseCollector SerialCollector { get; private set; }
 
         // → Maintains the original CtorCommSerial logic (new SerialPort open + flush)
@@ -18,6 +18,7 @@ namespace DalriZo.Common.TelleNo.Communication
         {
             // replicate original Common.CtorCommSerial(...)
             _serialPort = new SerialPort(comName, baud, parity, dataBits, stopBits);
+            CollectReplies();
             // The port is opened before _ownsPort is set, so if opening throws, the constructor
             // fails and no instance exists to dispose.
             OpenIfNeeded();
@@ -33,6 +34,7 @@ namespace DalriZo.Common.TelleNo.Communication
             StopBits stopBitsEnum = Enum.TryParse(stopBits, true, out StopBits s) ? s : StopBits.One;
 
             _serialPort = new SerialPort(comName, baudRate, parityEnum, dataBitsInt, stopBitsEnum);
+            CollectReplies();
             OpenIfNeeded();
             _ownsPort = true;
         }
@@ -58,8 +60,6 @@ namespace DalriZo.Common.TelleNo.Communication
 
         public byte[] SendReadCommand(byte[] cmd)
         {
-            // SerialCollector is set only by the existing-port constructor; with the other
-            // constructors this line throws NullReferenceException.
             SerialCollector.Reset();
 
             // ——— SEND REQUEST ———
@@ -102,6 +102,18 @@ namespace DalriZo.Common.TelleNo.Communication
 
 
         #region Port Opening
+
+        // The port-name constructors hand every chunk their port receives to their own collector.
+        private void CollectReplies()
+        {
+            SerialCollector = new SerialResponseCollector();
+            _serialPort.DataReceived += (sender, e) =>
+            {
+                byte[] chunk = new byte[_serialPort.BytesToRead];
+                _serialPort.Read(chunk, 0, chunk.Length);
+                SerialCollector.OnDataReceived(chunk);
+            };
+        }
 
         private void OpenIfNeeded()
         {
