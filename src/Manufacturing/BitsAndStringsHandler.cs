@@ -162,7 +162,7 @@ namespace DalriZo.Manufacturing
 
             // The printer string is sent null-terminated; a value already ending in "\0" is not
             // terminated twice.
-            if (!inputValue.EndsWith("\0"))
+            if (!inputValue.EndsWith("\0", StringComparison.Ordinal))
                 inputValue += "\0";
 
             byte[] stringData = b.GetBytes(inputValue);
