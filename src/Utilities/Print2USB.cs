@@ -156,6 +156,7 @@ namespace DalriZo.Utilities
             //Empty out any Receiving Data and counters
             Array.Clear(UsbReceiveDataBuffer, 0, UsbReceiveDataBuffer.Length);
             UsbReceivedByteCount = 0;
+            USB_fail = false;
 
             // Checked after the clear so simulator callers see an empty reply with a zero count.
             if (WorkstationTelleNo.Instance.Config.SimulatorModeEnabled)
@@ -248,6 +249,8 @@ namespace DalriZo.Utilities
 
             //Empty out any Receiving Data and counters
             Array.Clear(UsbReceiveDataBuffer, 0, UsbReceiveDataBuffer.Length);
+            UsbReceivedByteCount = 0;
+            USB_fail = false;
 
             try
             {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using DalriZo;
 using DalriZo.Common;
@@ -240,6 +241,22 @@ namespace TelleNo.Tests
             Assert.Throws<IOException>(() => new FlashProcessor("Edge+", null).FlashFirmware(image));
             MainForm.ComMenuItmChk = MainForm.Comm.USB;
             File.Delete(image);
+        }
+
+        [Fact]
+        public void UsbSendWorksOnceThePrinterIsBackAndClearingStopsWhenItIsGone()
+        {
+            ConfigurationTelleNo.Initialize();
+            Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, null);
+            MainForm.pid = 0x1051;
+            var usb = new Print2USB();
+            Assert.False(usb.SendUsbData(new byte[] { 0x02, 0x4B }));
+
+            StartPrinter();
+            Assert.True(usb.SendUsbData(new byte[] { 0x02, 0x4B }));
+            // The reply's byte count is left from that send; the failed reads after it count none.
+            _printer.Dispose();
+            Assert.True(Task.Run(usb.ClearPendingUsbData).Wait(5000));
         }
 
         [Fact]
