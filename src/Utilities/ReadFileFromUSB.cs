@@ -37,6 +37,8 @@ namespace DalriZo.Utilities
             //Empty out any Receiving Data and counters
             Array.Clear(UsbReceived, 0, UsbReceived.Length);
             USBbytesRead = 0;
+            USB_fail = false;
+            BinaryWriter fs = null;
 
             try
             {
@@ -91,7 +93,6 @@ namespace DalriZo.Utilities
                 UsbEndpointReader usbReader = MyUsbDevice.OpenEndpointReader(readendpoint);
                 UsbEndpointWriter usbWriter = MyUsbDevice.OpenEndpointWriter(writeendpoint);
                 FileManager g = new FileManager();
-                BinaryWriter fs = null;
 
                 // Opened only after the model check, so an unsupported model leaves no file
                 // behind.
@@ -164,8 +165,9 @@ namespace DalriZo.Utilities
 
                     }
 
-                    // Written in one go after the reply ends; if the first read returned nothing,
-                    // an empty file is written.
+                    // Written in one go after the reply ends, in place of what the file held; if the
+                    // first read returned nothing, an empty file is written.
+                    fs.BaseStream.SetLength(0);
                     fs.Write(filebytes);
                     fs.Flush();
                     fs.Close();
@@ -182,8 +184,9 @@ namespace DalriZo.Utilities
 
             finally
             {
-                // Runs after success or failure, so interface 0 is released and the device closed
-                // either way.
+                // Runs after success or failure, so the file is closed, interface 0 is released
+                // and the device closed either way.
+                fs?.Close();
                 if (MyUsbDevice != null)
                 {
                     if (MyUsbDevice.IsOpen)

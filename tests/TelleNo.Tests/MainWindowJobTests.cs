@@ -277,5 +277,24 @@ namespace TelleNo.Tests
             Assert.Equal(content, File.ReadAllBytes(saved));
             File.Delete(saved);
         }
+
+        [Fact]
+        public void ReadFileFromUsbClosesTheFileOnFailureAndThenSavesJustTheNextReply()
+        {
+            StartPrinter();
+            MainForm.Model = "Edge";
+            object reader = Activator.CreateInstance(typeof(MainForm).Assembly.GetType("DalriZo.Utilities.ReadFileFromUSB"));
+            string saved = Path.GetTempFileName();
+            File.WriteAllText(saved, new string('x', 100));
+            bool Read(byte[] command) => (bool)reader.GetType().GetMethod("ReadFileFromUsb").Invoke(reader, new object[] { command, 0, saved });
+
+            // An empty command fails after the file is opened.
+            Assert.Single(MessageBoxes(() => Assert.False(Read(new byte[0]))));
+            Assert.Equal(100, File.ReadAllBytes(saved).Length);
+
+            Assert.True(Read(new byte[] { 0x1B, 0x7E, 0x72, 0x05 }));
+            Assert.Equal(Encoding.ASCII.GetBytes("~r\u0005PLUS-2-22-1\0"), File.ReadAllBytes(saved));
+            File.Delete(saved);
+        }
     }
 }
