@@ -140,9 +140,8 @@ namespace DalriZo.Utilities
                     if (SortedSplit[i][1].ToLower() == "dictionary")
                     {
                         int val;
-                        Cntrl_Dict.TryGetValue(SortedSplit[i][0].ToUpper(), out val);
-                        // An unknown name leaves val at 0 and aborts here.
-                        if (val == 0)
+                        // An unknown name aborts here; [NUL] is the known value 0.
+                        if (!Cntrl_Dict.TryGetValue(SortedSplit[i][0].ToUpper(), out val))
                         {
                             System.Windows.Forms.MessageBox.Show("Check [] values for proper values");
                             return;

@@ -54,11 +54,17 @@ namespace TelleNo.Tests
         public void TypedCommandPutsEachTokenAfterTheCharactersBeforeIt()
         {
             // As CommandButton_Click parses the command box's text.
-            object parse = Activator.CreateInstance(typeof(MainForm).Assembly.GetType("DalriZo.Utilities.ParseCmd"));
-            parse.GetType().GetField("CommandString").SetValue(parse, "Hello[ESC]d<3>");
-            parse.GetType().GetMethod("GetCmdValues").Invoke(parse, null);
+            object Parse(string command)
+            {
+                object parse = Activator.CreateInstance(typeof(MainForm).Assembly.GetType("DalriZo.Utilities.ParseCmd"));
+                parse.GetType().GetField("CommandString").SetValue(parse, command);
+                Assert.Empty(TestWindow.MessageBoxes(() => parse.GetType().GetMethod("GetCmdValues").Invoke(parse, null)));
+                return parse.GetType().GetField("CMDval").GetValue(parse);
+            }
 
-            Assert.Equal(new byte[] { 0x48, 0x65, 0x6C, 0x6C, 0x6F, 0x1B, 0x64, 0x03 }, parse.GetType().GetField("CMDval").GetValue(parse));
+            Assert.Equal(new byte[] { 0x48, 0x65, 0x6C, 0x6C, 0x6F, 0x1B, 0x64, 0x03 }, Parse("Hello[ESC]d<3>"));
+            // [NUL] is a control name like the others.
+            Assert.Equal(new byte[] { 0x41, 0x00, 0x42 }, Parse("A[NUL]B"));
         }
 
         [Fact]
