@@ -478,9 +478,9 @@ namespace DalriZo.Utilities
             string extractedMapName = mapMatch.Success ? mapMatch.Groups[1].Value : mapFileName;
             // Normalize "_" to "-" before Regex.Escape() and preserve original letters/punctuation
             extractedMapName = extractedMapName.Replace('_', '-');
-            // Escape the string for Regex but make "-" optional
+            // Escape the string for Regex (which leaves "-" as it is) and let "-" match "-" or "_"
             // Allow append of anything that's not a digit
-            string escapedMap = @"^" + Regex.Escape(extractedMapName).Replace("\\-", "[-_]") + @"(\D|$)";
+            string escapedMap = @"^" + Regex.Escape(extractedMapName).Replace("-", "[-_]") + @"(\D|$)";
             // Compare against model names - Ignore case comparison
             mapFileNameMatched = parsedMapFile
                 .Where(subArray => subArray != null && subArray[0].Equals("Firmware"))

@@ -68,6 +68,18 @@ namespace TelleNo.Tests
         }
 
         [Fact]
+        public void MapFileNamedWithUnderscoresMatchesItsFirmwareRow()
+        {
+            string map = Path.Combine(Path.GetTempPath(), "PLUS_2_22_1.map");
+            File.WriteAllText(map, "Model Edge+\nFirmware PLUS_2_22_1\n");
+
+            new PrinterConfigTool { file2parse = map }.ReadMap(out bool matched);
+
+            Assert.True(matched);
+            File.Delete(map);
+        }
+
+        [Fact]
         public void ListFilesParsesADirectoryReply()
         {
             byte[] reply = System.Text.Encoding.ASCII.GetBytes("CONFIG.TXT,22\r\n\r\nLOGO.BIN,1200\r\n\0");
