@@ -747,7 +747,7 @@ namespace DalriZo.Utilities
                                 {
                                     for (int a = 0; a < numOfBytesToConvert; a++)
                                     {
-                                        bitSelectionFormat2 = (byte)bitSelectionFormat2 << 8 | receivedData[tableindex][RemValue + a];
+                                        bitSelectionFormat2 = (long)bitSelectionFormat2 << 8 | receivedData[tableindex][RemValue + a];
 
                                     }
                                     AppendValues(ref parsedMapTable[i], bitSelectionFormat2.ToString(), bitSelectionFormat2.ToString());

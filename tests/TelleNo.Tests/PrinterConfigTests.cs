@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using DalriZo;
 using DalriZo.Common;
 using DalriZo.Configuration;
+using DalriZo.Utilities;
 using DalriZo.Workstation;
 using StandIn;
 using Xunit;
@@ -49,6 +50,17 @@ namespace TelleNo.Tests
             // A value that is no number, and a row with no field address, have no command.
             Assert.Null(Command(5));
             Assert.Null(Command(6));
+        }
+
+        [Fact]
+        public void ReadValuesTakeEveryByteOfWideFields()
+        {
+            string[][] map = { new[] { "Print_Count", "1.0", "32", "1" } };
+            byte[][] table = { new byte[] { 0x00, 0x0A, 0x0B, 0x0C, 0x0D } };
+
+            new PrinterConfigTool().PopulateCurrentValues(map, table, new[] { new byte[] { 1, 5 } });
+
+            Assert.Equal("168496141", map[0][4]);
         }
 
         [Fact]
