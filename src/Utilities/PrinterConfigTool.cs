@@ -547,8 +547,8 @@ namespace DalriZo.Utilities
             // Find the largest y xx.-.- number for each group of xx.
             for (int i = 0; i < parsedMapTable.Length; i++)
             {
-                // Keeps the highest byte number per table; "12.3" parses to 12.3 and
-                // Convert.ToByte rounds it to 12. The index advances only when a row for another
+                // Keeps the highest byte number per table; "12.6" parses to 12.6 and the cast
+                // keeps its byte, 12. The index advances only when a row for another
                 // table follows a matched one, so rows must follow the order of tablesections.
                 if (parsedMapTable[i][1].IndexOf('.', 0) != -1 && parsedMapTable[i].Length >= 4 && !string.Equals(parsedMapTable[i][0], "firmware", StringComparison.OrdinalIgnoreCase) && tablesections.Length >= 1) // there is a '.' in the 2nd column
                 {
@@ -559,7 +559,7 @@ namespace DalriZo.Utilities
                         if (num > highestDotValue) // if the number is bigger than the previous then store it and move on
                         {
                             highestDotValue = num;
-                            tablesections[numberOfTables][1] = Convert.ToByte(highestDotValue); //largest number
+                            tablesections[numberOfTables][1] = (byte)highestDotValue; //largest number
                         }
                         wasTableVarFoundFlag = 1;
                     }
@@ -590,7 +590,7 @@ namespace DalriZo.Utilities
                         if (tableNum == parsedMapTable[j][3])
                         {
                             string[] split = parsedMapTable[j][1].Split('.');
-                            if (byteNum == split[0])
+                            if (byteNum == Convert.ToByte(split[0]).ToString())
                             {
                                 x = x + Convert.ToInt32(parsedMapTable[j][2]);
                             }
