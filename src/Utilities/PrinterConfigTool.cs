@@ -791,7 +791,7 @@ namespace DalriZo.Utilities
 
             // x starts at 1 for the first row's group and grows at each change between
             // neighbouring rows.
-            for (int i = 1; i < parsedOptionArray.Length - 1; i++)
+            for (int i = 1; i < parsedOptionArray.Length; i++)
             {
                 if (parsedOptionArray[i - 1][1] != parsedOptionArray[i][1])
                 {
@@ -804,7 +804,7 @@ namespace DalriZo.Utilities
             MainForm.ConfigGroupNValues[0][0] = parsedOptionArray[0][1];
 
             x = 1;
-            for (int i = 1; i < parsedOptionArray.Length - 1; i++)
+            for (int i = 1; i < parsedOptionArray.Length; i++)
             {
                 if (parsedOptionArray[i - 1][1] != parsedOptionArray[i][1])
                 {
@@ -867,7 +867,7 @@ namespace DalriZo.Utilities
             {
                 tempgrp = MainForm.ConfigGroupNValues[i][0];
                 x = 0;
-                for (int j = 0; j < parsedOptionArray.Length - 1; j++) //find all of the variables that belong to it
+                for (int j = 0; j < parsedOptionArray.Length; j++) //find all of the variables that belong to it
                 {
                     if (parsedOptionArray[j][1] == tempgrp)
                     {
