@@ -30,7 +30,7 @@ namespace DalriZo.Utilities
             }
             catch ( Exception e)
             {
-                throw new Exception( string.Format( "Failed to serialize the "  + objectToStore.GetType().Name + ". Reason: " + e.Message));            
+                throw new Exception( string.Format( "Failed to serialize the {0}. Reason: {1}", objectToStore.GetType().Name, e.Message));            
             }
         }
 
@@ -55,7 +55,7 @@ namespace DalriZo.Utilities
             }
             catch (Exception e)
             {
-                throw new Exception( string.Format( "Failed to deserialize " + fileName + ". Reason: " + e.Message ) );
+                throw new Exception( string.Format( "Failed to deserialize {0}. Reason: {1}", fileName, e.Message ) );
             }
             // A missing file gives default(T), null for classes, rather than an exception.
             return default(T);
