@@ -71,10 +71,12 @@ namespace DalriZo.Utilities
 
             // Only device names containing "lpt" in any case are kept; other entries of the
             // queried class are ignored.
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(new SelectQuery("Win32_PnPEntity", "ClassGUID=\"{4D36E978-E325-11CE-BFC1-08002BE10318}\""));
-            foreach (var QueryObj in searcher.Get())
+            using ManagementObjectSearcher searcher = new ManagementObjectSearcher(new SelectQuery("Win32_PnPEntity", "ClassGUID=\"{4D36E978-E325-11CE-BFC1-08002BE10318}\""));
+            using ManagementObjectCollection results = searcher.Get();
+            foreach (var QueryObj in results)
             {
                 name = (string)((ManagementObject)QueryObj).Properties["Name"].Value;
+                (QueryObj as IDisposable)?.Dispose();
                 if (name.ToLower().IndexOf("lpt") != -1)
                 {
                     int idx = name.ToLower().IndexOf("lpt");

@@ -86,7 +86,7 @@ namespace DalriZo.Utilities
 
                 string path = Path.Combine(Application.StartupPath, "Third Party", _filterFileName);
 
-                var process = new System.Diagnostics.Process
+                using var process = new System.Diagnostics.Process
                 {
                     StartInfo =
                     {
@@ -117,7 +117,7 @@ namespace DalriZo.Utilities
             {
                 string path = Path.Combine(Application.StartupPath, "Third Party", _filterFileName);
 
-                var process = new System.Diagnostics.Process
+                using var process = new System.Diagnostics.Process
                 {
                     StartInfo =
                     {
