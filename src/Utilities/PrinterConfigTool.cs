@@ -140,9 +140,8 @@ namespace DalriZo.Utilities
                     if (SortedSplit[i][1].ToLower() == "dictionary")
                     {
                         int val;
-                        Cntrl_Dict.TryGetValue(SortedSplit[i][0].ToUpper(), out val);
-                        // An unknown name leaves val at 0 and aborts here.
-                        if (val == 0)
+                        // An unknown name aborts here; [NUL] is the known value 0.
+                        if (!Cntrl_Dict.TryGetValue(SortedSplit[i][0].ToUpper(), out val))
                         {
                             System.Windows.Forms.MessageBox.Show("Check [] values for proper values");
                             return;
@@ -479,9 +478,9 @@ namespace DalriZo.Utilities
             string extractedMapName = mapMatch.Success ? mapMatch.Groups[1].Value : mapFileName;
             // Normalize "_" to "-" before Regex.Escape() and preserve original letters/punctuation
             extractedMapName = extractedMapName.Replace('_', '-');
-            // Escape the string for Regex but make "-" optional
+            // Escape the string for Regex (which leaves "-" as it is) and let "-" match "-" or "_"
             // Allow append of anything that's not a digit
-            string escapedMap = @"^" + Regex.Escape(extractedMapName).Replace("\\-", "[-_]") + @"(\D|$)";
+            string escapedMap = @"^" + Regex.Escape(extractedMapName).Replace("-", "[-_]") + @"(\D|$)";
             // Compare against model names - Ignore case comparison
             mapFileNameMatched = parsedMapFile
                 .Where(subArray => subArray != null && subArray[0].Equals("Firmware"))
@@ -548,8 +547,8 @@ namespace DalriZo.Utilities
             // Find the largest y xx.-.- number for each group of xx.
             for (int i = 0; i < parsedMapTable.Length; i++)
             {
-                // Keeps the highest byte number per table; "12.3" parses to 12.3 and
-                // Convert.ToByte rounds it to 12. The index advances only when a row for another
+                // Keeps the highest byte number per table; "12.6" parses to 12.6 and the cast
+                // keeps its byte, 12. The index advances only when a row for another
                 // table follows a matched one, so rows must follow the order of tablesections.
                 if (parsedMapTable[i][1].IndexOf('.', 0) != -1 && parsedMapTable[i].Length >= 4 && !string.Equals(parsedMapTable[i][0], "firmware", StringComparison.OrdinalIgnoreCase) && tablesections.Length >= 1) // there is a '.' in the 2nd column
                 {
@@ -560,7 +559,7 @@ namespace DalriZo.Utilities
                         if (num > highestDotValue) // if the number is bigger than the previous then store it and move on
                         {
                             highestDotValue = num;
-                            tablesections[numberOfTables][1] = Convert.ToByte(highestDotValue); //largest number
+                            tablesections[numberOfTables][1] = (byte)highestDotValue; //largest number
                         }
                         wasTableVarFoundFlag = 1;
                     }
@@ -591,7 +590,7 @@ namespace DalriZo.Utilities
                         if (tableNum == parsedMapTable[j][3])
                         {
                             string[] split = parsedMapTable[j][1].Split('.');
-                            if (byteNum == split[0])
+                            if (byteNum == Convert.ToByte(split[0]).ToString())
                             {
                                 x = x + Convert.ToInt32(parsedMapTable[j][2]);
                             }
@@ -748,7 +747,7 @@ namespace DalriZo.Utilities
                                 {
                                     for (int a = 0; a < numOfBytesToConvert; a++)
                                     {
-                                        bitSelectionFormat2 = (byte)bitSelectionFormat2 << 8 | receivedData[tableindex][RemValue + a];
+                                        bitSelectionFormat2 = (long)bitSelectionFormat2 << 8 | receivedData[tableindex][RemValue + a];
 
                                     }
                                     AppendValues(ref parsedMapTable[i], bitSelectionFormat2.ToString(), bitSelectionFormat2.ToString());
@@ -792,7 +791,7 @@ namespace DalriZo.Utilities
 
             // x starts at 1 for the first row's group and grows at each change between
             // neighbouring rows.
-            for (int i = 1; i < parsedOptionArray.Length - 1; i++)
+            for (int i = 1; i < parsedOptionArray.Length; i++)
             {
                 if (parsedOptionArray[i - 1][1] != parsedOptionArray[i][1])
                 {
@@ -805,7 +804,7 @@ namespace DalriZo.Utilities
             MainForm.ConfigGroupNValues[0][0] = parsedOptionArray[0][1];
 
             x = 1;
-            for (int i = 1; i < parsedOptionArray.Length - 1; i++)
+            for (int i = 1; i < parsedOptionArray.Length; i++)
             {
                 if (parsedOptionArray[i - 1][1] != parsedOptionArray[i][1])
                 {
@@ -868,7 +867,7 @@ namespace DalriZo.Utilities
             {
                 tempgrp = MainForm.ConfigGroupNValues[i][0];
                 x = 0;
-                for (int j = 0; j < parsedOptionArray.Length - 1; j++) //find all of the variables that belong to it
+                for (int j = 0; j < parsedOptionArray.Length; j++) //find all of the variables that belong to it
                 {
                     if (parsedOptionArray[j][1] == tempgrp)
                     {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using DalriZo;
 using DalriZo.Common;
@@ -243,6 +244,22 @@ namespace TelleNo.Tests
         }
 
         [Fact]
+        public void UsbSendWorksOnceThePrinterIsBackAndClearingStopsWhenItIsGone()
+        {
+            ConfigurationTelleNo.Initialize();
+            Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, null);
+            MainForm.pid = 0x1051;
+            var usb = new Print2USB();
+            Assert.False(usb.SendUsbData(new byte[] { 0x02, 0x4B }));
+
+            StartPrinter();
+            Assert.True(usb.SendUsbData(new byte[] { 0x02, 0x4B }));
+            // The reply's byte count is left from that send; the failed reads after it count none.
+            _printer.Dispose();
+            Assert.True(Task.Run(usb.ClearPendingUsbData).Wait(5000));
+        }
+
+        [Fact]
         public void ReadFileSavesWhatThePrinterHolds()
         {
             StartPrinter();
@@ -258,6 +275,25 @@ namespace TelleNo.Tests
             Click("ReadSavebutton");
 
             Assert.Equal(content, File.ReadAllBytes(saved));
+            File.Delete(saved);
+        }
+
+        [Fact]
+        public void ReadFileFromUsbClosesTheFileOnFailureAndThenSavesJustTheNextReply()
+        {
+            StartPrinter();
+            MainForm.Model = "Edge";
+            object reader = Activator.CreateInstance(typeof(MainForm).Assembly.GetType("DalriZo.Utilities.ReadFileFromUSB"));
+            string saved = Path.GetTempFileName();
+            File.WriteAllText(saved, new string('x', 100));
+            bool Read(byte[] command) => (bool)reader.GetType().GetMethod("ReadFileFromUsb").Invoke(reader, new object[] { command, 0, saved });
+
+            // An empty command fails after the file is opened.
+            Assert.Single(MessageBoxes(() => Assert.False(Read(new byte[0]))));
+            Assert.Equal(100, File.ReadAllBytes(saved).Length);
+
+            Assert.True(Read(new byte[] { 0x1B, 0x7E, 0x72, 0x05 }));
+            Assert.Equal(Encoding.ASCII.GetBytes("~r\u0005PLUS-2-22-1\0"), File.ReadAllBytes(saved));
             File.Delete(saved);
         }
     }
