@@ -119,7 +119,8 @@ namespace DalriZo
                                 )
                             {
                                 int s = end - start + 1;
-                                itemNames.Capacity += s;
+                                if (s > 0)
+                                    itemNames.Capacity += s;
                                 for (int x = start; x <= end; x++)
                                     itemNames.Add(String.Format("{0}{1}", x, suffix));
                             }
@@ -224,7 +225,8 @@ namespace DalriZo
 
         /// <summary>
         /// This copies each shown value into the last column of its map row, matched by control
-        /// name ignoring case. Controls with no map row are skipped.
+        /// name ignoring case. Controls with no map row, and comboboxes with no selection, are
+        /// skipped.
         /// </summary>
         public void UpdateChangedValues(Form configForm)
         {
@@ -241,10 +243,10 @@ namespace DalriZo
                     if (c is ComboBox)
                     {
                         ComboBox combobox = (ComboBox)c;
-                        // With no selection, CurVal keeps the previous control's value and is
-                        // written under this control's key.
-                        if (combobox.SelectedItem != null)
-                            CurVal = combobox.SelectedItem.ToString();
+                        // With no selection the control is skipped, so its map row keeps its value.
+                        if (combobox.SelectedItem == null)
+                            continue;
+                        CurVal = combobox.SelectedItem.ToString();
                         CurKey = c.Name.ToLower();
                     }
                     else if (c is TextBox)

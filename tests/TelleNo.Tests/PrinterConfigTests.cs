@@ -94,5 +94,27 @@ namespace TelleNo.Tests
                 File.Delete(ConfigurationTelleNo.SettingsFile);
             }
         }
+
+        [Fact]
+        public void EditSkipsAReversedRangeAndKeepsAValueNoOptionLists()
+        {
+            MainForm.ParsedMapTable = new[] { new[] { "Copies", "2.0", "8", "1", "2" }, new[] { "Speed", "3.0", "8", "1", "7" } };
+            MainForm.ParsedOptTable = new[]
+            {
+                new[] { "Copies", "Printing", "1-3%idots" }, new[] { "Copies", "Printing", "Y CanBeWritten" },
+                new[] { "Speed", "Printing", "9-1%iips" }, new[] { "Speed", "Printing", "0 Slow" }, new[] { "Speed", "Printing", "Y CanBeWritten" },
+            };
+            MainForm.ConfigGroupNValues = new[] { new[] { "Printing", "Copies", "Speed" } };
+            var edit = new ConfigEditForm();
+            edit.Show();
+            ((ListBox)edit.Controls["CategoryListBox"]).SelectedItem = "Printing";
+            Call(edit, "CategoryListBox_DoubleClick", edit, EventArgs.Empty);
+
+            // A range whose start passes its end adds no items, so Speed's 7 matches none.
+            Assert.Equal(new[] { "0 Slow" }, ((ComboBox)edit.Controls["Speed"]).Items.Cast<string>());
+            Assert.Null(((ComboBox)edit.Controls["Speed"]).SelectedItem);
+            Click(edit, "SaveNExitbutton");
+            Assert.Equal(new[] { "2", "7" }, MainForm.ParsedMapTable.Select(row => row[4]));
+        }
     }
 }
