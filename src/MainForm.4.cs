@@ -252,6 +252,7 @@ namespace DalriZo
                         {
                             MessageBox.Show($"Serial communication failed after {maxRetries + 1} attempts for table index {i}.", "Config Read Operation",
                                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            ExitDiagnosticMode();
                             ResetReadState();
                             return;
                         }
@@ -263,6 +264,7 @@ namespace DalriZo
                         usbPrinter.ReadUsbData(); // ensure we have any startup banner
                         if (!usbPrinter.SendUsbData(stringBytesToSend))
                         {
+                            ExitDiagnosticMode();
                             ResetReadState();
                             return;
                         }
@@ -296,6 +298,7 @@ namespace DalriZo
                                 MessageBox.Show(
                                     $"USB payload length invalid or incomplete for table index {i}.",
                                     "Config Read Operation", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                ExitDiagnosticMode();
                                 ResetReadState();
                                 return;
                             }
@@ -304,6 +307,7 @@ namespace DalriZo
                         {
                             MessageBox.Show($"Invalid USB response header for table index {i}.", "Config Read Operation",
                                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            ExitDiagnosticMode();
                             ResetReadState();
                             return;
                         }
@@ -332,6 +336,7 @@ namespace DalriZo
                         else
                         {
                             MessageBox.Show("No Items Returned");
+                            ExitDiagnosticMode();
                             ResetReadState();
                             return;
                         }
@@ -340,6 +345,7 @@ namespace DalriZo
                     {
                         if (!lptComm.SendLptData(stringBytesToSend, LptComm.Action.ReadWrite))
                         {
+                            ExitDiagnosticMode();
                             ResetReadState();
                             return;
                         }
@@ -433,9 +439,8 @@ namespace DalriZo
                                 if (!usbPrinter.SendUsbData(stringBytesToSend))
                                 {
                                     MessageBox.Show("Send USB data error", "Read Config Data", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                    // Unlike the other failure paths, this return leaves
-                                    // diagnostic mode active and the read button showing
-                                    // "Reading...".
+                                    ExitDiagnosticMode();
+                                    ResetReadState();
                                     return;
                                 }
                                 Thread.Sleep(30);
@@ -453,6 +458,8 @@ namespace DalriZo
                             if (finalLen < 4)
                             {
                                 MessageBox.Show("No valid data received after retries", "Read Config Data", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                ExitDiagnosticMode();
+                                ResetReadState();
                                 return;
                             }
                             msg = string.Empty;
@@ -490,6 +497,8 @@ namespace DalriZo
 						{
 							if (!lptComm.SendLptData(stringBytesToSend, LptComm.Action.ReadWrite))
 							{
+								ExitDiagnosticMode();
+								ResetReadState();
 								return;
 							}
 							msg = string.Empty;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using DalriZo;
 using DalriZo.Common;
@@ -90,6 +91,41 @@ namespace TelleNo.Tests
                 // The serial number reads back padded with a NUL: no mismatch.
                 Assert.Equal(new[] { "Print_Darkness 1 2", "Ticket_Length 300 450" },
                     ((List<ConfigMismatch>)Control<DataGridView>(form, "verifyGridView").DataSource).Select(m => $"{m.FieldID} {m.Expected} {m.Actual}"));
+                form.Dispose();
+                File.Delete(ConfigurationTelleNo.SettingsFile);
+            }
+        }
+
+        [Fact]
+        public void FailedReadLeavesDiagnosticModeAndFreesTheReadButton()
+        {
+            using (PrinterStandIn printer = TestPrinter.Start())
+            {
+                ConfigurationTelleNo.Initialize();
+                WorkstationTelleNo.Instance.Config.WelcomeMessageShown = true;
+                WorkstationTelleNo.Instance.Config.PrinterName = "Edge+";
+                WorkstationTelleNo.Instance.Config.CommInterface = "Network";
+                WorkstationTelleNo.Instance.Config.IPAddress = printer.Address.ToString();
+                WorkstationTelleNo.Instance.Config.Save();
+                var form = new MainForm();
+                form.Show();
+
+                // The table read is answered after the network link's 2 s wait.
+                bool slow = true;
+                printer.Log = line => { if (slow && line.Contains("read table")) { slow = false; Thread.Sleep(2500); } };
+                Assert.Equal(new[] { string.Empty }, MessageBoxes(() => Click(form, "ConfigReadButton")));
+                Assert.False(printer.DiagnosticMode);
+
+                // Over USB the printer is gone after its first serial number reply.
+                MainForm.ComMenuItmChk = MainForm.Comm.USB;
+                ((ToolStripMenuItem)typeof(MainForm).GetField("UsbToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Checked = true;
+                MainForm.pid = printer.Pid;
+                Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, printer.UsbEndpoint);
+                printer.Log = line => { if (line.Contains("read string 04")) Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, "127.0.0.1:1"); };
+                Assert.Equal(new[] { "Read Config Data" }, MessageBoxes(() => Click(form, "ConfigReadButton")));
+                Assert.Equal("READ", Control<Button>(form, "ConfigReadButton").Text);
+
+                Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, null);
                 form.Dispose();
                 File.Delete(ConfigurationTelleNo.SettingsFile);
             }
