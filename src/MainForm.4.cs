@@ -583,6 +583,7 @@ namespace DalriZo
             ConfigWriteButton.Text = "WRITE";
             ConfigWriteButton.BackColor = SystemColors.GradientInactiveCaption;
             ConfigWriteButton.Enabled = true;
+            ConfigReadButton.Enabled = true;
         }
         #endregion ConfigReadButttonClick
 
@@ -957,6 +958,7 @@ namespace DalriZo
                 ConfigWriteButton.Text = "Writing...";
                 ConfigWriteButton.BackColor = Color.LightGreen;
                 ConfigWriteButton.Enabled = false;
+                ConfigReadButton.Enabled = false;
             });
 
             if (!this.InvokeIfRequired(() => EnterDiagnosticMode()))
