@@ -322,10 +322,10 @@ namespace DalriZo
                         { stringBytesToSend[5] += 1; }
 
                         tst = NetworkComm.NetworkListener(IPAddrText, stringBytesToSend, "read", false);
-                        // Any reply longer than one item is accepted, and its first three items
-                        // are dropped as the header. The payload length byte is not checked, so
-                        // the payload is the rest of the reply.
-                        if (tst.nmbItems > 1)
+                        // Any reply that holds the three header items is accepted, and they are
+                        // dropped. The payload length byte is not checked, so the payload is the
+                        // rest of the reply.
+                        if (tst.nmbItems > 2)
                         {
                             dataString[i] = new byte[tst.nmbItems - 3];
                             for (int k = 3; k < tst.nmbItems; k++)
