@@ -82,15 +82,16 @@ namespace DalriZo
 
             FileStream read;
 
-            // A path without ".dmo" anywhere in it is sent as raw PRN data. A DMO selection is
-            // swapped for the PRN file that SelectDMO_Click produced and stored in RtnPrn, and
-            // fileNameString is repointed so the network path sends that file too.
+            // A path without ".dmo" anywhere in it is sent as raw PRN data. A DMO file is
+            // converted here, so the file in the box is the one sent, and swapped for the PRN file
+            // stored in RtnPrn; fileNameString is repointed so the network path sends that file too.
             if (fileNameString.ToLower().IndexOf(".dmo") == -1) // PRN
             {
                 read = new FileStream(fileNameString, FileMode.Open, FileAccess.Read);
             }
             else // DMO
             {
+                UpdatePrnDataString(fileNameString);
                 read = new FileStream(RtnPrn, FileMode.Open, FileAccess.Read);
                 fileNameString = RtnPrn;
             }

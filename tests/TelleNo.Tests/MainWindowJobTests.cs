@@ -74,9 +74,14 @@ namespace TelleNo.Tests
             AnswerFileDialog(dmo);
             Click("SelectPRN");
             Click("SendPrnButton", () => _printer.PrintJobs.Count > 0);
+            // A DMO path typed into the box is the one converted and sent.
+            File.WriteAllText(dmo + "2.dmo", "SECOND DEMO TICKET\r\n");
+            Control<TextBox>("SelectFileTextBox").Text = dmo + "2.dmo";
+            Click("SendPrnButton", () => _printer.PrintJobs.Count > 1);
 
-            Assert.Equal(new[] { 13 }, _printer.PrintJobs);
+            Assert.Equal(new[] { 13, 20 }, _printer.PrintJobs);
             File.Delete(dmo);
+            File.Delete(dmo + "2.dmo");
         }
 
         [Fact]
