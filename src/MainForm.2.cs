@@ -388,6 +388,12 @@ namespace DalriZo
             }
 
             int SelectMech = 4;
+            if (LeftMechRadioButton.Checked)
+            {SelectMech = 0;}
+            if (RightMechRadioButton.Checked)
+            {SelectMech = 1;}
+            if (BothMechsRadioButton.Checked)
+            {SelectMech = 2;}
             string PrnsToPrnt = string.Empty;
             // The repeat count is narrowed to a byte for the network send.
             byte Repeat = (byte)RepeatCountNumericUpDown.Value;
@@ -425,7 +431,7 @@ namespace DalriZo
                 {
                     if (SelectMech == 0 || SelectMech == 1)
                     {
-                        TcpRcvPkts = NetworkComm.SendTCP(fileNameString, IPAddrText, SelectMech, Repeat);
+                        TcpRcvPkts = NetworkComm.SendTCP(RtnPrn, IPAddrText, SelectMech, Repeat);
                         if (SelectMech == 0)
                         {
                             PrnsToPrnt = "Left";
@@ -439,7 +445,7 @@ namespace DalriZo
                             MainRespTextBox.Text += string.Format("Recieved From {0} Printer:  \r\n", PrnsToPrnt);
                             for (int j = 0; j < TcpRcvPkts.nmbItems; j++)
                             {
-                                MainRespTextBox.Text += "0x" + TcpRcvPkts.RtnItems[i].ToString("X") + "   ";
+                                MainRespTextBox.Text += "0x" + TcpRcvPkts.RtnItems[j].ToString("X") + "   ";
                             }
                             MainRespTextBox.Text += "\r\n";
                         }
@@ -456,13 +462,13 @@ namespace DalriZo
                             {
                                 PrnsToPrnt = "Right";
                             }
-                            TcpRcvPkts = NetworkComm.SendTCP(fileNameString, IPAddrText, j, Repeat);
+                            TcpRcvPkts = NetworkComm.SendTCP(RtnPrn, IPAddrText, j, Repeat);
                             if (TranscriptCheckBox.Checked)
                             {
                                 MainRespTextBox.Text += string.Format("Recieved From {0} Printer:  \r\n", PrnsToPrnt);
                                 for (int k = 0; k < TcpRcvPkts.nmbItems; k++)
                                 {
-                                    MainRespTextBox.Text += "0x" + TcpRcvPkts.RtnItems[i].ToString("X") + "   ";
+                                    MainRespTextBox.Text += "0x" + TcpRcvPkts.RtnItems[k].ToString("X") + "   ";
                                 }
                                 MainRespTextBox.Text += "\r\n";
                             }

@@ -85,6 +85,36 @@ namespace TelleNo.Tests
         }
 
         [Fact]
+        public void DmoSendOverTheNetworkGoesToTheCheckedMechanism()
+        {
+            StartPrinter();
+            OpenMainWindow("NetworkToolStripMenuItem");
+            var received = new StringBuilder();
+            _printer.Log = line => received.AppendLine(line);
+            MainForm.IPAddrText = _printer.Address.ToString();
+            string dmo = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dmo");
+            // The status query at the end gets a reply, so the send ends without waiting it out.
+            File.WriteAllBytes(dmo, Encoding.ASCII.GetBytes("DEMO TICKET\r\n").Concat(new byte[] { 0x1D, 0x79 }).ToArray());
+            Control<RadioButton>("RightMechRadioButton").Checked = true;
+
+            AnswerFileDialog(dmo);
+            Click("SelectPRN");
+            // No button calls this handler: it is called as a click would, twice.
+            Assert.Empty(MessageBoxes(() =>
+            {
+                for (int sends = 1; sends <= 2; sends++)
+                {
+                    typeof(MainForm).GetMethod("SendDMOBut_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_window, new object[] { null, EventArgs.Empty });
+                    for (DateTime end = DateTime.Now.AddSeconds(10); _printer.PrintJobs.Count < sends && DateTime.Now < end; Thread.Sleep(20)) Application.DoEvents();
+                }
+            }));
+
+            Assert.Contains("select right mechanism", received.ToString());
+            Assert.Equal(new[] { 13, 13 }, _printer.PrintJobs);
+            File.Delete(dmo);
+        }
+
+        [Fact]
         public void NetworkPrintSendsThePreambleAndThenTheFile()
         {
             StartPrinter();
