@@ -177,7 +177,7 @@ namespace DalriZo
 
         private void AppendLptText(byte[] data, int count, int index)
         {
-            for (int l = 0; l <= count; l++)
+            for (int l = 0; l < count; l++)
             {
                 char x = Convert.ToChar(data[l]);
                 if (index == 0)

@@ -163,6 +163,26 @@ namespace TelleNo.Tests
         }
 
         [Fact]
+        public void PrinterInfoOverTheParallelPortShowsTheReplyAlone()
+        {
+            OpenMainWindow("lPTxToolStripMenuItem");
+            // The port is a file: each query overwrites its first two bytes and reads the rest,
+            // the firmware revision and then the shorter bootloader revision.
+            string port = MainForm.LPTPortName = Path.GetTempFileName();
+            File.WriteAllText(port, "..PLUS-2-22-1");
+            Click("g_PrntInfobutton", () =>
+            {
+                if (Control<TextBox>("FWRevtextBox").Text.Length > 0) File.WriteAllText(port, "..BOOT-1.04");
+                return Control<TextBox>("fLASHIDtextBox").Text.Length > 0;
+            });
+
+            Assert.Equal("PLUS-2-22-1", Control<TextBox>("FWRevtextBox").Text);
+            Assert.Equal("BOOT-1.04", Control<TextBox>("bLoadertextBox").Text);
+            File.Delete(port);
+            MainForm.LPTPortName = null;
+        }
+
+        [Fact]
         public void FirmwareDownloadSendsEveryByteOfTheFile()
         {
             StartPrinter();
