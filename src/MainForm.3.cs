@@ -408,9 +408,11 @@ namespace DalriZo
                     {
                         // M950 and TR80 are first set to 19200, then sent a zero byte, before the
                         // first query, matching the query path in GetPrinterInfoButton_Click.
+                        // Closing serialPort1 makes the next Serial1Write reopen it at that rate.
                         if (Model == Printers.M950.ToString() || Model == Printers.TR80.ToString())
                         {
                             SerialComPortBaudRt = "19200";
+                            SafeCloseSerialPort(serialPort1);
                             MainStatusStrip.StatusInterface = FormatSerialStatus();
                             Serial1Write(new byte[1], 1);
                         }
