@@ -84,8 +84,8 @@ namespace DalriZo
                 // Setting Checked raises CheckedChanged, which copies the previous model into
                 // modelName. Pressing OK without touching the list then writes back the same
                 // model. The match is on the displayed text, ignoring case, so the E888 button
-                // matches "TR80". If nothing matches, modelName stays empty and OK clears
-                // MainForm.Model.
+                // matches "TR80". If nothing matches, or the interface below disables the match,
+                // modelName stays empty and OK clears MainForm.Model.
                 model_item.Checked = true;
             }
 
@@ -93,16 +93,13 @@ namespace DalriZo
             //for that interface
             switch(MainForm.ComMenuItmChk)
             {
-                // The enable states below are set after the pre-selection. A pre-selected button
-                // can end up disabled while modelName still holds its text.
+                // The enable states below are set after the pre-selection; a pre-selected button
+                // they disable is cleared after the switch.
                 case MainForm.Comm.Network:
                     EdgeRadioButton.Enabled = false;
                     EdgeRtRadioButton.Enabled= false;
                     M950RadioButton.Enabled = false;
                     BohaRadioButton.Enabled = true;
-                    // This runs after the pre-selection, so on Network BOHA! WS replaces whatever
-                    // model was carried in. It also updates modelName through CheckedChanged.
-                    BohaRadioButton.Checked = true;
                     M9000V1RadioButton.Enabled = true;
                     M9000V2RadioButton.Enabled = true;
                     E880RadioButton.Enabled = false;
@@ -111,6 +108,10 @@ namespace DalriZo
                     UltraRadioButton.Enabled = false;
                     BohaCntrlRadioButton.Enabled = false;
                     XlRadioButton.Enabled = false;
+                    // On Network BOHA! WS replaces a carried-in model that the network does not
+                    // allow, or none. It also updates modelName through CheckedChanged.
+                    if (model_item == null || !model_item.Enabled)
+                        BohaRadioButton.Checked = true;
                     break;
 
                 // M9000 V3 and USBPD are not set in this case, so they keep the Enabled state
@@ -163,6 +164,13 @@ namespace DalriZo
                     XlRadioButton.Enabled = false;
                     UsbpdRadioButton.Enabled = false;
                     break;
+            }
+
+            // A carried-in model that this interface disables is not kept.
+            if (model_item != null && model_item.Checked && !model_item.Enabled)
+            {
+                model_item.Checked = false;
+                modelName = String.Empty;
             }
 
             //Display the interface name

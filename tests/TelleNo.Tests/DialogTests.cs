@@ -74,6 +74,27 @@ namespace TelleNo.Tests
         }
 
         [Fact]
+        public void ModelSelectKeepsTheModelOnlyWhereTheLinkAllowsIt()
+        {
+            string Choose(MainForm.Comm link, string model)
+            {
+                MainForm.ComMenuItmChk = link;
+                MainForm.Model = model;
+                var form = new ModelSelect();
+                form.Show();
+                Click(form, "OkButton");
+                form.Dispose();
+                return MainForm.Model;
+            }
+
+            Assert.Equal("M9000 V1", Choose(MainForm.Comm.Network, "M9000 V1"));
+            Assert.Equal("BOHA! WS", Choose(MainForm.Comm.Network, "Edge+"));
+            // Serial disables Ultra: no model is chosen for the user.
+            Assert.Equal(string.Empty, Choose(MainForm.Comm.Serial, "Ultra"));
+            MainForm.ComMenuItmChk = MainForm.Comm.USB;
+        }
+
+        [Fact]
         public void UsbProductIdIsSavedAndRegisteredAgain()
         {
             WorkstationTelleNo.Instance.Config.UsbDeviceDescriptors.RegisterDescriptorsConfig();
