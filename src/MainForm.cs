@@ -785,6 +785,7 @@ public partial class MainForm : Form, IPrinterWriter
         {
             MainRespTextBox.Text += "Command In Hex:\t0x0A\t 0x0D";
             MainRespTextBox.Text += $@"{Environment.NewLine}";
+            CMDval = new byte[] { 0x0A, 0x0D };
         }
         #region -----NEW USB COMMAND INTERFACE COMMENT-OUT--------------------------
         if (UsbToolStripMenuItem.Checked)                   //USB port selected
