@@ -452,6 +452,8 @@ public partial class MainForm : Form, IPrinterWriter
         dlg.AcceptButton = button;
 
         dlg.ShowDialog();  // Modal dialog
+        dlg.Dispose();
+        label.Font.Dispose();
     }
     private void ValidateUserPassword()
     {
@@ -657,6 +659,7 @@ public partial class MainForm : Form, IPrinterWriter
     {
         var roleManager = new RoleManagerForm();
         roleManager.ShowDialog();
+        roleManager.Dispose();
     }
     private void SettingsChangedDict_OnCountChanged(object sender, EventArgs e)
     {
