@@ -148,7 +148,8 @@ namespace DalriZo
         }
 
         /// <summary>
-        /// Value controls and labels are removed. Buttons, CategoryListBox, Note1 and Note2 stay.
+        /// Value controls and labels are removed and disposed. Buttons, CategoryListBox, Note1 and
+        /// Note2 stay.
         /// </summary>
         public void RemoveControls(Form main)
         {
@@ -163,15 +164,18 @@ namespace DalriZo
                         if (c is ListBox && c.Name != "CategoryListBox")
                         {
                             main.Controls.Remove(c);
+                            c.Dispose();
                         }
                         if (c is Label && c.Name != "Note1" && c.Name != "Note2")
                         {
                             main.Controls.Remove(c);
+                            c.Dispose();
                         }
                     }
                     else
                     {
                         main.Controls.Remove(c);
+                        c.Dispose();
                     }
                 }
             }
