@@ -252,6 +252,7 @@ namespace DalriZo
                         {
                             MessageBox.Show($"Serial communication failed after {maxRetries + 1} attempts for table index {i}.", "Config Read Operation",
                                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            ExitDiagnosticMode();
                             ResetReadState();
                             return;
                         }
@@ -263,6 +264,7 @@ namespace DalriZo
                         usbPrinter.ReadUsbData(); // ensure we have any startup banner
                         if (!usbPrinter.SendUsbData(stringBytesToSend))
                         {
+                            ExitDiagnosticMode();
                             ResetReadState();
                             return;
                         }
@@ -296,6 +298,7 @@ namespace DalriZo
                                 MessageBox.Show(
                                     $"USB payload length invalid or incomplete for table index {i}.",
                                     "Config Read Operation", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                ExitDiagnosticMode();
                                 ResetReadState();
                                 return;
                             }
@@ -304,6 +307,7 @@ namespace DalriZo
                         {
                             MessageBox.Show($"Invalid USB response header for table index {i}.", "Config Read Operation",
                                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            ExitDiagnosticMode();
                             ResetReadState();
                             return;
                         }
@@ -318,10 +322,10 @@ namespace DalriZo
                         { stringBytesToSend[5] += 1; }
 
                         tst = NetworkComm.NetworkListener(IPAddrText, stringBytesToSend, "read", false);
-                        // Any reply longer than one item is accepted, and its first three items
-                        // are dropped as the header. The payload length byte is not checked, so
-                        // the payload is the rest of the reply.
-                        if (tst.nmbItems > 1)
+                        // Any reply that holds the three header items is accepted, and they are
+                        // dropped. The payload length byte is not checked, so the payload is the
+                        // rest of the reply.
+                        if (tst.nmbItems > 2)
                         {
                             dataString[i] = new byte[tst.nmbItems - 3];
                             for (int k = 3; k < tst.nmbItems; k++)
@@ -332,6 +336,7 @@ namespace DalriZo
                         else
                         {
                             MessageBox.Show("No Items Returned");
+                            ExitDiagnosticMode();
                             ResetReadState();
                             return;
                         }
@@ -340,6 +345,7 @@ namespace DalriZo
                     {
                         if (!lptComm.SendLptData(stringBytesToSend, LptComm.Action.ReadWrite))
                         {
+                            ExitDiagnosticMode();
                             ResetReadState();
                             return;
                         }
@@ -433,9 +439,8 @@ namespace DalriZo
                                 if (!usbPrinter.SendUsbData(stringBytesToSend))
                                 {
                                     MessageBox.Show("Send USB data error", "Read Config Data", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                    // Unlike the other failure paths, this return leaves
-                                    // diagnostic mode active and the read button showing
-                                    // "Reading...".
+                                    ExitDiagnosticMode();
+                                    ResetReadState();
                                     return;
                                 }
                                 Thread.Sleep(30);
@@ -453,6 +458,8 @@ namespace DalriZo
                             if (finalLen < 4)
                             {
                                 MessageBox.Show("No valid data received after retries", "Read Config Data", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                ExitDiagnosticMode();
+                                ResetReadState();
                                 return;
                             }
                             msg = string.Empty;
@@ -490,6 +497,8 @@ namespace DalriZo
 						{
 							if (!lptComm.SendLptData(stringBytesToSend, LptComm.Action.ReadWrite))
 							{
+								ExitDiagnosticMode();
+								ResetReadState();
 								return;
 							}
 							msg = string.Empty;
@@ -574,6 +583,7 @@ namespace DalriZo
             ConfigWriteButton.Text = "WRITE";
             ConfigWriteButton.BackColor = SystemColors.GradientInactiveCaption;
             ConfigWriteButton.Enabled = true;
+            ConfigReadButton.Enabled = true;
         }
         #endregion ConfigReadButttonClick
 
@@ -948,6 +958,7 @@ namespace DalriZo
                 ConfigWriteButton.Text = "Writing...";
                 ConfigWriteButton.BackColor = Color.LightGreen;
                 ConfigWriteButton.Enabled = false;
+                ConfigReadButton.Enabled = false;
             });
 
             if (!this.InvokeIfRequired(() => EnterDiagnosticMode()))

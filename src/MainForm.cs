@@ -452,6 +452,8 @@ public partial class MainForm : Form, IPrinterWriter
         dlg.AcceptButton = button;
 
         dlg.ShowDialog();  // Modal dialog
+        dlg.Dispose();
+        label.Font.Dispose();
     }
     private void ValidateUserPassword()
     {
@@ -657,6 +659,7 @@ public partial class MainForm : Form, IPrinterWriter
     {
         var roleManager = new RoleManagerForm();
         roleManager.ShowDialog();
+        roleManager.Dispose();
     }
     private void SettingsChangedDict_OnCountChanged(object sender, EventArgs e)
     {
@@ -785,6 +788,7 @@ public partial class MainForm : Form, IPrinterWriter
         {
             MainRespTextBox.Text += "Command In Hex:\t0x0A\t 0x0D";
             MainRespTextBox.Text += $@"{Environment.NewLine}";
+            CMDval = new byte[] { 0x0A, 0x0D };
         }
         #region -----NEW USB COMMAND INTERFACE COMMENT-OUT--------------------------
         if (UsbToolStripMenuItem.Checked)                   //USB port selected

@@ -75,8 +75,43 @@ namespace TelleNo.Tests
             AnswerFileDialog(dmo);
             Click("SelectPRN");
             Click("SendPrnButton", () => _printer.PrintJobs.Count > 0);
+            // A DMO path typed into the box is the one converted and sent.
+            File.WriteAllText(dmo + "2.dmo", "SECOND DEMO TICKET\r\n");
+            Control<TextBox>("SelectFileTextBox").Text = dmo + "2.dmo";
+            Click("SendPrnButton", () => _printer.PrintJobs.Count > 1);
 
-            Assert.Equal(new[] { 13 }, _printer.PrintJobs);
+            Assert.Equal(new[] { 13, 20 }, _printer.PrintJobs);
+            File.Delete(dmo);
+            File.Delete(dmo + "2.dmo");
+        }
+
+        [Fact]
+        public void DmoSendOverTheNetworkGoesToTheCheckedMechanism()
+        {
+            StartPrinter();
+            OpenMainWindow("NetworkToolStripMenuItem");
+            var received = new StringBuilder();
+            _printer.Log = line => received.AppendLine(line);
+            MainForm.IPAddrText = _printer.Address.ToString();
+            string dmo = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dmo");
+            // The status query at the end gets a reply, so the send ends without waiting it out.
+            File.WriteAllBytes(dmo, Encoding.ASCII.GetBytes("DEMO TICKET\r\n").Concat(new byte[] { 0x1D, 0x79 }).ToArray());
+            Control<RadioButton>("RightMechRadioButton").Checked = true;
+
+            AnswerFileDialog(dmo);
+            Click("SelectPRN");
+            // No button calls this handler: it is called as a click would, twice.
+            Assert.Empty(MessageBoxes(() =>
+            {
+                for (int sends = 1; sends <= 2; sends++)
+                {
+                    typeof(MainForm).GetMethod("SendDMOBut_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_window, new object[] { null, EventArgs.Empty });
+                    for (DateTime end = DateTime.Now.AddSeconds(10); _printer.PrintJobs.Count < sends && DateTime.Now < end; Thread.Sleep(20)) Application.DoEvents();
+                }
+            }));
+
+            Assert.Contains("select right mechanism", received.ToString());
+            Assert.Equal(new[] { 13, 13 }, _printer.PrintJobs);
             File.Delete(dmo);
         }
 
@@ -126,6 +161,26 @@ namespace TelleNo.Tests
             Assert.Equal("PLUS-2-22-1", Control<TextBox>("FWRevtextBox").Text);
             Assert.Equal("BOOT-1.04", Control<TextBox>("bLoadertextBox").Text);
             Assert.Equal("\u00EF@\u0016", Control<TextBox>("fLASHIDtextBox").Text);
+        }
+
+        [Fact]
+        public void PrinterInfoOverTheParallelPortShowsTheReplyAlone()
+        {
+            OpenMainWindow("lPTxToolStripMenuItem");
+            // The port is a file: each query overwrites its first two bytes and reads the rest,
+            // the firmware revision and then the shorter bootloader revision.
+            string port = MainForm.LPTPortName = Path.GetTempFileName();
+            File.WriteAllText(port, "..PLUS-2-22-1");
+            Click("g_PrntInfobutton", () =>
+            {
+                if (Control<TextBox>("FWRevtextBox").Text.Length > 0) File.WriteAllText(port, "..BOOT-1.04");
+                return Control<TextBox>("fLASHIDtextBox").Text.Length > 0;
+            });
+
+            Assert.Equal("PLUS-2-22-1", Control<TextBox>("FWRevtextBox").Text);
+            Assert.Equal("BOOT-1.04", Control<TextBox>("bLoadertextBox").Text);
+            File.Delete(port);
+            MainForm.LPTPortName = null;
         }
 
         [Fact]

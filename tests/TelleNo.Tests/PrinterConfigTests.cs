@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using DalriZo;
 using DalriZo.Common;
@@ -105,6 +106,63 @@ namespace TelleNo.Tests
                 form.Dispose();
                 File.Delete(ConfigurationTelleNo.SettingsFile);
             }
+        }
+
+        [Fact]
+        public void FailedReadLeavesDiagnosticModeAndFreesTheReadButton()
+        {
+            using (PrinterStandIn printer = TestPrinter.Start())
+            {
+                ConfigurationTelleNo.Initialize();
+                WorkstationTelleNo.Instance.Config.WelcomeMessageShown = true;
+                WorkstationTelleNo.Instance.Config.PrinterName = "Edge+";
+                WorkstationTelleNo.Instance.Config.CommInterface = "Network";
+                WorkstationTelleNo.Instance.Config.IPAddress = printer.Address.ToString();
+                WorkstationTelleNo.Instance.Config.Save();
+                var form = new MainForm();
+                form.Show();
+
+                // The table read is answered after the network link's 2 s wait.
+                bool slow = true;
+                printer.Log = line => { if (slow && line.Contains("read table")) { slow = false; Thread.Sleep(2500); } };
+                Assert.Equal(new[] { string.Empty }, MessageBoxes(() => Click(form, "ConfigReadButton")));
+                Assert.False(printer.DiagnosticMode);
+
+                // Over USB the printer is gone after its first serial number reply.
+                MainForm.ComMenuItmChk = MainForm.Comm.USB;
+                ((ToolStripMenuItem)typeof(MainForm).GetField("UsbToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Checked = true;
+                MainForm.pid = printer.Pid;
+                Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, printer.UsbEndpoint);
+                printer.Log = line => { if (line.Contains("read string 04")) Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, "127.0.0.1:1"); };
+                Assert.Equal(new[] { "Read Config Data" }, MessageBoxes(() => Click(form, "ConfigReadButton")));
+                Assert.Equal("READ", Control<Button>(form, "ConfigReadButton").Text);
+
+                Environment.SetEnvironmentVariable(PrinterStandIn.UsbVariable, null);
+                form.Dispose();
+                File.Delete(ConfigurationTelleNo.SettingsFile);
+            }
+        }
+
+        [Fact]
+        public void EditSkipsAReversedRangeAndKeepsAValueNoOptionLists()
+        {
+            MainForm.ParsedMapTable = new[] { new[] { "Copies", "2.0", "8", "1", "2" }, new[] { "Speed", "3.0", "8", "1", "7" } };
+            MainForm.ParsedOptTable = new[]
+            {
+                new[] { "Copies", "Printing", "1-3%idots" }, new[] { "Copies", "Printing", "Y CanBeWritten" },
+                new[] { "Speed", "Printing", "9-1%iips" }, new[] { "Speed", "Printing", "0 Slow" }, new[] { "Speed", "Printing", "Y CanBeWritten" },
+            };
+            MainForm.ConfigGroupNValues = new[] { new[] { "Printing", "Copies", "Speed" } };
+            var edit = new ConfigEditForm();
+            edit.Show();
+            ((ListBox)edit.Controls["CategoryListBox"]).SelectedItem = "Printing";
+            Call(edit, "CategoryListBox_DoubleClick", edit, EventArgs.Empty);
+
+            // A range whose start passes its end adds no items, so Speed's 7 matches none.
+            Assert.Equal(new[] { "0 Slow" }, ((ComboBox)edit.Controls["Speed"]).Items.Cast<string>());
+            Assert.Null(((ComboBox)edit.Controls["Speed"]).SelectedItem);
+            Click(edit, "SaveNExitbutton");
+            Assert.Equal(new[] { "2", "7" }, MainForm.ParsedMapTable.Select(row => row[4]));
         }
     }
 }
