@@ -1052,6 +1052,10 @@ namespace DalriZo.User_Controls
                 if (!selected && PrinterPortComboBox.Items.Count > 0)
                     PrinterPortComboBox.SelectedIndex = 0;
 
+                // A status read on another port does not hold for the one now selected.
+                if (_hasFreshStatus && ExtractCom(PrinterPortComboBox.SelectedItem?.ToString()) != ExtractCom(prior))
+                    ResetStatusToOffline();
+
                 // --- Update snapshot ---
                 _lastPortSnapshot = comSet;
 

@@ -175,6 +175,23 @@ namespace TelleNo.Tests
         }
 
         [Fact]
+        public void GetStatusIsDroppedWhenTheRefreshedPortListSelectsAnotherPort()
+        {
+            using (PrinterStandIn printer = StartSerialPrinter())
+            {
+                PrintValidationControl pv = OpenPrintValidation(printer);
+                Find<Button>("GetStatusButton").PerformClick();
+                Until(() => Find<Label>("StatusLabel").Text == "Printer Ready");
+
+                // The printer is unplugged; the refresh selects the port that is left.
+                _port = "COM3 (0403:6001) — USB Serial Port (COM3)";
+                pv.RefreshPrinterPorts();
+                Until(() => pv.SelectedPortCaption == _port);
+                Assert.Equal("Printer Offline", Find<Label>("StatusLabel").Text);
+            }
+        }
+
+        [Fact]
         public void AutoPollReadsTheStatusWithoutAClick()
         {
             _config.PvStatusAutoPollEnabled = true;
