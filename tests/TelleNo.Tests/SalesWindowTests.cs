@@ -75,8 +75,6 @@ namespace TelleNo.Tests
 
         public void Dispose()
         {
-            // Unconfirming stops the status poll, whose timer outlives the window.
-            Find<CheckBox>("UserConfirmCheckBox").Checked = false;
             _form.Dispose();
             SynchronizationContext.SetSynchronizationContext(_testContext);
         }
@@ -192,7 +190,7 @@ namespace TelleNo.Tests
         }
 
         [Fact]
-        public void AutoPollReadsTheStatusWithoutAClick()
+        public void AutoPollReadsTheStatusWithoutAClickUntilTheWindowCloses()
         {
             _config.PvStatusAutoPollEnabled = true;
             using (PrinterStandIn printer = StartSerialPrinter())
@@ -201,6 +199,15 @@ namespace TelleNo.Tests
 
                 Assert.False(Find<Button>("GetStatusButton").Enabled);
                 Until(() => Find<Label>("StatusLabel").Text == "Printer Ready");
+
+                int queries = 0;
+                printer.Log = line => Interlocked.Increment(ref queries);
+                _form.Close();
+                for (var clock = Stopwatch.StartNew(); clock.ElapsedMilliseconds < 2500; Thread.Sleep(10))
+                {
+                    Application.DoEvents();
+                }
+                Assert.Equal(0, queries);
             }
         }
 

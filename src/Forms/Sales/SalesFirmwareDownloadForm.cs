@@ -2684,6 +2684,12 @@ namespace DalriZo.Forms.Sales
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                // The timers are not in components: stop them with the window.
+                _statusPollTimer?.Dispose();
+                _devChangeDebounceTimer?.Dispose();
+            }
             base.Dispose(disposing);
         }
 
