@@ -40,6 +40,8 @@ namespace TelleNo.Tests
                 StatusDto oneByte = Decode(0x01);
                 Assert.True(oneByte.Ready);
                 Assert.Null(oneByte.PaperJam);
+                Assert.False(Decode(0x21).Ready);
+                Assert.False(Decode(0x09).Ready);
                 Assert.False(Decode(0x01, 0x80).Ready);
             }
         }

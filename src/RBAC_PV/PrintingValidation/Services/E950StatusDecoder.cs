@@ -147,6 +147,7 @@ namespace DalriZo.RBAC_PV.PrintingValidation.Services
             {
                 // The ticket flags stay null as well when only one byte was given.
                 dto.PaperJam = null;
+                dto.Ready = dto.Ready && !(dto.PaperOut == true || dto.CoverOpen == true);
             }
 
             return dto;

@@ -142,6 +142,7 @@ namespace DalriZo.RBAC_PV.PrintingValidation.Services
             {
                 // With one byte, ZXXX flags other than TopForm stay null.
                 dto.PaperJam = null;
+                dto.Ready = dto.Ready && !(dto.PaperOut == true || dto.CoverOpen == true);
             }
 
             return dto;

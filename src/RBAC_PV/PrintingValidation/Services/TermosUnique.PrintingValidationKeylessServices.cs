@@ -131,6 +131,7 @@ namespace DalriZo.RBAC_PV.PrintingValidation.Services
             else
             {
                 dto.PaperJam = null;
+                dto.Ready = dto.Ready && !dto.PaperOut.GetValueOrDefault() && !dto.CoverOpen.GetValueOrDefault();
             }
 
             return dto;
