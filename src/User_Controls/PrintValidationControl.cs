@@ -1604,6 +1604,8 @@ namespace DalriZo.User_Controls
             {
                 PrinterPortComboBox.SelectedIndex = index;
                 AppendLogLine(infoMessageIfSelected, LogLevel.Info);
+                // As a user's pick: the Ready status is dropped and the port saved.
+                PrinterPortComboBox_SelectionChangeCommitted(PrinterPortComboBox, EventArgs.Empty);
             }
 
             return true;
