@@ -1515,7 +1515,7 @@ namespace DalriZo.User_Controls
             {
                 primaryVidPids = new[] { "0613:1051" };
             }
-            else if (normalized == "M950" || normalized == "EPIC M950")
+            else if (normalized == "M950" || normalized == "EPIC M950" || normalized == "EPIC 950")
             {
                 primaryVidPids = new[] { "0613:0950" };
             }
