@@ -842,8 +842,8 @@ namespace DalriZo.User_Controls
             }
             finally
             {
-                // Re-enabled here regardless of auto-poll or confirm state.
-                GetStatusButton.Enabled = true;
+                // Re-enabled only as the confirm and auto-poll gates allow.
+                GetStatusButton.Enabled = UserConfirmCheckBox.Checked && !_autoPollEnabled;
                 SelectedFileTextBox.Enabled = UserConfirmCheckBox.Checked;
             }
         }
