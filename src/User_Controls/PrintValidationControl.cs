@@ -1635,8 +1635,7 @@ namespace DalriZo.User_Controls
         private Label SeparatorLabel;
 
         /// <summary>
-        /// Only designer components are disposed here. The I/O pump and its CancellationTokenSource
-        /// are not stopped.
+        /// Disposes the designer components and stops the I/O pump with its CancellationTokenSource.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
@@ -1644,6 +1643,8 @@ namespace DalriZo.User_Controls
             {
                 components.Dispose();
             }
+            if (disposing)
+                StopIoPump();
             base.Dispose(disposing);
         }
 
