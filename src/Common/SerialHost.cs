@@ -295,7 +295,8 @@ namespace DalriZo.Common
 
         /// <summary>
         /// Any difference, timeouts included, forces a close and rebuild. Only the port name is
-        /// compared without regard to case.
+        /// compared without regard to case. The wanted settings (a) are compared as CreatePort
+        /// builds them, so a zero timeout or RTS under a handshake does not rebuild every time.
         /// </summary>
         private static bool SettingsEqual(SerialSettings a, SerialSettings b)
         {
@@ -307,9 +308,9 @@ namespace DalriZo.Common
                 a.StopBits == b.StopBits &&
                 a.Handshake == b.Handshake &&
                 a.DtrEnable == b.DtrEnable &&
-                a.RtsEnable == b.RtsEnable &&
-                a.ReadTimeoutMs == b.ReadTimeoutMs &&
-                a.WriteTimeoutMs == b.WriteTimeoutMs;
+                (a.Handshake == Handshake.None ? a.RtsEnable : false) == b.RtsEnable &&
+                (a.ReadTimeoutMs > 0 ? a.ReadTimeoutMs : 5000) == b.ReadTimeoutMs &&
+                (a.WriteTimeoutMs > 0 ? a.WriteTimeoutMs : 5000) == b.WriteTimeoutMs;
         }
 
         private static void TryClose(SerialPort sp)
