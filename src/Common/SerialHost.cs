@@ -119,15 +119,15 @@ namespace DalriZo.Common
 
                 try
                 {
-                    // A timeout or I/O error is only logged here and count is still returned, so
-                    // the return value does not prove that the bytes went out.
+                    // A timeout or I/O error is logged here and returns -1, the failure the
+                    // callers check for.
                     _port.Write(buffer, offset, count);
                 }
                 catch (Exception ex)
                 {
-                    // Ignore write exceptions but report them
                     DalriZo.Manufacturing.OutputControl.PrintMessage(System.Environment.NewLine +
-                        $"SerialHost Write failed {ex.Message}. Ignored", false);
+                        $"SerialHost Write failed {ex.Message}.", false);
+                    return -1;
                 }
                 return count;
             }
