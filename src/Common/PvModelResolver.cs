@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DalriZo.Configuration;
 
@@ -64,7 +65,7 @@ namespace DalriZo.Common
         public static string ExtractModelFromCaption(string caption)
         {
             // Takes the text before the first " (". A caption without a model starts with the COM
-            // name, so "COM7 (4B43:3028) — ..." yields "COM7", not null.
+            // name, so "COM7 (4B43:3028) — ..." yields null.
             if (string.IsNullOrWhiteSpace(caption))
                 return null;
 
@@ -72,7 +73,7 @@ namespace DalriZo.Common
             if (idx > 0)
             {
                 var left = caption.Substring(0, idx).Trim();
-                if (!string.IsNullOrWhiteSpace(left))
+                if (!string.IsNullOrWhiteSpace(left) && !Regex.IsMatch(left, @"^COM\d+\b", RegexOptions.IgnoreCase))
                     return left;
             }
 
