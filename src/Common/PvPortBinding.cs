@@ -152,7 +152,8 @@ namespace DalriZo.Common
             if (idx > 0)
             {
                 string left = caption.Substring(0, idx).Trim();
-                if (!string.IsNullOrWhiteSpace(left))
+                // A caption without a model starts with the COM name: no model.
+                if (!string.IsNullOrWhiteSpace(left) && !Regex.IsMatch(left, @"^COM\d+\b", RegexOptions.IgnoreCase))
                     return left;
             }
 
