@@ -36,8 +36,8 @@ namespace DalriZo.Common
             combo.BeginUpdate();
             try
             {
-                // Clearing resets SelectedIndex, so the current-selection branch below only sees a
-                // selection if the clear did not drop it.
+                // Clearing resets SelectedIndex, so the current selection's COM is taken first.
+                string currentCom = GetSelectedComFromComboBox(combo);
                 combo.Items.Clear();
 
                 foreach (var item in items)
@@ -50,9 +50,9 @@ namespace DalriZo.Common
                 {
                     targetIndex = FindIndexByCom(items, previousCom);
                 }
-                else if (combo.SelectedIndex >= 0 && combo.SelectedIndex < items.Count)
+                else
                 {
-                    targetIndex = combo.SelectedIndex;
+                    targetIndex = FindIndexByCom(items, currentCom);
                 }
 
                 // 3) Fallback: first item if nothing matched
