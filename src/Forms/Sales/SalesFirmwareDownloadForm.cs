@@ -759,8 +759,8 @@ namespace DalriZo.Forms.Sales
 
         /// <summary>
         /// Streams the file to the port in 2 KB blocks on a worker thread and mirrors each block to
-        /// the IO console. Errors are logged here and not rethrown, so the copy loop counts the
-        /// copy as completed either way.
+        /// the IO console. Errors are logged here and rethrown, so the copy loop stops and does not
+        /// count the copy as completed.
         /// </summary>
         private async Task SendFileToSerialAsync(
             string portName,
@@ -849,6 +849,7 @@ namespace DalriZo.Forms.Sales
                 {
                     swTx.Stop();
                     printValidationControl1.AppendLogLine("Print failed on " + portName + ": " + ex.Message, PrintValidationControl.LogLevel.Error);
+                    throw;
                 }
                 finally
                 {
