@@ -1732,10 +1732,11 @@ namespace DalriZo.Forms.Sales
                     return null;
                 }
 
-                string fw = TryAscii(fwBytes, minPrintable: 100)
+                // Both passed the printable check above, so a version holding a space stays text.
+                string fw = TryAscii(fwBytes)
                              ?? ToHex(fwBytes);
 
-                string boot = TryAscii(bootBytes, minPrintable: 100)
+                string boot = TryAscii(bootBytes)
                                ?? ToHex(bootBytes);
 
                 // The flash ID is shown as text only if at least 80% of it is non-whitespace.
