@@ -262,7 +262,9 @@ namespace DalriZo.Forms.Sales
                     {
                         dialog.InitialDirectory = System.IO.Path.GetDirectoryName(target.Text);
                         dialog.FileName = System.IO.Path.GetFileName(target.Text);
-                        dialog.InitialDirectory = TelleNoDirectories.PvImagesPath;
+                        // The images folder only when the box's folder is gone.
+                        if (!System.IO.Directory.Exists(dialog.InitialDirectory))
+                            dialog.InitialDirectory = TelleNoDirectories.PvImagesPath;
                     }
                     catch
                     {
