@@ -842,8 +842,8 @@ namespace DalriZo.User_Controls
             }
             finally
             {
-                // Re-enabled here regardless of auto-poll or confirm state.
-                GetStatusButton.Enabled = true;
+                // Re-enabled only as the confirm and auto-poll gates allow.
+                GetStatusButton.Enabled = UserConfirmCheckBox.Checked && !_autoPollEnabled;
                 SelectedFileTextBox.Enabled = UserConfirmCheckBox.Checked;
             }
         }
@@ -1051,6 +1051,10 @@ namespace DalriZo.User_Controls
                 // 3) First item
                 if (!selected && PrinterPortComboBox.Items.Count > 0)
                     PrinterPortComboBox.SelectedIndex = 0;
+
+                // A status read on another port does not hold for the one now selected.
+                if (_hasFreshStatus && ExtractCom(PrinterPortComboBox.SelectedItem?.ToString()) != ExtractCom(prior))
+                    ResetStatusToOffline();
 
                 // --- Update snapshot ---
                 _lastPortSnapshot = comSet;
@@ -1511,7 +1515,7 @@ namespace DalriZo.User_Controls
             {
                 primaryVidPids = new[] { "0613:1051" };
             }
-            else if (normalized == "M950" || normalized == "EPIC M950")
+            else if (normalized == "M950" || normalized == "EPIC M950" || normalized == "EPIC 950")
             {
                 primaryVidPids = new[] { "0613:0950" };
             }
@@ -1600,6 +1604,8 @@ namespace DalriZo.User_Controls
             {
                 PrinterPortComboBox.SelectedIndex = index;
                 AppendLogLine(infoMessageIfSelected, LogLevel.Info);
+                // As a user's pick: the Ready status is dropped and the port saved.
+                PrinterPortComboBox_SelectionChangeCommitted(PrinterPortComboBox, EventArgs.Empty);
             }
 
             return true;
@@ -1629,8 +1635,7 @@ namespace DalriZo.User_Controls
         private Label SeparatorLabel;
 
         /// <summary>
-        /// Only designer components are disposed here. The I/O pump and its CancellationTokenSource
-        /// are not stopped.
+        /// Disposes the designer components and stops the I/O pump with its CancellationTokenSource.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
@@ -1638,6 +1643,8 @@ namespace DalriZo.User_Controls
             {
                 components.Dispose();
             }
+            if (disposing)
+                StopIoPump();
             base.Dispose(disposing);
         }
 

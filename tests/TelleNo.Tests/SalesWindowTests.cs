@@ -40,6 +40,8 @@ namespace TelleNo.Tests
                 StatusDto oneByte = Decode(0x01);
                 Assert.True(oneByte.Ready);
                 Assert.Null(oneByte.PaperJam);
+                Assert.False(Decode(0x21).Ready);
+                Assert.False(Decode(0x09).Ready);
                 Assert.False(Decode(0x01, 0x80).Ready);
             }
         }
@@ -75,8 +77,6 @@ namespace TelleNo.Tests
 
         public void Dispose()
         {
-            // Unconfirming stops the status poll, whose timer outlives the window.
-            Find<CheckBox>("UserConfirmCheckBox").Checked = false;
             _form.Dispose();
             SynchronizationContext.SetSynchronizationContext(_testContext);
         }
@@ -175,7 +175,24 @@ namespace TelleNo.Tests
         }
 
         [Fact]
-        public void AutoPollReadsTheStatusWithoutAClick()
+        public void GetStatusIsDroppedWhenTheRefreshedPortListSelectsAnotherPort()
+        {
+            using (PrinterStandIn printer = StartSerialPrinter())
+            {
+                PrintValidationControl pv = OpenPrintValidation(printer);
+                Find<Button>("GetStatusButton").PerformClick();
+                Until(() => Find<Label>("StatusLabel").Text == "Printer Ready");
+
+                // The printer is unplugged; the refresh selects the port that is left.
+                _port = "COM3 (0403:6001) — USB Serial Port (COM3)";
+                pv.RefreshPrinterPorts();
+                Until(() => pv.SelectedPortCaption == _port);
+                Assert.Equal("Printer Offline", Find<Label>("StatusLabel").Text);
+            }
+        }
+
+        [Fact]
+        public void AutoPollReadsTheStatusWithoutAClickUntilTheWindowCloses()
         {
             _config.PvStatusAutoPollEnabled = true;
             using (PrinterStandIn printer = StartSerialPrinter())
@@ -184,6 +201,15 @@ namespace TelleNo.Tests
 
                 Assert.False(Find<Button>("GetStatusButton").Enabled);
                 Until(() => Find<Label>("StatusLabel").Text == "Printer Ready");
+
+                int queries = 0;
+                printer.Log = line => Interlocked.Increment(ref queries);
+                _form.Close();
+                for (var clock = Stopwatch.StartNew(); clock.ElapsedMilliseconds < 2500; Thread.Sleep(10))
+                {
+                    Application.DoEvents();
+                }
+                Assert.Equal(0, queries);
             }
         }
 

@@ -759,8 +759,8 @@ namespace DalriZo.Forms.Sales
 
         /// <summary>
         /// Streams the file to the port in 2 KB blocks on a worker thread and mirrors each block to
-        /// the IO console. Errors are logged here and not rethrown, so the copy loop counts the
-        /// copy as completed either way.
+        /// the IO console. Errors are logged here and rethrown, so the copy loop stops and does not
+        /// count the copy as completed.
         /// </summary>
         private async Task SendFileToSerialAsync(
             string portName,
@@ -849,6 +849,7 @@ namespace DalriZo.Forms.Sales
                 {
                     swTx.Stop();
                     printValidationControl1.AppendLogLine("Print failed on " + portName + ": " + ex.Message, PrintValidationControl.LogLevel.Error);
+                    throw;
                 }
                 finally
                 {
@@ -1731,10 +1732,11 @@ namespace DalriZo.Forms.Sales
                     return null;
                 }
 
-                string fw = TryAscii(fwBytes, minPrintable: 100)
+                // Both passed the printable check above, so a version holding a space stays text.
+                string fw = TryAscii(fwBytes)
                              ?? ToHex(fwBytes);
 
-                string boot = TryAscii(bootBytes, minPrintable: 100)
+                string boot = TryAscii(bootBytes)
                                ?? ToHex(bootBytes);
 
                 // The flash ID is shown as text only if at least 80% of it is non-whitespace.
@@ -2683,6 +2685,12 @@ namespace DalriZo.Forms.Sales
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                // The timers are not in components: stop them with the window.
+                _statusPollTimer?.Dispose();
+                _devChangeDebounceTimer?.Dispose();
             }
             base.Dispose(disposing);
         }
