@@ -74,9 +74,9 @@ namespace DalriZo
             SplitList[SplitList.Length - 1] = SplitList[SplitList.Length - 1].Replace("Bytes", "");
             SplitList[SplitList.Length - 1] = SplitList[SplitList.Length - 1].Trim();
             int FileLen;
-            // The length is only required for serial, where it is the exact byte count to request.
-            // USB requests the packet size instead and may go on with FileLen at 0.
-            if (!int.TryParse(SplitList[SplitList.Length - 1], out FileLen) && ComMenuItmChk == Comm.Serial)
+            // The length is required on every link: serial requests exactly that many bytes, and
+            // USB reads packets until that many have arrived.
+            if (!int.TryParse(SplitList[SplitList.Length - 1], out FileLen))
             {
                 MessageBox.Show("File Length not Valid");
                 return;

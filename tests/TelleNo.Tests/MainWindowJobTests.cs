@@ -251,6 +251,7 @@ namespace TelleNo.Tests
             _printer.Change(p => p.Files["LOG.BIN"] = new List<byte>(content));
             var files = Control<ListBox>("FileslistBox");
             files.Items.Add(string.Format("{0,-30}\t{1}\r\n", "LOG.BIN", content.Length));
+            files.Items.Add(string.Format("{0}\t\r\n", "LOG.BIN"));
             files.SelectedIndex = 0;
             string saved = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
@@ -258,6 +259,10 @@ namespace TelleNo.Tests
             Click("ReadSavebutton");
 
             Assert.Equal(content, File.ReadAllBytes(saved));
+
+            // An entry without a size is refused before the save dialog.
+            files.SelectedIndex = 1;
+            Assert.Single(MessageBoxes(() => Click("ReadSavebutton")));
             File.Delete(saved);
         }
     }
