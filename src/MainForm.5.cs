@@ -238,11 +238,11 @@ namespace DalriZo
                         Array.Resize(ref FileBytes, FileBytes.Length + prnusb.UsbReceivedByteCount);
                     }
                     MyData.NewVal = totalbytesrd;
-                    // Math.Min keeps the bar within 100 when the printer returns more bytes than
-                    // the listed size.
+                    // Math.Min keeps the bar and its label within 100 when the printer returns
+                    // more bytes than the listed size.
                     progressBar1.Value = Math.Min(totalbytesrd * 100 / FileLen, 100);
 
-                    String Percent1 = String.Format("Download Progress {0}%", totalbytesrd * 100 / FileLen);
+                    String Percent1 = String.Format("Download Progress {0}%", Math.Min(totalbytesrd * 100 / FileLen, 100));
                     label10.Text = Percent1;
                 }
                 WrFile.Write(FileBytes);
@@ -847,8 +847,9 @@ namespace DalriZo
         /// <param name="e"></param>
         void ChangeProgressBar(Object source, ProgBarEventArgs e)
         {
-            // Percentage done, for example 500 of 2000 bytes gives 25.
-            myval = totalbytesrd * 100 / filelen;
+            // Percentage done, for example 500 of 2000 bytes gives 25. A printer that sends more
+            // than the listed size leaves it at 100, the bar's maximum.
+            myval = Math.Min(totalbytesrd * 100 / filelen, 100);
             if (ProgressStatus == 0)
             {
                 String Percent = String.Format("DOWNLOAD STATUS {0}%", myval.ToString());

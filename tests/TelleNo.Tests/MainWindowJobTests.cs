@@ -260,6 +260,14 @@ namespace TelleNo.Tests
 
             Assert.Equal(content, File.ReadAllBytes(saved));
 
+            // A listed size below the file's: the printer sends more, and the bar stops at 100.
+            files.Items[0] = string.Format("{0,-30}\t{1}\r\n", "LOG.BIN", 100);
+            files.SelectedIndex = 0;
+            File.Delete(saved);
+            AnswerFileDialog(saved);
+            Click("ReadSavebutton");
+            Assert.Equal(content.Take(100), File.ReadAllBytes(saved).Take(100));
+
             // An entry without a size is refused before the save dialog.
             files.SelectedIndex = 1;
             Assert.Single(MessageBoxes(() => Click("ReadSavebutton")));
