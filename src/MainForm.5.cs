@@ -218,6 +218,15 @@ namespace DalriZo
                 while (FileLen - totalbytesrd > 0)
                 {
                     prnusb.SendUsbData(FileBuffRd);
+                    // A read the printer does not answer (no such file, or nothing more) ends the
+                    // transfer, which would otherwise ask again forever.
+                    if (prnusb.UsbReceivedByteCount == 0)
+                    {
+                        WrFile.Close();
+                        prnusb.SendUsbData(FileBufferClose);
+                        MessageBox.Show("No Data Returned");
+                        return;
+                    }
                     // The array is grown here and then in step with each received count, so
                     // TotalPacketLength always indexes the next free slot.
                     Array.Resize(ref FileBytes, FileBytes.Length + prnusb.UsbReceivedByteCount);

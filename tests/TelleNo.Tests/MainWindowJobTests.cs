@@ -268,9 +268,16 @@ namespace TelleNo.Tests
             Click("ReadSavebutton");
             Assert.Equal(content.Take(100), File.ReadAllBytes(saved).Take(100));
 
-            // An entry without a size is refused before the save dialog.
+            // A file the printer no longer holds ends in a box; an entry without a size is refused
+            // before the save dialog.
+            files.Items[0] = string.Format("{0,-30}\t{1}\r\n", "GONE.BIN", 100);
+            files.SelectedIndex = 0;
+            File.Delete(saved);
+            AnswerFileDialog(saved);
+            List<string> boxes = MessageBoxes(() => Click("ReadSavebutton"));
             files.SelectedIndex = 1;
-            Assert.Single(MessageBoxes(() => Click("ReadSavebutton")));
+            boxes.AddRange(MessageBoxes(() => Click("ReadSavebutton")));
+            Assert.Equal(2, boxes.Count);
             File.Delete(saved);
         }
     }
