@@ -279,6 +279,8 @@ namespace DalriZo
                 }
                 if (TimeOut > 10)
                 {
+                    Serial3Write(FileBufferClose, FileBufferClose.Length);
+                    serialPort3.Close();
                     MessageBox.Show("No Data Returned");
                     return;
                 }
@@ -291,9 +293,12 @@ namespace DalriZo
                 // A single-byte result is taken as the sign that no file data came back.
                 if (FileBytes.Length == 1)
                 {
+                    Serial3Write(FileBufferClose, FileBufferClose.Length);
+                    serialPort3.Close();
                     MessageBox.Show("No Data was Returned");
                     return;
                 }
+                File.WriteAllBytes(savefilewlocation, FileBytes);
                 MessageBox.Show("File Read/Save Complete");
             }
             if (lPTxToolStripMenuItem.Checked)
