@@ -524,8 +524,9 @@ namespace DalriZo
 
         private void ConnectSelectedDevice(string selectedDevice)
         {
-            // Extract PNPDeviceID from selection (assume it's after the " - " in the listed item)
-            string pnpDeviceId = selectedDevice.Split('-')[1].Trim();
+            // Extract PNPDeviceID from selection: it follows the last " - " of the listed item, as
+            // the description before it may hold hyphens of its own.
+            string pnpDeviceId = selectedDevice.Substring(selectedDevice.LastIndexOf(" - ") + 3).Trim();
 
             // Get the correct USB port from Win32_PnPEntity
             string usbPort = GetUsbPortToConnect(pnpDeviceId);

@@ -243,6 +243,23 @@ namespace TelleNo.Tests
         }
 
         [Fact]
+        public void ListedUsbDeviceIsPickedAlsoWhenItsDescriptionHasAHyphen()
+        {
+            StartPrinter();
+            OpenMainWindow();
+            MainForm.pid = 0;
+            var devices = Control<ListBox>("DeviceListBox");
+
+            Click("ListUsbDevicesButton");
+            string printer = devices.Items.Cast<string>().Single(d => d.StartsWith("USB Printing Support - "));
+            int hyphenated = devices.Items.Add("Thermal-Ticket " + printer);
+
+            // The boxes of the USB filter installer, which the test host lacks, are closed.
+            Assert.DoesNotContain("Manual USB Connect", MessageBoxes(() => devices.SelectedIndex = hyphenated));
+            Assert.Equal(0x1051, MainForm.pid);
+        }
+
+        [Fact]
         public void ReadFileSavesWhatThePrinterHolds()
         {
             StartPrinter();
