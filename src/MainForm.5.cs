@@ -660,6 +660,7 @@ namespace DalriZo
             Byte[] rcvbuffer = new Byte[256];
             TcpClient tclient = null;
             NetworkStream nstream = null;
+            FileStream SourceStream = null;
             int PackSize = 1024;//Ethernet Receive Buffer 1514 bytes
             // The preamble carries the repeat count high byte first, unlike the little-endian
             // lengths in the file commands. For example, Repeat 300 gives 0x01, 0x2C.
@@ -672,7 +673,7 @@ namespace DalriZo
             {
                 tclient = new TcpClient(IPA, tcpport) { ReceiveTimeout = 2000, SendTimeout = 2000 };
                 nstream = tclient.GetStream();
-                FileStream SourceStream = new FileStream(FilePath, FileMode.Open, FileAccess.Read);
+                SourceStream = new FileStream(FilePath, FileMode.Open, FileAccess.Read);
                 // Number of 1024-byte writes, rounded up. For example, a 2500-byte file is sent as
                 // 1024, 1024 and 452 bytes.
                 int nmbPks = Convert.ToInt32(Math.Ceiling((Convert.ToDouble(SourceStream.Length) / Convert.ToDouble(PackSize))));
@@ -705,12 +706,15 @@ namespace DalriZo
                 // printer's reply.
                 RcvdVal.nmbItems = nstream.Read(rcvbuffer, 0, rcvbuffer.Length);
                 RcvdVal.RtnItems = rcvbuffer;
-                SourceStream.Close();
-                nstream.Close();
-                tclient.Close();
-                tclient.Dispose();
             }
             catch { }
+            finally
+            {
+                // Closed also when the reply times out or a step throws.
+                SourceStream?.Close();
+                nstream?.Close();
+                tclient?.Close();
+            }
 
             return RcvdVal;
         }
