@@ -469,7 +469,7 @@ namespace DalriZo
             }
 
             Application.DoEvents();
-            Array.Clear(Datareturn, 0, Datareturn.Length - 1);
+            Array.Clear(Datareturn, 0, Datareturn.Length);
             if (GetSwVersion == 1)
             {
                 GetUsbData[0] = (byte)DataCommands.GetButtonStatus;
@@ -528,7 +528,7 @@ namespace DalriZo
                             Thread.Sleep(50);
                             Datareturn[i] = Datareturn[i + 1];
                         }
-                        label1.Text = "Rev " + Encoding.ASCII.GetString(Datareturn);
+                        label1.Text = "Rev " + Encoding.ASCII.GetString(Datareturn, 0, 7).TrimEnd('\0');
                     }
 
                 }
@@ -640,6 +640,8 @@ namespace DalriZo
 
                     while ((datain = streamReader.ReadLine()) != null)
                     {
+                        // A blank line holds no record.
+                        if (datain.Length == 0) continue;
 
                         if (ProcessLine(datain, sequenceNumber) == true)
                         {
