@@ -937,7 +937,7 @@ namespace DalriZo
             if (day == 7)
                 day = 0;
             string monthname;
-            if (month > 0 && month <= 13)
+            if (month > 0 && month <= 12)
                 monthname = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(month);
             else monthname = "invalid Month";
             string dayname;
