@@ -78,6 +78,8 @@ namespace DalriZo.Forms
             // Show login dialog
             UserLoginForm loginForm = new UserLoginForm();
             DialogResult loginResult = loginForm.ShowDialog();
+            // Its UserName and Password stay readable once the closed dialog is released.
+            loginForm.Dispose();
 
             if (loginResult == DialogResult.OK)
             {
