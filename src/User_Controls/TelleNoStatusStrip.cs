@@ -120,7 +120,7 @@ namespace DalriZo.User_Controls
                     // The two texts differ in spacing ("State:" against "State :"), so anything
                     // matching on the label text must allow for both.
                     dirtyToolStripStatusLabel.Text = "Data State: Dirty";
-                    dirtyToolStripStatusLabel.BackColor = SystemColors.HighlightText;
+                    dirtyToolStripStatusLabel.BackColor = SystemColors.Highlight;
                 }
                 else
                 {
@@ -158,10 +158,9 @@ namespace DalriZo.User_Controls
 
         public void ResetInterfaceStatusLabel()
         {
-            // Resetting the interface also clears the progress bar without touching the percent
-            // label, so the text can still show an old value.
+            // Resetting the interface also clears the progress bar and its percent label.
             StatusInterface = "None";
-            toolStripProgressBar.Value = 0;
+            UpdateProgress(0);
         }
 
         public void ResetMapFileStatusLabel()
