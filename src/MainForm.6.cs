@@ -630,7 +630,7 @@ namespace DalriZo
 
             timer2.Stop();
 
-            int lineCount = System.IO.File.ReadAllLines(textBox1.Text).Length;
+            int lineCount = System.IO.File.ReadAllLines(textBox1.Text).Count(l => l.Length > 0);
 
             using (FileStream fileStream = File.OpenRead(textBox1.Text))
             {
@@ -640,7 +640,7 @@ namespace DalriZo
 
                     while ((datain = streamReader.ReadLine()) != null)
                     {
-                        // A blank line holds no record.
+                        // A blank line holds no record, and lineCount leaves it out.
                         if (datain.Length == 0) continue;
 
                         if (ProcessLine(datain, sequenceNumber) == true)
