@@ -74,9 +74,9 @@ namespace DalriZo
             SplitList[SplitList.Length - 1] = SplitList[SplitList.Length - 1].Replace("Bytes", "");
             SplitList[SplitList.Length - 1] = SplitList[SplitList.Length - 1].Trim();
             int FileLen;
-            // The length is only required for serial, where it is the exact byte count to request.
-            // USB requests the packet size instead and may go on with FileLen at 0.
-            if (!int.TryParse(SplitList[SplitList.Length - 1], out FileLen) && ComMenuItmChk == Comm.Serial)
+            // The length is required on every link: serial requests exactly that many bytes, and
+            // USB reads packets until that many have arrived.
+            if (!int.TryParse(SplitList[SplitList.Length - 1], out FileLen))
             {
                 MessageBox.Show("File Length not Valid");
                 return;
@@ -218,6 +218,15 @@ namespace DalriZo
                 while (FileLen - totalbytesrd > 0)
                 {
                     prnusb.SendUsbData(FileBuffRd);
+                    // A read the printer does not answer (no such file, or nothing more) ends the
+                    // transfer, which would otherwise ask again forever.
+                    if (prnusb.UsbReceivedByteCount == 0)
+                    {
+                        WrFile.Close();
+                        prnusb.SendUsbData(FileBufferClose);
+                        MessageBox.Show("No Data Returned");
+                        return;
+                    }
                     // The array is grown here and then in step with each received count, so
                     // TotalPacketLength always indexes the next free slot.
                     Array.Resize(ref FileBytes, FileBytes.Length + prnusb.UsbReceivedByteCount);
@@ -238,11 +247,11 @@ namespace DalriZo
                         Array.Resize(ref FileBytes, FileBytes.Length + prnusb.UsbReceivedByteCount);
                     }
                     MyData.NewVal = totalbytesrd;
-                    // Math.Min keeps the bar within 100 when the printer returns more bytes than
-                    // the listed size.
+                    // Math.Min keeps the bar and its label within 100 when the printer returns
+                    // more bytes than the listed size.
                     progressBar1.Value = Math.Min(totalbytesrd * 100 / FileLen, 100);
 
-                    String Percent1 = String.Format("Download Progress {0}%", totalbytesrd * 100 / FileLen);
+                    String Percent1 = String.Format("Download Progress {0}%", Math.Min(totalbytesrd * 100 / FileLen, 100));
                     label10.Text = Percent1;
                 }
                 WrFile.Write(FileBytes);
@@ -270,6 +279,8 @@ namespace DalriZo
                 }
                 if (TimeOut > 10)
                 {
+                    Serial3Write(FileBufferClose, FileBufferClose.Length);
+                    serialPort3.Close();
                     MessageBox.Show("No Data Returned");
                     return;
                 }
@@ -282,9 +293,12 @@ namespace DalriZo
                 // A single-byte result is taken as the sign that no file data came back.
                 if (FileBytes.Length == 1)
                 {
+                    Serial3Write(FileBufferClose, FileBufferClose.Length);
+                    serialPort3.Close();
                     MessageBox.Show("No Data was Returned");
                     return;
                 }
+                File.WriteAllBytes(savefilewlocation, FileBytes);
                 MessageBox.Show("File Read/Save Complete");
             }
             if (lPTxToolStripMenuItem.Checked)
@@ -646,6 +660,7 @@ namespace DalriZo
             Byte[] rcvbuffer = new Byte[256];
             TcpClient tclient = null;
             NetworkStream nstream = null;
+            FileStream SourceStream = null;
             int PackSize = 1024;//Ethernet Receive Buffer 1514 bytes
             // The preamble carries the repeat count high byte first, unlike the little-endian
             // lengths in the file commands. For example, Repeat 300 gives 0x01, 0x2C.
@@ -658,7 +673,7 @@ namespace DalriZo
             {
                 tclient = new TcpClient(IPA, tcpport) { ReceiveTimeout = 2000, SendTimeout = 2000 };
                 nstream = tclient.GetStream();
-                FileStream SourceStream = new FileStream(FilePath, FileMode.Open, FileAccess.Read);
+                SourceStream = new FileStream(FilePath, FileMode.Open, FileAccess.Read);
                 // Number of 1024-byte writes, rounded up. For example, a 2500-byte file is sent as
                 // 1024, 1024 and 452 bytes.
                 int nmbPks = Convert.ToInt32(Math.Ceiling((Convert.ToDouble(SourceStream.Length) / Convert.ToDouble(PackSize))));
@@ -691,12 +706,15 @@ namespace DalriZo
                 // printer's reply.
                 RcvdVal.nmbItems = nstream.Read(rcvbuffer, 0, rcvbuffer.Length);
                 RcvdVal.RtnItems = rcvbuffer;
-                SourceStream.Close();
-                nstream.Close();
-                tclient.Close();
-                tclient.Dispose();
             }
             catch { }
+            finally
+            {
+                // Closed also when the reply times out or a step throws.
+                SourceStream?.Close();
+                nstream?.Close();
+                tclient?.Close();
+            }
 
             return RcvdVal;
         }
@@ -847,8 +865,9 @@ namespace DalriZo
         /// <param name="e"></param>
         void ChangeProgressBar(Object source, ProgBarEventArgs e)
         {
-            // Percentage done, for example 500 of 2000 bytes gives 25.
-            myval = totalbytesrd * 100 / filelen;
+            // Percentage done, for example 500 of 2000 bytes gives 25. A printer that sends more
+            // than the listed size leaves it at 100, the bar's maximum.
+            myval = Math.Min(totalbytesrd * 100 / filelen, 100);
             if (ProgressStatus == 0)
             {
                 String Percent = String.Format("DOWNLOAD STATUS {0}%", myval.ToString());

@@ -469,7 +469,7 @@ namespace DalriZo
             }
 
             Application.DoEvents();
-            Array.Clear(Datareturn, 0, Datareturn.Length - 1);
+            Array.Clear(Datareturn, 0, Datareturn.Length);
             if (GetSwVersion == 1)
             {
                 GetUsbData[0] = (byte)DataCommands.GetButtonStatus;
@@ -528,7 +528,7 @@ namespace DalriZo
                             Thread.Sleep(50);
                             Datareturn[i] = Datareturn[i + 1];
                         }
-                        label1.Text = "Rev " + Encoding.ASCII.GetString(Datareturn);
+                        label1.Text = "Rev " + Encoding.ASCII.GetString(Datareturn, 0, 7).TrimEnd('\0');
                     }
 
                 }
@@ -630,7 +630,7 @@ namespace DalriZo
 
             timer2.Stop();
 
-            int lineCount = System.IO.File.ReadAllLines(textBox1.Text).Length;
+            int lineCount = System.IO.File.ReadAllLines(textBox1.Text).Count(l => l.Length > 0);
 
             using (FileStream fileStream = File.OpenRead(textBox1.Text))
             {
@@ -640,6 +640,8 @@ namespace DalriZo
 
                     while ((datain = streamReader.ReadLine()) != null)
                     {
+                        // A blank line holds no record, and lineCount leaves it out.
+                        if (datain.Length == 0) continue;
 
                         if (ProcessLine(datain, sequenceNumber) == true)
                         {
@@ -935,7 +937,7 @@ namespace DalriZo
             if (day == 7)
                 day = 0;
             string monthname;
-            if (month > 0 && month <= 13)
+            if (month > 0 && month <= 12)
                 monthname = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(month);
             else monthname = "invalid Month";
             string dayname;

@@ -315,6 +315,23 @@ namespace TelleNo.Tests
         }
 
         [Fact]
+        public void ListedUsbDeviceIsPickedAlsoWhenItsDescriptionHasAHyphen()
+        {
+            StartPrinter();
+            OpenMainWindow();
+            MainForm.pid = 0;
+            var devices = Control<ListBox>("DeviceListBox");
+
+            Click("ListUsbDevicesButton");
+            string printer = devices.Items.Cast<string>().Single(d => d.StartsWith("USB Printing Support - "));
+            int hyphenated = devices.Items.Add("Thermal-Ticket " + printer);
+
+            // The boxes of the USB filter installer, which the test host lacks, are closed.
+            Assert.DoesNotContain("Manual USB Connect", MessageBoxes(() => devices.SelectedIndex = hyphenated));
+            Assert.Equal(0x1051, MainForm.pid);
+        }
+
+        [Fact]
         public void ReadFileSavesWhatThePrinterHolds()
         {
             StartPrinter();
@@ -323,6 +340,7 @@ namespace TelleNo.Tests
             _printer.Change(p => p.Files["LOG.BIN"] = new List<byte>(content));
             var files = Control<ListBox>("FileslistBox");
             files.Items.Add(string.Format("{0,-30}\t{1}\r\n", "LOG.BIN", content.Length));
+            files.Items.Add(string.Format("{0}\t\r\n", "LOG.BIN"));
             files.SelectedIndex = 0;
             string saved = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
@@ -330,6 +348,25 @@ namespace TelleNo.Tests
             Click("ReadSavebutton");
 
             Assert.Equal(content, File.ReadAllBytes(saved));
+
+            // A listed size below the file's: the printer sends more, and the bar stops at 100.
+            files.Items[0] = string.Format("{0,-30}\t{1}\r\n", "LOG.BIN", 100);
+            files.SelectedIndex = 0;
+            File.Delete(saved);
+            AnswerFileDialog(saved);
+            Click("ReadSavebutton");
+            Assert.Equal(content.Take(100), File.ReadAllBytes(saved).Take(100));
+
+            // A file the printer no longer holds ends in a box; an entry without a size is refused
+            // before the save dialog.
+            files.Items[0] = string.Format("{0,-30}\t{1}\r\n", "GONE.BIN", 100);
+            files.SelectedIndex = 0;
+            File.Delete(saved);
+            AnswerFileDialog(saved);
+            List<string> boxes = MessageBoxes(() => Click("ReadSavebutton"));
+            files.SelectedIndex = 1;
+            boxes.AddRange(MessageBoxes(() => Click("ReadSavebutton")));
+            Assert.Equal(2, boxes.Count);
             File.Delete(saved);
         }
 
