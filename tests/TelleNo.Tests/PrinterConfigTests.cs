@@ -64,21 +64,28 @@ namespace TelleNo.Tests
             Assert.Equal("168496141", map[0][4]);
         }
 
+        /// <summary>The main window, started on a Network link to the printer stand-in.</summary>
+        private static MainForm OpenNetworkWindow(PrinterStandIn printer)
+        {
+            ConfigurationTelleNo.Initialize();
+            WorkstationTelleNo.Instance.Config.WelcomeMessageShown = true;
+            WorkstationTelleNo.Instance.Config.PrinterName = "Edge+";
+            WorkstationTelleNo.Instance.Config.CommInterface = "Network";
+            WorkstationTelleNo.Instance.Config.IPAddress = printer.Address.ToString();
+            WorkstationTelleNo.Instance.Config.Save();
+            var form = new MainForm();
+            form.Show();
+            return form;
+        }
+
         [Fact]
         public void OpenedFileIsEditedWrittenReadBackAndVerifiedAgainstTheFile()
         {
             using (PrinterStandIn printer = TestPrinter.Start())
             {
-                ConfigurationTelleNo.Initialize();
-                WorkstationTelleNo.Instance.Config.WelcomeMessageShown = true;
-                WorkstationTelleNo.Instance.Config.PrinterName = "Edge+";
-                WorkstationTelleNo.Instance.Config.CommInterface = "Network";
-                WorkstationTelleNo.Instance.Config.IPAddress = printer.Address.ToString();
-                WorkstationTelleNo.Instance.Config.Save();
                 // A fresh start: no option table parsed yet.
                 MainForm.ParsedOptTable = null;
-                var form = new MainForm();
-                form.Show();
+                MainForm form = OpenNetworkWindow(printer);
 
                 Assert.Equal(new[] { "Verify" }, MessageBoxes(() =>
                 {
@@ -113,14 +120,7 @@ namespace TelleNo.Tests
         {
             using (PrinterStandIn printer = TestPrinter.Start())
             {
-                ConfigurationTelleNo.Initialize();
-                WorkstationTelleNo.Instance.Config.WelcomeMessageShown = true;
-                WorkstationTelleNo.Instance.Config.PrinterName = "Edge+";
-                WorkstationTelleNo.Instance.Config.CommInterface = "Network";
-                WorkstationTelleNo.Instance.Config.IPAddress = printer.Address.ToString();
-                WorkstationTelleNo.Instance.Config.Save();
-                var form = new MainForm();
-                form.Show();
+                MainForm form = OpenNetworkWindow(printer);
 
                 // The table read is answered after the network link's 2 s wait.
                 bool slow = true;
