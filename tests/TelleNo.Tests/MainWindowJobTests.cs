@@ -260,7 +260,10 @@ namespace TelleNo.Tests
                 // Load finds the board.
                 _window.Show();
                 Control<TabControl>("MainTabControl").SelectedTab = Control<TabPage>("USBPD");
-                Click("SwVerbutton", () => Control<Label>("label1").Text.StartsWith("Rev 1.04"));
+                // The tab reads the reply 50 ms after sending 0x83; a reply that lands later leaves
+                // only "Rev", and a user clicks again.
+                Func<bool> versionShown = () => Control<Label>("label1").Text.StartsWith("Rev 1.04");
+                for (int click = 0; click < 3 && !versionShown(); click++) Click("SwVerbutton", versionShown);
                 Click("EraseButton");
                 AnswerFileDialog(hex);
                 Click("DLFbutton");
