@@ -66,21 +66,21 @@ namespace DalriZo.Manufacturing
             {
                 // Splits only at the first colon, so values may contain colons, e.g.
                 // "-writecfg:C:\cfg.bin" gives key "-writecfg" and value "C:\cfg.bin".
-                var tuple = arg.Split(new[] { ':' }, 2); // always split from left to right
+                var parts = arg.Split(new[] { ':' }, 2); // always split from left to right
                 // Keys are lowercased so "-SER" and "-ser" count as duplicates; values keep their
                 // case.
-                var keyTwo = tuple[0].ToLower();        // like -ser
-                var valueTwo = tuple.Length > 1 ? tuple[1] : string.Empty;  // after first :
+                var key = parts[0].ToLower();        // like -ser
+                var value = parts.Length > 1 ? parts[1] : string.Empty;  // after first :
 
                 // The first duplicate stops parsing, leaving later arguments unparsed, and the
                 // message makes validation fail.
-                if (ctx.ParsedArgs.ContainsKey(keyTwo))
+                if (ctx.ParsedArgs.ContainsKey(key))
                 {
-                    ctx.ValidationMessage = $"Duplicate command: {keyTwo}";
+                    ctx.ValidationMessage = $"Duplicate command: {key}";
                     return ctx;
                 }
 
-                ctx.ParsedArgs[keyTwo] = valueTwo;
+                ctx.ParsedArgs[key] = value;
             }
 
             return ctx;
