@@ -60,15 +60,14 @@ namespace DalriZo.Common
 
         public static string FindModelFwRev(MainForm mainForm)
         {
-            BohaWS GUnet = new BohaWS();
-            MainForm.NetWrkRecieve NwEdge;
+            MainForm.NetWrkRecieve networkReply;
 
-            byte[] SendFWstring;
-            string RdFWstring = string.Empty;
+            byte[] fwRevCommand;
+            string fwRev = string.Empty;
 
             string prevSerialComPortBaudRate = MainForm.SerialComPortBaudRt;
 
-            Print2USB Pr2UsbEdge = new Print2USB();
+            Print2USB print2Usb = new Print2USB();
             bool inDiagMode = false;
 
             void CleanupSerial()
@@ -80,8 +79,8 @@ namespace DalriZo.Common
                 }
                 else if (MainForm.ComMenuItmChk == MainForm.Comm.USB)
                 {
-                    Pr2UsbEdge.ClearUsbReceiveBuffer();
-                    Pr2UsbEdge.Dispose();
+                    print2Usb.ClearUsbReceiveBuffer();
+                    print2Usb.Dispose();
                 }
             }
 
@@ -118,11 +117,11 @@ namespace DalriZo.Common
                 {
                     if (MainForm.Model == Printers.TR80.ToString())
                     {
-                        SendFWstring = new byte[] { 0x1B, 0x7E, 0x66 };
+                        fwRevCommand = new byte[] { 0x1B, 0x7E, 0x66 };
                     }
                     else
                     {
-                        SendFWstring = new byte[] { 0x00, 0x02, (byte)'K' };
+                        fwRevCommand = new byte[] { 0x00, 0x02, (byte)'K' };
                     }
                     MainForm.SerialComPortBaudRt = "19200";
                     mainForm.CloseAllSerialPorts();
@@ -138,10 +137,10 @@ namespace DalriZo.Common
                     if (!mainForm.EnterDiagnosticMode())
                     {
                         UIHelper.DisplayMessage("Enter diagnostic mode failed", "Get Firmware Revision", false);
-                        return RdFWstring;
+                        return fwRev;
                     }
                     inDiagMode = true;
-                    SendFWstring = new byte[] { 0x1B, 0x7E, 0x72, 0x05 };
+                    fwRevCommand = new byte[] { 0x1B, 0x7E, 0x72, 0x05 };
                 }
 
                 OutputControl.PrintMessage("Requesting firmware revision...", false);
@@ -149,7 +148,7 @@ namespace DalriZo.Common
                 if (MainForm.ComMenuItmChk == MainForm.Comm.Serial)
                 {
                     mainForm.SerialCollector.Reset();
-                    mainForm.Serial3Write(SendFWstring, SendFWstring.Length);
+                    mainForm.Serial3Write(fwRevCommand, fwRevCommand.Length);
                     System.Threading.Thread.Sleep(100);
 
                     // A serial timeout exits the diagnostic mode that serial models outside the
@@ -162,7 +161,7 @@ namespace DalriZo.Common
                         return string.Empty;
                     }
 
-                    RdFWstring = mainForm.SerialCollector.GetAsciiString(wantControlCharacters: false);
+                    fwRev = mainForm.SerialCollector.GetAsciiString(wantControlCharacters: false);
                 }
                 else if (MainForm.ComMenuItmChk == MainForm.Comm.USB)
                 {
@@ -176,14 +175,14 @@ namespace DalriZo.Common
                     {
                         // If the first buffer read fails, that attempt sends nothing and the loop
                         // moves on, so at most four sends are made.
-                        if (attempt == 0 && !Pr2UsbEdge.ReadUsbData())
+                        if (attempt == 0 && !print2Usb.ReadUsbData())
                         {
                             continue;
                         }
 
-                        Pr2UsbEdge.SendUsbData(SendFWstring);
+                        print2Usb.SendUsbData(fwRevCommand);
                         System.Threading.Thread.Sleep(50);
-                        int currentCount = Pr2UsbEdge.UsbReceivedByteCount;
+                        int currentCount = print2Usb.UsbReceivedByteCount;
                         if (currentCount >= 4)
                         {
                             if (currentCount == lastCount)
@@ -199,25 +198,25 @@ namespace DalriZo.Common
                         }
                     }
 
-                    if (Pr2UsbEdge.UsbReceivedByteCount < 4)
+                    if (print2Usb.UsbReceivedByteCount < 4)
                     {
                         OutputControl.PrintMessage("[USB] Invalid response or incomplete firmware string.", false);
                         CleanupDiagMode();
-                        return RdFWstring;
+                        return fwRev;
                     }
 
                     // The USB reply must start with "~r". The payload starts after the three
                     // header bytes, stops at the first zero byte and keeps only printable ASCII
                     // (32..126).
-                    if (Pr2UsbEdge.UsbReceiveDataBuffer[0] == '~' &&
-                        Pr2UsbEdge.UsbReceiveDataBuffer[1] == 'r')
+                    if (print2Usb.UsbReceiveDataBuffer[0] == '~' &&
+                        print2Usb.UsbReceiveDataBuffer[1] == 'r')
                     {
-                        for (int i = 3; i < Pr2UsbEdge.UsbReceivedByteCount; i++)
+                        for (int i = 3; i < print2Usb.UsbReceivedByteCount; i++)
                         {
-                            byte b = Pr2UsbEdge.UsbReceiveDataBuffer[i];
+                            byte b = print2Usb.UsbReceiveDataBuffer[i];
                             if (b == 0x00) break;
                             if (b >= 32 && b <= 126)
-                                RdFWstring += ((char)b).ToString();
+                                fwRev += ((char)b).ToString();
                         }
                     }
                     else
@@ -227,13 +226,13 @@ namespace DalriZo.Common
                 }
                 else if (MainForm.ComMenuItmChk == MainForm.Comm.Network)
                 {
-                    NwEdge = NetworkComm.NetworkListener(MainForm.IPAddrText, SendFWstring, "read", false);
+                    networkReply = NetworkComm.NetworkListener(MainForm.IPAddrText, fwRevCommand, "read", false);
                     // Network and LPT replies also skip a three-byte header, but the header is not
                     // checked and every byte is kept. Control characters are removed later by the
                     // shared cleanup.
-                    for (int i = 3; i < NwEdge.nmbItems; i++)
+                    for (int i = 3; i < networkReply.nmbItems; i++)
                     {
-                        RdFWstring += Convert.ToChar(NwEdge.RtnItems[i]).ToString();
+                        fwRev += Convert.ToChar(networkReply.RtnItems[i]).ToString();
                     }
                 }
                 else if (MainForm.ComMenuItmChk == MainForm.Comm.LPTx)
@@ -241,17 +240,17 @@ namespace DalriZo.Common
                     LptComm lpt = new LptComm();
 
                     Array.Clear(lpt.lptReceived, 0, lpt.lptReceived.Length);
-                    lpt.SendLptData(SendFWstring, LptComm.Action.ReadWrite);
+                    lpt.SendLptData(fwRevCommand, LptComm.Action.ReadWrite);
 
                     // If the combined read/write returns fewer than three bytes, there is no
                     // payload past the header, so a plain read is tried once more.
                     if (lpt.lptbytesRead < 3)
                     {
-                        lpt.SendLptData(SendFWstring, LptComm.Action.Read);
+                        lpt.SendLptData(fwRevCommand, LptComm.Action.Read);
                     }
                     for (int i = 3; i < lpt.lptbytesRead; i++)
                     {
-                        RdFWstring += Convert.ToChar(lpt.lptReceived[i]).ToString();
+                        fwRev += Convert.ToChar(lpt.lptReceived[i]).ToString();
                     }
                 }
 
@@ -262,11 +261,11 @@ namespace DalriZo.Common
 
                 // Nulls are stripped only at the ends here; the control-character filter below
                 // removes any left inside the string.
-                RdFWstring = RdFWstring.Trim('\0'); // Remove leading and trailing null bytes
+                fwRev = fwRev.Trim('\0'); // Remove leading and trailing null bytes
 
                 // Remove control characters
                 string cleaned = new string(
-                    RdFWstring
+                    fwRev
                     .Where(c => !char.IsControl(c))  // Remove invisible characters
                     .ToArray()
                 );
@@ -285,9 +284,9 @@ namespace DalriZo.Common
                 }
 
                 cleaned = cleaned.Replace(" ", string.Empty);
-                RdFWstring = cleaned;
+                fwRev = cleaned;
 
-                return RdFWstring;
+                return fwRev;
             }
             finally
             {
@@ -734,8 +733,8 @@ namespace DalriZo.Common
             mapKeyString = null;
             try
             {
-                byte[] commandByte = new byte[] { 0x1b, 0x7e, 0x77 };
-                byte[] ascii3 = new byte[2];
+                byte[] writeStringCommand = new byte[] { 0x1b, 0x7e, 0x77 };
+                byte[] writeCommand = new byte[2];
                 byte tempValue = 0;
 
                 mapKeyString = map[index][0].ToLower();
@@ -755,16 +754,16 @@ namespace DalriZo.Common
                         label += Convert.ToChar(tempValue).ToString(); // pad with zero byte
                     byte[] ascii = System.Text.Encoding.ASCII.GetBytes(label);
 
-                    // Resize ascii3 array to accommodate prefix and ascii bytes
-                    Array.Resize(ref ascii3, commandByte.Length + ascii.Length + 1);
-                    commandByte.CopyTo(ascii3, 0);
-                    ascii3[commandByte.Length] = bank;
-                    ascii.CopyTo(ascii3, commandByte.Length + 1);
+                    // Resize writeCommand array to accommodate prefix and ascii bytes
+                    Array.Resize(ref writeCommand, writeStringCommand.Length + ascii.Length + 1);
+                    writeStringCommand.CopyTo(writeCommand, 0);
+                    writeCommand[writeStringCommand.Length] = bank;
+                    ascii.CopyTo(writeCommand, writeStringCommand.Length + 1);
                 }
                 else if (map[index][1].Contains('.'))
                 {
-                    byte[] commandByte2Byte = new byte[] { 0x1b, 0x7e, 0x62 };
-                    byte[] commandByte2Bits = new byte[] { 0x1b, 0x7e, 0x63 };
+                    byte[] writeBitsCommand = new byte[] { 0x1b, 0x7e, 0x62 };
+                    byte[] writeBytesCommand = new byte[] { 0x1b, 0x7e, 0x63 };
 
                     byte page = (byte)Convert.ToInt32(map[index][3]);
                     int bits = Convert.ToInt32(map[index][2]);
@@ -787,25 +786,25 @@ namespace DalriZo.Common
                         // not whole bytes are dropped by the integer division.
                         byte[] numberBytes = BitConverter.GetBytes(number);
                         Array.Resize(ref numberBytes, nbBytes);
-                        byte[] reverssedNumberBytes = Enumerable.Reverse(numberBytes).ToArray();
+                        byte[] reversedNumberBytes = Enumerable.Reverse(numberBytes).ToArray();
 
-                        ascii3 = new byte[commandByte2Bits.Length + reverssedNumberBytes.Length + 3];
-                        commandByte2Bits.CopyTo(ascii3, 0);
-                        ascii3[commandByte2Bits.Length] = page;
-                        ascii3[commandByte2Bits.Length + 1] = addr;
-                        ascii3[commandByte2Bits.Length + 2] = nbBytes;
-                        reverssedNumberBytes.CopyTo(ascii3, commandByte2Bits.Length + 3);
+                        writeCommand = new byte[writeBytesCommand.Length + reversedNumberBytes.Length + 3];
+                        writeBytesCommand.CopyTo(writeCommand, 0);
+                        writeCommand[writeBytesCommand.Length] = page;
+                        writeCommand[writeBytesCommand.Length + 1] = addr;
+                        writeCommand[writeBytesCommand.Length + 2] = nbBytes;
+                        reversedNumberBytes.CopyTo(writeCommand, writeBytesCommand.Length + 3);
                     }// end of "bits > 8"
                     else
                     {
                         if (bits == 8)
                         {
-                            ascii3 = new byte[commandByte2Bits.Length + 4];
-                            commandByte2Bits.CopyTo(ascii3, 0);
-                            ascii3[commandByte2Bits.Length] = page;
-                            ascii3[commandByte2Bits.Length + 1] = addr;
-                            ascii3[commandByte2Bits.Length + 2] = 0x01;
-                            ascii3[commandByte2Bits.Length + 3] = (byte)number;
+                            writeCommand = new byte[writeBytesCommand.Length + 4];
+                            writeBytesCommand.CopyTo(writeCommand, 0);
+                            writeCommand[writeBytesCommand.Length] = page;
+                            writeCommand[writeBytesCommand.Length + 1] = addr;
+                            writeCommand[writeBytesCommand.Length + 2] = 0x01;
+                            writeCommand[writeBytesCommand.Length + 3] = (byte)number;
                         }
                         else
                         {
@@ -817,14 +816,14 @@ namespace DalriZo.Common
                             bitMask = (byte)(bitMask << setBit);
 
                             // write a single byte with bits
-                            ascii3 = new byte[commandByte2Byte.Length + 4];
-                            commandByte2Byte.CopyTo(ascii3, 0);
+                            writeCommand = new byte[writeBitsCommand.Length + 4];
+                            writeBitsCommand.CopyTo(writeCommand, 0);
                             // Both prefixes have length 3, so these offsets line up with the 0x62
                             // prefix copied above.
-                            ascii3[commandByte2Bits.Length] = page;
-                            ascii3[commandByte2Bits.Length + 1] = addr;
-                            ascii3[commandByte2Bits.Length + 2] = bitMask;
-                            ascii3[commandByte2Bits.Length + 3] = (byte)(number << setBit);
+                            writeCommand[writeBytesCommand.Length] = page;
+                            writeCommand[writeBytesCommand.Length + 1] = addr;
+                            writeCommand[writeBytesCommand.Length + 2] = bitMask;
+                            writeCommand[writeBytesCommand.Length + 3] = (byte)(number << setBit);
                         }
                     }// end of else after "bits > 8"
                 }
@@ -833,7 +832,7 @@ namespace DalriZo.Common
                     return null;
                 }// end of chain
 
-                return ascii3;
+                return writeCommand;
             }
             catch (Exception ex)
             {
