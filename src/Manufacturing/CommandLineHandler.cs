@@ -247,7 +247,7 @@ namespace DalriZo.Manufacturing
             }
 
 
-            //[2] Sales Handler 
+            // Sales mode: only the allowed flags
             if (_salesMode)
             {
                 // This runs after ApplyAliases, so the short forms listed in SalesAllowedFlags are
@@ -270,18 +270,18 @@ namespace DalriZo.Manufacturing
 
 
             // Handle all printer aliases (TR80, M950, E950, etc.), before NormalizeModelName
-            if (Printers.PrinterAliasMap.TryGetValue(model, out var aliasEnum))
+            if (Printers.PrinterAliasMap.TryGetValue(model, out var aliasPrinter))
             {
                 // The alias lookup must come before NormalizeModelName so that shorthand names
                 // resolve to enum names first.
-                model = aliasEnum.ToString();  // <--- "TR80" or "M950"
+                model = aliasPrinter.ToString();  // <--- "TR80" or "M950"
             }
 
-            var model2 = CommModelRegistry.NormalizeModelName(model);
-            MainForm.Model = model2;
+            var normalizedModel = CommModelRegistry.NormalizeModelName(model);
+            MainForm.Model = normalizedModel;
 
             // The PID must be set before the USB init below, which depends on it.
-            MainForm.pid = DalriZo.Common.DeviceInitializer.GetPidFromModel(model2); // needed for USB INIT
+            MainForm.pid = DalriZo.Common.DeviceInitializer.GetPidFromModel(normalizedModel); // needed for USB INIT
 
             // === Build 'comm' for both CLI and Sales
             string commStr = null;
@@ -357,14 +357,14 @@ namespace DalriZo.Manufacturing
             if (!Enum.TryParse(baseComm, true, out MainForm.Comm parsedComm))
                 CommandLineErrorHandler.ExitWithError(3, 12, "Unsupported communication type '" + baseComm + "'.");
 
-            if (!CommModelRegistry.IsSupportedModel(parsedComm, model2))
+            if (!CommModelRegistry.IsSupportedModel(parsedComm, normalizedModel))
                 CommandLineErrorHandler.ExitWithError(3, 12,
                     string.Format("Model '{0}' is not supported for Comm '{1}'.", model, parsedComm));
 
             // Downstream handlers such as -ser branch on this global, so it must be set before the
             // execution loop.
             MainForm.ComMenuItmChk = parsedComm;
-            OutputControl.PrintMessage($"[CLI] Comm: {parsedComm}, Model: {model2}");
+            OutputControl.PrintMessage($"[CLI] Comm: {parsedComm}, Model: {normalizedModel}");
 
             // === CALL DEVICE INIT ONCE, before handling other commands ===
             try
@@ -376,11 +376,9 @@ namespace DalriZo.Manufacturing
                     case MainForm.Comm.USB:
                         {
                             // Hand the model and VID to the unified CLI USB init.
-                            if (!Common.DeviceInitializer.TryInitializeUsbInterfaceForCli(MainForm.Model, MainForm.vid, out string usbCfgPath))
+                            if (!Common.DeviceInitializer.TryInitializeUsbInterfaceForCli(MainForm.Model, MainForm.vid, out string usbInitError))
                             {
-                                // On failure, the out string carries the error message, not a
-                                // path.
-                                CommandLineErrorHandler.ExitWithError(3, 22, usbCfgPath);
+                                CommandLineErrorHandler.ExitWithError(3, 22, usbInitError);
                             }
                             break;
                         }
@@ -564,8 +562,8 @@ namespace DalriZo.Manufacturing
                 //  --- map/opt files are discovered from firmware, not from the .cfg
                 var configTool = new PrinterConfigTool();
 
-                // 1) read CFG -> Groups[] -> (Group,Field,Value) we will apply later
-                var cfgTriples = PrinterConfigTool.ParseConfigFile(configPath);
+                // 1) read the CFG: one "name value" line per field, applied to the map below
+                var cfgLines = PrinterConfigTool.ParseConfigFile(configPath);
 
                 // 2) Find the firmware revision    
                 string FWRevision = Common.DeviceConfigManager.FindModelFwRev(_mainProgram);
@@ -581,26 +579,24 @@ namespace DalriZo.Manufacturing
                 if (!File.Exists(mapPath))
                     CommandLineErrorHandler.ExitWithError(3, 12, "Map file not found: " + mapPath);
 
-                // Must bet set here to correlate the opt to the map
-                // We need opt's because the opt contains the Field IDs that the CFG written value in SNMP SET
+                // Must be set here to correlate the opt to the map
                 MainForm.ParsedMapTable = PrinterConfigTool.ParseMapFile(mapPath);
 
 
                 // 4) In the map look for an option file— build a path to the matching opt file
-                //    The first anything in ParsedMapTable[0][1] (this gets the Quantum node for a given model)
+                //    ParsedMapTable[0][1] is the model named on the map's first row
 
                 string optPath = configTool.FindOptFilebyModel(MainForm.ParsedMapTable[0][1], mapPath);
                 if (string.IsNullOrWhiteSpace(optPath))
                     CommandLineErrorHandler.ExitWithError(3, 12, "Missing option file.");
 
-                // 5) Load opt and configure groups/fields(sets FieldInfo in each group to narrow oid leaf)
+                // 5) Load opt and configure groups/fields (MainForm.ConfigGroupNValues)
                 MainForm.ParsedOptTable = PrinterConfigTool.ParseOptFile(optPath);
-                // Must run after ParseOptFile and before UpdateParsedMapTable so that field info
-                // is present when the addresses are resolved.
-                configTool.ConfigGroupItemsNValues(MainForm.ParsedOptTable); // fills FieldInfo
+                // Must run after ParseOptFile, whose rows it groups.
+                configTool.ConfigGroupItemsNValues(MainForm.ParsedOptTable); // fills ConfigGroupNValues
 
-                // 6) Finalize the Resolved Address by concatenating base PMA and Leaf Oid
-                MainForm.ParsedMapTable = PrinterConfigTool.UpdateParsedMapTable(MainForm.ParsedMapTable, cfgTriples);
+                // 6) Append each field's CFG value to its map row
+                MainForm.ParsedMapTable = PrinterConfigTool.UpdateParsedMapTable(MainForm.ParsedMapTable, cfgLines);
 
                 // Logging
                 OutputControl.PrintMessage("[CLI] Config file '" + configPath + "' loaded and map/opt files processed.");
@@ -727,11 +723,11 @@ namespace DalriZo.Manufacturing
                         string printerModel = "";
                         // Starts at -1 so that an unparsed value never equals a parsed file
                         // revision.
-                        int printerMac = -1;
+                        int printerRev = -1;
                         string printerVariant = null;
 
                         if (!FirmwareMatcher.TryParsePrinterRev(printerFw,
-                                out printerModel, out printerMac, out printerVariant))
+                                out printerModel, out printerRev, out printerVariant))
                         {
                             CommandLineErrorHandler.ExitWithError(3, 12,
                                 "[CLI] Unable to parse TR80 printer firmware string: " + printerFw);
@@ -739,11 +735,11 @@ namespace DalriZo.Manufacturing
 
                         // "Same version" means the model and the numeric revision are equal. The
                         // variant is checked separately below.
-                        bool versionMatch = string.Equals(fileModel, printerModel,
+                        bool modelMatch = string.Equals(fileModel, printerModel,
                                                             StringComparison.OrdinalIgnoreCase);
-                        bool macMatch = (fileRev == printerMac);
+                        bool revMatch = (fileRev == printerRev);
 
-                        bool sameVersion = versionMatch && macMatch;
+                        bool sameVersion = modelMatch && revMatch;
 
                         // When the version matches, there are only two outcomes: skip, or abort. A
                         // matching version is never re-flashed onto a different variant.
@@ -781,7 +777,7 @@ namespace DalriZo.Manufacturing
                                 string.Format(
                                     "[CLI] Proceeding with flash. File: \"{0}\" → Printer: {1}-{2:000}{3}",
                                     Path.GetFileName(flashPath),
-                                    printerModel, printerMac,
+                                    printerModel, printerRev,
                                     string.IsNullOrEmpty(printerVariant) ? "" : " (variant " + printerVariant + ")"));
                         }                            
 
@@ -819,17 +815,17 @@ namespace DalriZo.Manufacturing
 
                 // --- Flash requested  USB/Serial init is handled ---
 
-                var context2 = new DalriZo.Common.FlashProcessor(
+                var flashProcessor = new DalriZo.Common.FlashProcessor(
                     MainForm.Model, _mainProgram, _mainProgram.MainStatusStrip, default);
 
-                bool success = context2.FlashFirmware(flashPath);
+                bool success = flashProcessor.FlashFirmware(flashPath);
                 if (!success)
                     CommandLineErrorHandler.ExitWithError(3, 52, "[CLI] Firmware flashing failed.");
 
                 // A USB flash ends with the printer's Reset, as the Download button sends it; a
                 // serial flash ends when the image stops.
                 if (MainForm.ComMenuItmChk == MainForm.Comm.USB)
-                    context2.ResetPrinterAfterFlash();
+                    flashProcessor.ResetPrinterAfterFlash();
 
                 OutputControl.PrintMessage(Environment.NewLine + "[CLI]Firmware flash completed successfully.");
             };
@@ -1046,10 +1042,10 @@ namespace DalriZo.Manufacturing
 
             try
             {
-                // 1) Read actual device values by (Group,Field)
+                // 1) Read actual device values by field name
                 var deviceConfig = Common.DeviceConfigManager.ReadDeviceConfig(_mainProgram);
 
-                // 2) Fill FieldID (OriginFieldIDs) for the CFG-derived snapshot
+                // 2) Fill the writable field IDs (OriginFieldIDs) for the CFG-derived snapshot
                 DalriZo.Common.DeviceConfigManager.PopulateOriginFieldIDs(_expectedSnapshot,
                                                                                 MainForm.ParsedMapTable,
                                                                                 MainForm.ParsedOptTable);
