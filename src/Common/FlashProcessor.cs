@@ -13,7 +13,7 @@ namespace DalriZo.Common
     {
         private readonly string _model;
         private readonly CancellationToken _cancellationToken;
-        private readonly TelleNoStatusStrip _ttStatusStrip;
+        private readonly TelleNoStatusStrip _statusStrip;
         private readonly bool _supportsAbort;
 
         private readonly IProgress<int>? _progress;
@@ -22,29 +22,29 @@ namespace DalriZo.Common
         [Obsolete("Use FlashProcessor(string model, TelleNoStatusStrip strip, CancellationToken token) instead.")]
         public FlashProcessor(string model,
                               MainForm mainForm,
-                              TelleNoStatusStrip ttStatusStrip,
+                              TelleNoStatusStrip statusStrip,
                               CancellationToken cancellationToken = default)
-            : this(model, ttStatusStrip, cancellationToken)
+            : this(model, statusStrip, cancellationToken)
         {
             // MainForm kept only for back-compat; ignore it.
         }
 
         public FlashProcessor(string model,
-                              TelleNoStatusStrip ttStatusStrip,
+                              TelleNoStatusStrip statusStrip,
                               CancellationToken cancellationToken = default)
         {
             _model = model;
-            _ttStatusStrip = ttStatusStrip;
+            _statusStrip = statusStrip;
             _cancellationToken = cancellationToken;
             _supportsAbort = cancellationToken != CancellationToken.None;
         }
         public FlashProcessor(
     string model,
-    TelleNoStatusStrip ttStatusStrip,
+    TelleNoStatusStrip statusStrip,
     CancellationToken token,
     IProgress<int>? progress,
     Action<string?>? statusCallback = null)
-    : this(model, ttStatusStrip, token)
+    : this(model, statusStrip, token)
         {
             _progress = progress;
             _statusCb = statusCallback;
@@ -73,7 +73,7 @@ namespace DalriZo.Common
             {
                 // The user's baud is saved because the port is first forced to 19200 to talk to
                 // the bootloader.
-                string saved = MainForm.SerialComPortBaudRt;
+                string chosen = MainForm.SerialComPortBaudRt;
 
                 // Enter “flash bootloader” speed first
                 MainForm.SerialComPortBaudRt = "19200";
@@ -84,7 +84,7 @@ namespace DalriZo.Common
                     CommandLineErrorHandler.ExitWithError(ErrorClass.SERIAL, ErrorCode.OPEN_FAILED, "Unable to open the serial port at 19200.");
                 Thread.Sleep(50);
 
-                // Send 19200 select (pad if needed)
+                // Send 19200 select
                 var cmd19200 = CommandLineUtilities.GetBaudRateCommand("19200", out _);
                 if (cmd19200 == null || cmd19200.Length == 0)
                 {
@@ -101,8 +101,7 @@ namespace DalriZo.Common
                 SerialHost.FlushWrites(500);
                 Thread.Sleep(60);
 
-                // Send user-chosen baud (pad if needed). Keep variable.
-                string chosen = saved;
+                // Send user-chosen baud
                 // The canonical form may differ from the saved text, e.g. "057600", and is what
                 // gets written back.
                 var cmdChosen = CommandLineUtilities.GetBaudRateCommand(chosen, out var chosenCanonical);
@@ -294,13 +293,13 @@ namespace DalriZo.Common
         /// </summary>
         private void ReportProgress(int percent)
         {
-            if (_ttStatusStrip != null)
+            if (_statusStrip != null)
             {
                 // WinForms status strip path
-                if (_ttStatusStrip.InvokeRequired)
-                    _ttStatusStrip.Invoke(new Action(() => _ttStatusStrip.UpdateProgress(percent)));
+                if (_statusStrip.InvokeRequired)
+                    _statusStrip.Invoke(new Action(() => _statusStrip.UpdateProgress(percent)));
                 else
-                    _ttStatusStrip.UpdateProgress(percent);
+                    _statusStrip.UpdateProgress(percent);
                 return;
             }
 
@@ -310,12 +309,12 @@ namespace DalriZo.Common
 
         private void ResetProgress()
         {
-            if (_ttStatusStrip != null)
+            if (_statusStrip != null)
             {
-                if (_ttStatusStrip.InvokeRequired)
-                    _ttStatusStrip.Invoke(new Action(() => _ttStatusStrip.ResetProgressBar(100)));
+                if (_statusStrip.InvokeRequired)
+                    _statusStrip.Invoke(new Action(() => _statusStrip.ResetProgressBar(100)));
                 else
-                    _ttStatusStrip.ResetProgressBar(100);
+                    _statusStrip.ResetProgressBar(100);
                 return;
             }
             _progress?.Report(0);
@@ -326,7 +325,7 @@ namespace DalriZo.Common
         /// </summary>
         private void ReportStatus(string text)
         {
-            if (_ttStatusStrip == null)
+            if (_statusStrip == null)
             {
                 // Route to callback
                 _statusCb?.Invoke(text);

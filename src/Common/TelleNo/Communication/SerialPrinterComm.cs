@@ -13,10 +13,9 @@ namespace DalriZo.Common.TelleNo.Communication
         // With an existing port the caller's collector; otherwise one fed by this port
         public SerialResponseCollector SerialCollector { get; private set; }
 
-        // → Maintains the original CtorCommSerial logic (new SerialPort open + flush)
+        // → Opens a new SerialPort of its own
         public SerialPrinterComm(string comName, int baud, Parity parity, int dataBits, StopBits stopBits)
         {
-            // replicate original Common.CtorCommSerial(...)
             _serialPort = new SerialPort(comName, baud, parity, dataBits, stopBits);
             CollectReplies();
             // The port is opened before _ownsPort is set, so if opening throws, the constructor
@@ -94,7 +93,7 @@ namespace DalriZo.Common.TelleNo.Communication
             // nothing more—SerialCollector is your ACK handler
         }
 
-        /// <summary>Non-blocking: returns immediately. We'll grab whatever OnSerialDataReceived got.</summary>
+        /// <summary>Non-blocking: returns immediately. Replies reach SerialCollector as they arrive.</summary>
         public bool ReadResponseData()
         {
             return true;

@@ -6,7 +6,7 @@ namespace DalriZo.Common.TelleNo.Communication
 {
     public sealed class UsbPrinterComm : IPrinterComm, IDisposable
     {
-        // Expose the Print2USB so PrinterManager can query VID/PID/Path
+        // Expose the Print2USB so DeviceConfigManager can send and read through it directly
         public Print2USB GetPrint2Usb()
         {
             return _usb;
