@@ -67,18 +67,18 @@ namespace DalriZo.Utilities
         /// Copies the selected .dmo file to the app directory as TACT.dmo, 
         /// and returns the path where the final .prn file is expected (TACT.prn).
         /// </summary>
-        /// <param name="File2Copy">Path to the .dmo file to copy.</param>
+        /// <param name="fileToCopy">Path to the .dmo file to copy.</param>
         /// <returns>Full path to the final .prn file (still needs to be generated).</returns>
-        public string CopyFile(string File2Copy)
+        public string CopyFile(string fileToCopy)
         {
             string splitParm = "\\";
             // The last path segment is read and discarded; a path ending in a separator still has
             // a segment, but a null path throws here.
-            string[] arr_Filename = File2Copy.Split(new[] { splitParm }, StringSplitOptions.RemoveEmptyEntries);
+            string[] arr_Filename = fileToCopy.Split(new[] { splitParm }, StringSplitOptions.RemoveEmptyEntries);
 
             _ = arr_Filename[arr_Filename.Length - 1];
 
-            FileInfo dmoFileInfo = new FileInfo(File2Copy);
+            FileInfo dmoFileInfo = new FileInfo(fileToCopy);
 
             // The destination for the copied .dmo
             string destinationDmo = Path.Combine(TelleNoDirectories.InstalledPath, "TACT.dmo");

@@ -98,9 +98,9 @@ namespace DalriZo.Utilities
             MyUsbDevice = UsbDevice.OpenUsbDevice(MyUsbFinder);
             // Throws instead of returning 0 because nothing here catches.
             if (MyUsbDevice == null) throw new Exception("Device Not Found.");
-            string CPUInfo = MyUsbDevice.Info.ToString();
+            string deviceInfo = MyUsbDevice.Info.ToString();
 
-            string[] lines = CPUInfo.Split('\n');
+            string[] lines = deviceInfo.Split('\n');
             foreach (string text in lines)
             {
                 if (text.ToLower().IndexOf("packet") != -1)

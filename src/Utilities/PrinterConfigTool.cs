@@ -300,9 +300,9 @@ namespace DalriZo.Utilities
 
                 string field1 = match.Groups[1].Value;
                 string field2 = match.Groups[2].Value;
-                string field4 = match.Groups[3].Value;
+                string field3 = match.Groups[3].Value;
 
-                parsedData.Add(new string[] { field1, field2, field4 });
+                parsedData.Add(new string[] { field1, field2, field3 });
             }
 
             PrintParsedOptFile(parsedData.ToArray());
@@ -640,7 +640,7 @@ namespace DalriZo.Utilities
         public byte[] BuildCommand(byte Table, byte NumberOfBytes)
         {
             //Need to populate proper bytes to request depending on # of values desired. //x18 = 24
-            return new[] { (byte)0x1B, (byte)0x7E, (byte)0x67, (byte)Table, (byte)0x00 , (byte)NumberOfBytes };
+            return new[] { (byte)0x1B, (byte)0x7E, (byte)0x67, Table, (byte)0x00 , NumberOfBytes };
         }
 
         // Just a function to check if data was stored into the array CurrentData
@@ -959,7 +959,7 @@ namespace DalriZo.Utilities
         {
             string optFilePathThatMatches = null;
 
-            string[] optFiles = Directory.GetFiles(Path.GetDirectoryName(mapFilePath), "*.opt", SearchOption.TopDirectoryOnly).ToList().ToArray();
+            string[] optFiles = Directory.GetFiles(Path.GetDirectoryName(mapFilePath), "*.opt", SearchOption.TopDirectoryOnly);
 
             foreach (string optfile in optFiles)
             {

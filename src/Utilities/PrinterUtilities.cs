@@ -113,12 +113,12 @@ namespace DalriZo.Utilities
         public string GetVendorIdHex()
         {
             // X4 writes uppercase with at least four digits, so 1155 becomes "0483".
-            return VendorId.ToString($"X4");
+            return VendorId.ToString("X4");
         }
 
         public string GetProductIdHex()
         {
-            return ProductId.ToString($"X4");
+            return ProductId.ToString("X4");
         }
     }
 

@@ -30,7 +30,7 @@ namespace DalriZo.Utilities
         /// An empty command throws "Nothing to do.", which the catch turns into a message box and a
         /// false return.
         /// </summary>
-        public bool ReadFileFromUsb(byte[] f2, int NumBytesToRead, string filepath)
+        public bool ReadFileFromUsb(byte[] command, int NumBytesToRead, string filepath)
         {
             ErrorCode ec = ErrorCode.None; // success by default
 
@@ -92,18 +92,17 @@ namespace DalriZo.Utilities
 
                 UsbEndpointReader usbReader = MyUsbDevice.OpenEndpointReader(readendpoint);
                 UsbEndpointWriter usbWriter = MyUsbDevice.OpenEndpointWriter(writeendpoint);
-                FileManager g = new FileManager();
 
                 // Opened only after the model check, so an unsupported model leaves no file
                 // behind.
                 fs = new BinaryWriter(File.OpenWrite(filepath));
 
-                if (f2.Length > 0)
+                if (command.Length > 0)
                 {
                     // Send the command
                     int bytesWritten;
 
-                    ec = usbWriter.Write(f2, 2000, out bytesWritten);
+                    ec = usbWriter.Write(command, 2000, out bytesWritten);
 
                     if (ec != ErrorCode.None) throw new Exception(UsbDevice.LastErrorString);
 
@@ -151,8 +150,8 @@ namespace DalriZo.Utilities
 
                         // Grows the array by the new chunk; with 64 bytes held and 10 new, the
                         // length becomes 74 and copying starts at offset 64.
-                        Array.Resize(ref filebytes, (filebytes.Length + (int)USBbytesRead));
-                        int offset = filebytes.Length - (int)USBbytesRead;
+                        Array.Resize(ref filebytes, (filebytes.Length + USBbytesRead));
+                        int offset = filebytes.Length - USBbytesRead;
 
                         for (int i = 0; i < (USBbytesRead); i++)
                         {

@@ -79,7 +79,7 @@ namespace DalriZo.Utilities
             string message = builder.ToString();
 
             // 8. Show as standard MessageBox 
-            Image undoIcon = Resources.dorlenix_main_printer_fw_download.ToBitmap();
+            Image aboutImage = Resources.dorlenix_main_printer_fw_download.ToBitmap();
 
             // The dialog is modal to parentForm and uses the standard information icon.
             MessageBox.Show(
