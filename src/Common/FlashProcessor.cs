@@ -136,10 +136,10 @@ namespace DalriZo.Common
             try
             {
                 // Larger 2000-byte chunks only at 460800 baud or over USB; otherwise 1000.
-                int commandLen = (MainForm.SerialComPortBaudRt == "460800" || MainForm.ComMenuItmChk == MainForm.Comm.USB)
+                int chunkSize = (MainForm.SerialComPortBaudRt == "460800" || MainForm.ComMenuItmChk == MainForm.Comm.USB)
                                  ? 2000 : 1000;
 
-                if (!SendFirmwareChunks(firmwareData, commandLen))
+                if (!SendFirmwareChunks(firmwareData, chunkSize))
                     return false;
             }
             catch (OperationCanceledException)
