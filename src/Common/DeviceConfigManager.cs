@@ -283,10 +283,7 @@ namespace DalriZo.Common
                     }
                 }
 
-                cleaned = cleaned.Replace(" ", string.Empty);
-                fwRev = cleaned;
-
-                return fwRev;
+                return cleaned.Replace(" ", string.Empty);
             }
             finally
             {

@@ -93,10 +93,8 @@ namespace DalriZo.Utilities
             dmoFileInfo.CopyTo(destinationDmo);
 
             // Return the path to the to-be-generated .prn file
-            string prnFile = Path.Combine(TelleNoDirectories.InstalledPath, "TACT.prn");
-
             // The returned path is where DMOtoPRN writes, not a file created here.
-            return prnFile;
+            return Path.Combine(TelleNoDirectories.InstalledPath, "TACT.prn");
         }
     }
 }

@@ -62,11 +62,10 @@ namespace DalriZo.Utilities
         public void GetCmdValues()
         {
             string[] Split;
-            String cmdinvalid = "([[~<>\\]])";
+            string pattern = "([[~<>\\]])";
             int count = 0;
 
 
-            string pattern = cmdinvalid;
             try
             {
                 // The capture group makes Regex.Split keep each delimiter ([, ~, <, > or ]) as its
