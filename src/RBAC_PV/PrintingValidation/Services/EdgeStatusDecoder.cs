@@ -87,17 +87,17 @@ namespace DalriZo.RBAC_PV.PrintingValidation.Services
 
             if (snFound)
             {
-                bool dZero = (snByte & S_BIT_READY)       != 0;
-                bool dOne  = (snByte & S_BIT_TOP_OF_FORM) != 0;
-                bool dTwo  = (snByte & S_BIT_HEAD_IS_UP)  != 0;
-                bool dFour = (snByte & S_BIT_CHASSIS_OPEN)!= 0;
-                bool dFive = (snByte & S_BIT_OUT_OF_TKT)  != 0;
+                bool ready       = (snByte & S_BIT_READY)       != 0;
+                bool topForm     = (snByte & S_BIT_TOP_OF_FORM) != 0;
+                bool headUp      = (snByte & S_BIT_HEAD_IS_UP)  != 0;
+                bool chassisOpen = (snByte & S_BIT_CHASSIS_OPEN)!= 0;
+                bool outOfTicket = (snByte & S_BIT_OUT_OF_TKT)  != 0;
 
-                dto.Ready     = dZero;
-                dto.TopForm   = dOne;
-                dto.CoverOpen = dTwo;
-                dto.RackOpen  = dFour;
-                dto.PaperOut  = dFive;
+                dto.Ready     = ready;
+                dto.TopForm   = topForm;
+                dto.CoverOpen = headUp;
+                dto.RackOpen  = chassisOpen;
+                dto.PaperOut  = outOfTicket;
             }
             else
             {
@@ -110,23 +110,23 @@ namespace DalriZo.RBAC_PV.PrintingValidation.Services
 
             if (sn2Found)
             {
-                bool b0  = (sn2Byte & Z_TICKET_LOW)    != 0;
-                bool b1  = (sn2Byte & Z_TICKET_IN_PRN) != 0;
-                bool b2  = (sn2Byte & Z_TOP_OF_FORM)   != 0;
-                bool b6  = (sn2Byte & Z_TICKET_IN_PATH)!= 0;
-                bool b7  = (sn2Byte & Z_PAPER_JAM)    != 0;
+                bool ticketLow    = (sn2Byte & Z_TICKET_LOW)    != 0;
+                bool ticketInPrn  = (sn2Byte & Z_TICKET_IN_PRN) != 0;
+                bool topFormZ     = (sn2Byte & Z_TOP_OF_FORM)   != 0;
+                bool ticketInPath = (sn2Byte & Z_TICKET_IN_PATH)!= 0;
+                bool paperJam     = (sn2Byte & Z_PAPER_JAM)    != 0;
 
                 // TopForm is set if either the sn bit or the sn2 sensor bit reports top of form;
                 // sn is always parsed before sn2, so the null branch only guards the type.
-                dto.TopForm    = dto.TopForm.HasValue ? (dto.TopForm.Value | b2) : b2;
-                dto.PaperJam   = b7;
+                dto.TopForm    = dto.TopForm.HasValue ? (dto.TopForm.Value | topFormZ) : topFormZ;
+                dto.PaperJam   = paperJam;
                 dto.PaperOut   = dto.PaperOut.GetValueOrDefault();
-                dto.TicketLow  = b0;
-                dto.TicketInPath = b6;
-                dto.TicketInPrn  = b1;
+                dto.TicketLow  = ticketLow;
+                dto.TicketInPath = ticketInPath;
+                dto.TicketInPrn  = ticketInPrn;
 
                 // Ready only with paper present, cover closed and no jam
-                dto.Ready = dto.Ready && !dto.PaperOut.GetValueOrDefault() && !dto.CoverOpen.GetValueOrDefault() && !b7;
+                dto.Ready = dto.Ready && !dto.PaperOut.GetValueOrDefault() && !dto.CoverOpen.GetValueOrDefault() && !paperJam;
             }
             else
             {
