@@ -102,17 +102,17 @@ namespace DalriZo.Forms.Sales
 
         private System.ComponentModel.IContainer components;
         private MenuStrip menuStrip;
-        private ToolStripMenuItem aboutMenu;
-        private ToolStripMenuItem versionItem;
+        private ToolStripMenuItem fileMenu;
+        private ToolStripMenuItem exitItem;
         private Label lblSelectedInterface;
+        private ToolStripMenuItem settingsToolStripMenuItem;
         private ToolStripMenuItem helpToolStripMenuItem;
-        private ToolStripMenuItem helpToolStripMenuItem1;
         private ToolStripMenuItem applicationConfigToolStripMenuItem;
         private ToolStripMenuItem aboutToolStripMenuItem;
         private TabPage tabPrintValidationPage;
         private TabPage tabFwDownloaderPage;
         private TabControl SalesTabControl;
-        private ToolStripMenuItem helpToolStripMenuItem2;
+        private ToolStripMenuItem userGuideToolStripMenuItem;
 
         private bool IsReadyForCompat()
         {
@@ -2640,11 +2640,11 @@ namespace DalriZo.Forms.Sales
 
         private void ConfigureHelpMenu()
         {
-            if (helpToolStripMenuItem2 == null)
+            if (userGuideToolStripMenuItem == null)
                 return;
 
             bool hasHelp = HelpFileExists();
-            helpToolStripMenuItem2.Enabled = hasHelp;
+            userGuideToolStripMenuItem.Enabled = hasHelp;
         }
 
         /// <summary>
@@ -2662,7 +2662,7 @@ namespace DalriZo.Forms.Sales
         /// Keeps at most one help window open. It is cleared on close, so the next click makes a
         /// new one.
         /// </summary>
-        private void HelpToolStripMenuItem_Click(object sender, EventArgs e)
+        private void UserGuideToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (!HelpFileExists())
                 return;
@@ -2698,12 +2698,12 @@ namespace DalriZo.Forms.Sales
         private void InitializeComponent()
         {
             this.menuStrip = new System.Windows.Forms.MenuStrip();
-            this.aboutMenu = new System.Windows.Forms.ToolStripMenuItem();
-            this.versionItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.fileMenu = new System.Windows.Forms.ToolStripMenuItem();
+            this.exitItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.settingsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.applicationConfigToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.helpToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
-            this.helpToolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.userGuideToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.lblSelectedInterface = new System.Windows.Forms.Label();
             this.tabPrintValidationPage = new System.Windows.Forms.TabPage();
@@ -2718,36 +2718,36 @@ namespace DalriZo.Forms.Sales
             this.menuStrip.GripMargin = new System.Windows.Forms.Padding(2, 2, 0, 2);
             this.menuStrip.ImageScalingSize = new System.Drawing.Size(28, 28);
             this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.aboutMenu,
-            this.helpToolStripMenuItem,
-            this.helpToolStripMenuItem1});
+            this.fileMenu,
+            this.settingsToolStripMenuItem,
+            this.helpToolStripMenuItem});
             this.menuStrip.Location = new System.Drawing.Point(0, 0);
             this.menuStrip.Name = "menuStrip";
             this.menuStrip.Size = new System.Drawing.Size(996, 38);
             this.menuStrip.TabIndex = 0;
             // 
-            // aboutMenu
+            // fileMenu
             // 
-            this.aboutMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.versionItem});
-            this.aboutMenu.Name = "aboutMenu";
-            this.aboutMenu.Size = new System.Drawing.Size(62, 34);
-            this.aboutMenu.Text = "File";
+            this.fileMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.exitItem});
+            this.fileMenu.Name = "fileMenu";
+            this.fileMenu.Size = new System.Drawing.Size(62, 34);
+            this.fileMenu.Text = "File";
             // 
-            // versionItem
+            // exitItem
             // 
-            this.versionItem.Name = "versionItem";
-            this.versionItem.Size = new System.Drawing.Size(164, 40);
-            this.versionItem.Text = "Exit";
-            this.versionItem.Click += (s, e) => Close();
+            this.exitItem.Name = "exitItem";
+            this.exitItem.Size = new System.Drawing.Size(164, 40);
+            this.exitItem.Text = "Exit";
+            this.exitItem.Click += (s, e) => Close();
             // 
-            // helpToolStripMenuItem
+            // settingsToolStripMenuItem
             // 
-            this.helpToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.settingsToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.applicationConfigToolStripMenuItem});
-            this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
-            this.helpToolStripMenuItem.Size = new System.Drawing.Size(105, 34);
-            this.helpToolStripMenuItem.Text = "Settings";
+            this.settingsToolStripMenuItem.Name = "settingsToolStripMenuItem";
+            this.settingsToolStripMenuItem.Size = new System.Drawing.Size(105, 34);
+            this.settingsToolStripMenuItem.Text = "Settings";
             // 
             // applicationConfigToolStripMenuItem
             // 
@@ -2756,21 +2756,21 @@ namespace DalriZo.Forms.Sales
             this.applicationConfigToolStripMenuItem.Text = "Application Config...";
             this.applicationConfigToolStripMenuItem.Click += new System.EventHandler(this.ApplicationConfigToolStripMenuItem_Click);
             // 
-            // helpToolStripMenuItem1
+            // helpToolStripMenuItem
             // 
-            this.helpToolStripMenuItem1.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.helpToolStripMenuItem2,
+            this.helpToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.userGuideToolStripMenuItem,
             this.aboutToolStripMenuItem});
-            this.helpToolStripMenuItem1.Name = "helpToolStripMenuItem1";
-            this.helpToolStripMenuItem1.Size = new System.Drawing.Size(74, 34);
-            this.helpToolStripMenuItem1.Text = "Help";
+            this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
+            this.helpToolStripMenuItem.Size = new System.Drawing.Size(74, 34);
+            this.helpToolStripMenuItem.Text = "Help";
             // 
-            // helpToolStripMenuItem2
+            // userGuideToolStripMenuItem
             // 
-            this.helpToolStripMenuItem2.Name = "helpToolStripMenuItem2";
-            this.helpToolStripMenuItem2.Size = new System.Drawing.Size(232, 40);
-            this.helpToolStripMenuItem2.Text = "User Guide";
-            this.helpToolStripMenuItem2.Click += new System.EventHandler(this.HelpToolStripMenuItem_Click);
+            this.userGuideToolStripMenuItem.Name = "userGuideToolStripMenuItem";
+            this.userGuideToolStripMenuItem.Size = new System.Drawing.Size(232, 40);
+            this.userGuideToolStripMenuItem.Text = "User Guide";
+            this.userGuideToolStripMenuItem.Click += new System.EventHandler(this.UserGuideToolStripMenuItem_Click);
             // 
             // aboutToolStripMenuItem
             // 
