@@ -77,7 +77,7 @@ namespace DalriZo.Forms.Sales
             _toolTip.InitialDelay = 400;
             _toolTip.ReshowDelay = 200;
             _toolTip.ShowAlways = true;
-            _toolTip.SetToolTip(chkEnableCancelDownload, "When checked, hides the Cancel button during a firmware download." +
+            _toolTip.SetToolTip(HideCancelButtonCheckBox, "When checked, hides the Cancel button during a firmware download." +
                 "\nPrevents the user from aborting an in-progress transfer.");
             _toolTip.SetToolTip(BaudRateComboBox, "Baud rate used when interfacing with the printer for Print Validation." +
                                     "\nCurrent printers communicate at 9600 baud by default." +
@@ -127,10 +127,10 @@ namespace DalriZo.Forms.Sales
         /// <summary>
         /// Checked means the Cancel button is hidden during a download, as the checkbox text says.
         /// </summary>
-        public bool EnableCancelDownload
+        public bool HideCancelButton
         {
-            get => chkEnableCancelDownload.Checked;
-            set => chkEnableCancelDownload.Checked = value;
+            get => HideCancelButtonCheckBox.Checked;
+            set => HideCancelButtonCheckBox.Checked = value;
         }
 
         public bool EnableDataLog
@@ -218,7 +218,7 @@ namespace DalriZo.Forms.Sales
         }
 
         public event EventHandler<bool> EnableDataLogChanged;
-        public event EventHandler<bool> EnableCancelDownloadChanged;
+        public event EventHandler<bool> HideCancelButtonChanged;
 
         private void FirmwareDownloadConfigForm_Load(object sender, EventArgs e)
         {
@@ -367,7 +367,7 @@ namespace DalriZo.Forms.Sales
             Close();
         }
 
-        private void CancelButton_Click(object sender, EventArgs e)
+        private void CancelDialogButton_Click(object sender, EventArgs e)
         {
             DialogResult = DialogResult.Cancel;
             Close();
@@ -405,68 +405,68 @@ namespace DalriZo.Forms.Sales
             base.Dispose(disposing);
         }
 
-        private CheckBox chkEnableCancelDownload;
+        private CheckBox HideCancelButtonCheckBox;
         private GroupBox FwOptionGroupBox;
-        private Button CancelButton;
+        private Button CancelDialogButton;
         private Button OKButton;
         private GroupBox PvOptionGroupBox;
-        private Label label2;
-        private Label label1;
+        private Label DataBitsLabel;
+        private Label BaudRateLabel;
         private ComboBox StopBitsComboBox;
         private ComboBox ParityComboBox;
         private ComboBox FlowControlComboBox;
         private ComboBox DataBitsComboBox;
         private ComboBox BaudRateComboBox;
-        private Label label5;
-        private Label label4;
-        private Label label3;
+        private Label StopBitsLabel;
+        private Label ParityLabel;
+        private Label FlowControlLabel;
         private CheckBox EnableDataLogCheckBox;
-        private Label label8;
-        private Label label7;
-        private Label label6;
+        private Label E950SampleFileLabel;
+        private Label EdgePlusSampleFileLabel;
+        private Label EdgeSampleFileLabel;
         private Button E950BrowseButton;
         private Button EdgePlusBrowseButton;
         private Button EdgeFileBrowseButton;
         private TextBox E950SampleFileTextBox;
         private TextBox EdgePlusSampleFileTextBox;
         private TextBox EdgeSampleFileTextBox;
-        private Label label9;
+        private Label PollingIntervalLabel;
         private TextBox PollingIntervalTextBox;
         private CheckBox EnableStatusAutoPollCheckBox;
-        private Label label10;
+        private Label PrintDelayLabel;
         private TextBox PrintDelayTextBox;
         private CheckBox ShowPrinterModelCheckBox;
 
         private void InitializeComponent()
         {
-            chkEnableCancelDownload = new CheckBox();
+            HideCancelButtonCheckBox = new CheckBox();
             FwOptionGroupBox = new GroupBox();
             E950BrowseButton = new Button();
             EdgePlusBrowseButton = new Button();
             EdgeSampleFileTextBox = new TextBox();
             EdgeFileBrowseButton = new Button();
-            label6 = new Label();
+            EdgeSampleFileLabel = new Label();
             E950SampleFileTextBox = new TextBox();
-            label7 = new Label();
+            EdgePlusSampleFileLabel = new Label();
             EdgePlusSampleFileTextBox = new TextBox();
-            label8 = new Label();
-            CancelButton = new Button();
+            E950SampleFileLabel = new Label();
+            CancelDialogButton = new Button();
             OKButton = new Button();
             PvOptionGroupBox = new GroupBox();
             ShowPrinterModelCheckBox = new CheckBox();
-            label10 = new Label();
+            PrintDelayLabel = new Label();
             PrintDelayTextBox = new TextBox();
-            label9 = new Label();
+            PollingIntervalLabel = new Label();
             PollingIntervalTextBox = new TextBox();
             EnableStatusAutoPollCheckBox = new CheckBox();
-            label4 = new Label();
-            label5 = new Label();
-            label2 = new Label();
+            ParityLabel = new Label();
+            StopBitsLabel = new Label();
+            DataBitsLabel = new Label();
             EnableDataLogCheckBox = new CheckBox();
             ParityComboBox = new ComboBox();
             DataBitsComboBox = new ComboBox();
-            label3 = new Label();
-            label1 = new Label();
+            FlowControlLabel = new Label();
+            BaudRateLabel = new Label();
             BaudRateComboBox = new ComboBox();
             FlowControlComboBox = new ComboBox();
             StopBitsComboBox = new ComboBox();
@@ -474,30 +474,30 @@ namespace DalriZo.Forms.Sales
             PvOptionGroupBox.SuspendLayout();
             SuspendLayout();
             // 
-            // chkEnableCancelDownload
+            // HideCancelButtonCheckBox
             // 
-            chkEnableCancelDownload.AutoSize = true;
-            chkEnableCancelDownload.Location = new Point(47, 47);
-            chkEnableCancelDownload.Name = "chkEnableCancelDownload";
-            chkEnableCancelDownload.Size = new Size(346, 25);
-            chkEnableCancelDownload.TabIndex = 0;
-            chkEnableCancelDownload.Text = "Hide Cancel Button During Download";
-            chkEnableCancelDownload.UseVisualStyleBackColor = true;
+            HideCancelButtonCheckBox.AutoSize = true;
+            HideCancelButtonCheckBox.Location = new Point(47, 47);
+            HideCancelButtonCheckBox.Name = "HideCancelButtonCheckBox";
+            HideCancelButtonCheckBox.Size = new Size(346, 25);
+            HideCancelButtonCheckBox.TabIndex = 0;
+            HideCancelButtonCheckBox.Text = "Hide Cancel Button During Download";
+            HideCancelButtonCheckBox.UseVisualStyleBackColor = true;
             // 
             // FwOptionGroupBox
             // 
             FwOptionGroupBox.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             FwOptionGroupBox.BackColor = SystemColors.ControlLight;
             FwOptionGroupBox.Controls.Add(E950BrowseButton);
-            FwOptionGroupBox.Controls.Add(chkEnableCancelDownload);
+            FwOptionGroupBox.Controls.Add(HideCancelButtonCheckBox);
             FwOptionGroupBox.Controls.Add(EdgePlusBrowseButton);
             FwOptionGroupBox.Controls.Add(EdgeSampleFileTextBox);
             FwOptionGroupBox.Controls.Add(EdgeFileBrowseButton);
-            FwOptionGroupBox.Controls.Add(label6);
+            FwOptionGroupBox.Controls.Add(EdgeSampleFileLabel);
             FwOptionGroupBox.Controls.Add(E950SampleFileTextBox);
-            FwOptionGroupBox.Controls.Add(label7);
+            FwOptionGroupBox.Controls.Add(EdgePlusSampleFileLabel);
             FwOptionGroupBox.Controls.Add(EdgePlusSampleFileTextBox);
-            FwOptionGroupBox.Controls.Add(label8);
+            FwOptionGroupBox.Controls.Add(E950SampleFileLabel);
             FwOptionGroupBox.Location = new Point(12, 28);
             FwOptionGroupBox.Name = "FwOptionGroupBox";
             FwOptionGroupBox.Size = new Size(1052, 269);
@@ -547,14 +547,14 @@ namespace DalriZo.Forms.Sales
             EdgeFileBrowseButton.Text = "Browse";
             EdgeFileBrowseButton.UseVisualStyleBackColor = true;
             // 
-            // label6
+            // EdgeSampleFileLabel
             // 
-            label6.AutoSize = true;
-            label6.Location = new Point(84, 104);
-            label6.Name = "label6";
-            label6.Size = new Size(210, 21);
-            label6.TabIndex = 11;
-            label6.Text = "Sample Firmware Edge:";
+            EdgeSampleFileLabel.AutoSize = true;
+            EdgeSampleFileLabel.Location = new Point(84, 104);
+            EdgeSampleFileLabel.Name = "EdgeSampleFileLabel";
+            EdgeSampleFileLabel.Size = new Size(210, 21);
+            EdgeSampleFileLabel.TabIndex = 11;
+            EdgeSampleFileLabel.Text = "Sample Firmware Edge:";
             // 
             // E950SampleFileTextBox
             // 
@@ -565,14 +565,14 @@ namespace DalriZo.Forms.Sales
             E950SampleFileTextBox.Size = new Size(619, 32);
             E950SampleFileTextBox.TabIndex = 16;
             // 
-            // label7
+            // EdgePlusSampleFileLabel
             // 
-            label7.AutoSize = true;
-            label7.Location = new Point(73, 156);
-            label7.Name = "label7";
-            label7.Size = new Size(221, 21);
-            label7.TabIndex = 12;
-            label7.Text = "Sample Firmware Edge+:";
+            EdgePlusSampleFileLabel.AutoSize = true;
+            EdgePlusSampleFileLabel.Location = new Point(73, 156);
+            EdgePlusSampleFileLabel.Name = "EdgePlusSampleFileLabel";
+            EdgePlusSampleFileLabel.Size = new Size(221, 21);
+            EdgePlusSampleFileLabel.TabIndex = 12;
+            EdgePlusSampleFileLabel.Text = "Sample Firmware Edge+:";
             // 
             // EdgePlusSampleFileTextBox
             // 
@@ -583,26 +583,26 @@ namespace DalriZo.Forms.Sales
             EdgePlusSampleFileTextBox.Size = new Size(619, 32);
             EdgePlusSampleFileTextBox.TabIndex = 15;
             // 
-            // label8
+            // E950SampleFileLabel
             // 
-            label8.AutoSize = true;
-            label8.Location = new Point(94, 203);
-            label8.Name = "label8";
-            label8.Size = new Size(200, 21);
-            label8.TabIndex = 13;
-            label8.Text = "Sample Firmware 950:";
+            E950SampleFileLabel.AutoSize = true;
+            E950SampleFileLabel.Location = new Point(94, 203);
+            E950SampleFileLabel.Name = "E950SampleFileLabel";
+            E950SampleFileLabel.Size = new Size(200, 21);
+            E950SampleFileLabel.TabIndex = 13;
+            E950SampleFileLabel.Text = "Sample Firmware 950:";
             // 
-            // CancelButton
+            // CancelDialogButton
             // 
-            CancelButton.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-            CancelButton.DialogResult = DialogResult.Cancel;
-            CancelButton.Location = new Point(943, 646);
-            CancelButton.Name = "CancelButton";
-            CancelButton.Size = new Size(92, 49);
-            CancelButton.TabIndex = 2;
-            CancelButton.Text = "Cancel";
-            CancelButton.UseVisualStyleBackColor = true;
-            CancelButton.Click += CancelButton_Click;
+            CancelDialogButton.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+            CancelDialogButton.DialogResult = DialogResult.Cancel;
+            CancelDialogButton.Location = new Point(943, 646);
+            CancelDialogButton.Name = "CancelDialogButton";
+            CancelDialogButton.Size = new Size(92, 49);
+            CancelDialogButton.TabIndex = 2;
+            CancelDialogButton.Text = "Cancel";
+            CancelDialogButton.UseVisualStyleBackColor = true;
+            CancelDialogButton.Click += CancelDialogButton_Click;
             // 
             // OKButton
             // 
@@ -621,19 +621,19 @@ namespace DalriZo.Forms.Sales
             PvOptionGroupBox.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             PvOptionGroupBox.BackColor = SystemColors.ControlLight;
             PvOptionGroupBox.Controls.Add(ShowPrinterModelCheckBox);
-            PvOptionGroupBox.Controls.Add(label10);
+            PvOptionGroupBox.Controls.Add(PrintDelayLabel);
             PvOptionGroupBox.Controls.Add(PrintDelayTextBox);
-            PvOptionGroupBox.Controls.Add(label9);
+            PvOptionGroupBox.Controls.Add(PollingIntervalLabel);
             PvOptionGroupBox.Controls.Add(PollingIntervalTextBox);
             PvOptionGroupBox.Controls.Add(EnableStatusAutoPollCheckBox);
-            PvOptionGroupBox.Controls.Add(label4);
-            PvOptionGroupBox.Controls.Add(label5);
-            PvOptionGroupBox.Controls.Add(label2);
+            PvOptionGroupBox.Controls.Add(ParityLabel);
+            PvOptionGroupBox.Controls.Add(StopBitsLabel);
+            PvOptionGroupBox.Controls.Add(DataBitsLabel);
             PvOptionGroupBox.Controls.Add(EnableDataLogCheckBox);
             PvOptionGroupBox.Controls.Add(ParityComboBox);
             PvOptionGroupBox.Controls.Add(DataBitsComboBox);
-            PvOptionGroupBox.Controls.Add(label3);
-            PvOptionGroupBox.Controls.Add(label1);
+            PvOptionGroupBox.Controls.Add(FlowControlLabel);
+            PvOptionGroupBox.Controls.Add(BaudRateLabel);
             PvOptionGroupBox.Controls.Add(BaudRateComboBox);
             PvOptionGroupBox.Controls.Add(FlowControlComboBox);
             PvOptionGroupBox.Controls.Add(StopBitsComboBox);
@@ -654,14 +654,14 @@ namespace DalriZo.Forms.Sales
             ShowPrinterModelCheckBox.Text = "Show Printer Model";
             ShowPrinterModelCheckBox.UseVisualStyleBackColor = true;
             // 
-            // label10
+            // PrintDelayLabel
             // 
-            label10.AutoSize = true;
-            label10.Location = new Point(460, 169);
-            label10.Name = "label10";
-            label10.Size = new Size(151, 21);
-            label10.TabIndex = 15;
-            label10.Text = "Print Delay (ms):";
+            PrintDelayLabel.AutoSize = true;
+            PrintDelayLabel.Location = new Point(460, 169);
+            PrintDelayLabel.Name = "PrintDelayLabel";
+            PrintDelayLabel.Size = new Size(151, 21);
+            PrintDelayLabel.TabIndex = 15;
+            PrintDelayLabel.Text = "Print Delay (ms):";
             // 
             // PrintDelayTextBox
             // 
@@ -671,14 +671,14 @@ namespace DalriZo.Forms.Sales
             PrintDelayTextBox.Size = new Size(88, 32);
             PrintDelayTextBox.TabIndex = 14;
             // 
-            // label9
+            // PollingIntervalLabel
             // 
-            label9.AutoSize = true;
-            label9.Location = new Point(72, 245);
-            label9.Name = "label9";
-            label9.Size = new Size(174, 21);
-            label9.TabIndex = 13;
-            label9.Text = "Polling Interfal (ms):";
+            PollingIntervalLabel.AutoSize = true;
+            PollingIntervalLabel.Location = new Point(72, 245);
+            PollingIntervalLabel.Name = "PollingIntervalLabel";
+            PollingIntervalLabel.Size = new Size(174, 21);
+            PollingIntervalLabel.TabIndex = 13;
+            PollingIntervalLabel.Text = "Polling Interfal (ms):";
             // 
             // PollingIntervalTextBox
             // 
@@ -698,32 +698,32 @@ namespace DalriZo.Forms.Sales
             EnableStatusAutoPollCheckBox.Text = "Enable Printer Status Auto Poll";
             EnableStatusAutoPollCheckBox.UseVisualStyleBackColor = true;
             // 
-            // label4
+            // ParityLabel
             // 
-            label4.AutoSize = true;
-            label4.Location = new Point(467, 90);
-            label4.Name = "label4";
-            label4.Size = new Size(63, 21);
-            label4.TabIndex = 9;
-            label4.Text = "Parity:";
+            ParityLabel.AutoSize = true;
+            ParityLabel.Location = new Point(467, 90);
+            ParityLabel.Name = "ParityLabel";
+            ParityLabel.Size = new Size(63, 21);
+            ParityLabel.TabIndex = 9;
+            ParityLabel.Text = "Parity:";
             // 
-            // label5
+            // StopBitsLabel
             // 
-            label5.AutoSize = true;
-            label5.Location = new Point(67, 134);
-            label5.Name = "label5";
-            label5.Size = new Size(96, 21);
-            label5.TabIndex = 10;
-            label5.Text = "Stop Bits:";
+            StopBitsLabel.AutoSize = true;
+            StopBitsLabel.Location = new Point(67, 134);
+            StopBitsLabel.Name = "StopBitsLabel";
+            StopBitsLabel.Size = new Size(96, 21);
+            StopBitsLabel.TabIndex = 10;
+            StopBitsLabel.Text = "Stop Bits:";
             // 
-            // label2
+            // DataBitsLabel
             // 
-            label2.AutoSize = true;
-            label2.Location = new Point(436, 50);
-            label2.Name = "label2";
-            label2.Size = new Size(94, 21);
-            label2.TabIndex = 7;
-            label2.Text = "Data Bits:";
+            DataBitsLabel.AutoSize = true;
+            DataBitsLabel.Location = new Point(436, 50);
+            DataBitsLabel.Name = "DataBitsLabel";
+            DataBitsLabel.Size = new Size(94, 21);
+            DataBitsLabel.TabIndex = 7;
+            DataBitsLabel.Text = "Data Bits:";
             // 
             // EnableDataLogCheckBox
             // 
@@ -751,23 +751,23 @@ namespace DalriZo.Forms.Sales
             DataBitsComboBox.Size = new Size(173, 29);
             DataBitsComboBox.TabIndex = 1;
             // 
-            // label3
+            // FlowControlLabel
             // 
-            label3.AutoSize = true;
-            label3.Location = new Point(42, 94);
-            label3.Name = "label3";
-            label3.Size = new Size(121, 21);
-            label3.TabIndex = 8;
-            label3.Text = "Flow Control:";
+            FlowControlLabel.AutoSize = true;
+            FlowControlLabel.Location = new Point(42, 94);
+            FlowControlLabel.Name = "FlowControlLabel";
+            FlowControlLabel.Size = new Size(121, 21);
+            FlowControlLabel.TabIndex = 8;
+            FlowControlLabel.Text = "Flow Control:";
             // 
-            // label1
+            // BaudRateLabel
             // 
-            label1.AutoSize = true;
-            label1.Location = new Point(58, 54);
-            label1.Name = "label1";
-            label1.Size = new Size(105, 21);
-            label1.TabIndex = 6;
-            label1.Text = "Baud Rate:";
+            BaudRateLabel.AutoSize = true;
+            BaudRateLabel.Location = new Point(58, 54);
+            BaudRateLabel.Name = "BaudRateLabel";
+            BaudRateLabel.Size = new Size(105, 21);
+            BaudRateLabel.TabIndex = 6;
+            BaudRateLabel.Text = "Baud Rate:";
             // 
             // BaudRateComboBox
             // 
@@ -801,7 +801,7 @@ namespace DalriZo.Forms.Sales
             ClientSize = new Size(1076, 712);
             Controls.Add(PvOptionGroupBox);
             Controls.Add(OKButton);
-            Controls.Add(CancelButton);
+            Controls.Add(CancelDialogButton);
             Controls.Add(FwOptionGroupBox);
             Name = "FirmwareDownloadConfigForm";
             StartPosition = FormStartPosition.CenterParent;

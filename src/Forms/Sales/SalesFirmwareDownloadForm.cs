@@ -2250,7 +2250,7 @@ namespace DalriZo.Forms.Sales
             using (var dlg = new FirmwareDownloadConfigForm())
             {
                 // Seed dialog with current values
-                dlg.EnableCancelDownload = _configTelleNo.EnableCancelFirmwareDownload;
+                dlg.HideCancelButton = _configTelleNo.EnableCancelFirmwareDownload;
                 dlg.EnableDataLog = _configTelleNo.EnableDataLog;
 
                 dlg.SerialDataBits = _configTelleNo.SerialDataBits.ToString();
@@ -2277,9 +2277,9 @@ namespace DalriZo.Forms.Sales
                         changed = true;
                     }
 
-                    if (dlg.EnableCancelDownload != _configTelleNo.EnableCancelFirmwareDownload)
+                    if (dlg.HideCancelButton != _configTelleNo.EnableCancelFirmwareDownload)
                     {
-                        _configTelleNo.EnableCancelFirmwareDownload = dlg.EnableCancelDownload;
+                        _configTelleNo.EnableCancelFirmwareDownload = dlg.HideCancelButton;
                         changed = true;
                     }
 
