@@ -13,8 +13,8 @@ namespace DalriZo.User_Controls
         private Label lblBaudVal;
         private ComboBox cmbEndpoint;
         private Button btnRefreshEndpoints;
-        private Label label1;
-        private Label label2;
+        private Label lblPrinterPort;
+        private Label lblDataChannel;
         private GroupBox grpInfo;
         private Button btnGetPrinterInfo;
         private Label lblBoot;
@@ -24,7 +24,7 @@ namespace DalriZo.User_Controls
         private Label lblFlash;
         private TextBox txtFlashId;
         private GroupBox grpDownload;
-        private Label label3;
+        private Label lblSelectFirmware;
         private Button btnSelectFile;
         private Label lblFwFile;
         private TextBox txtFirmwareFile;
@@ -33,7 +33,7 @@ namespace DalriZo.User_Controls
         private ProgressBar progressBarDownload;
         private RichTextBox txtStatus;
         private ComboBox cmbSampleFirmware;
-        private Label label4;
+        private Label lblSampleFirmware;
 
         protected override void Dispose(bool disposing)
         {
@@ -47,8 +47,8 @@ namespace DalriZo.User_Controls
         private void InitializeComponent()
         {
             this.grpComm = new System.Windows.Forms.GroupBox();
-            this.label2 = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lblDataChannel = new System.Windows.Forms.Label();
+            this.lblPrinterPort = new System.Windows.Forms.Label();
             this.btnRefreshEndpoints = new System.Windows.Forms.Button();
             this.cmbEndpoint = new System.Windows.Forms.ComboBox();
             this.cmbInterface = new System.Windows.Forms.ComboBox();
@@ -65,8 +65,8 @@ namespace DalriZo.User_Controls
             this.txtFlashId = new System.Windows.Forms.TextBox();
             this.grpDownload = new System.Windows.Forms.GroupBox();
             this.cmbSampleFirmware = new System.Windows.Forms.ComboBox();
-            this.label4 = new System.Windows.Forms.Label();
-            this.label3 = new System.Windows.Forms.Label();
+            this.lblSampleFirmware = new System.Windows.Forms.Label();
+            this.lblSelectFirmware = new System.Windows.Forms.Label();
             this.lblFwFile = new System.Windows.Forms.Label();
             this.txtFirmwareFile = new System.Windows.Forms.TextBox();
             this.btnSelectFile = new System.Windows.Forms.Button();
@@ -74,7 +74,7 @@ namespace DalriZo.User_Controls
             this.btnDownload = new System.Windows.Forms.Button();
             this.btnAbort = new System.Windows.Forms.Button();
             this.txtStatus = new System.Windows.Forms.RichTextBox();
-            this.label5 = new System.Windows.Forms.Label();
+            this.lblActiveLog = new System.Windows.Forms.Label();
             this.SeparatorLabel = new System.Windows.Forms.Label();
             this.grpComm.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.tbarBaud)).BeginInit();
@@ -85,8 +85,8 @@ namespace DalriZo.User_Controls
             // grpComm
             // 
             this.grpComm.BackColor = System.Drawing.SystemColors.ControlLight;
-            this.grpComm.Controls.Add(this.label2);
-            this.grpComm.Controls.Add(this.label1);
+            this.grpComm.Controls.Add(this.lblDataChannel);
+            this.grpComm.Controls.Add(this.lblPrinterPort);
             this.grpComm.Controls.Add(this.btnRefreshEndpoints);
             this.grpComm.Controls.Add(this.cmbEndpoint);
             this.grpComm.Controls.Add(this.cmbInterface);
@@ -102,23 +102,23 @@ namespace DalriZo.User_Controls
             this.grpComm.TabStop = false;
             this.grpComm.Text = "1. CONNECT TO PRINTER";
             // 
-            // label2
+            // lblDataChannel
             // 
-            this.label2.AutoSize = true;
-            this.label2.Location = new System.Drawing.Point(33, 100);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(130, 21);
-            this.label2.TabIndex = 0;
-            this.label2.Text = "Data Channel:";
+            this.lblDataChannel.AutoSize = true;
+            this.lblDataChannel.Location = new System.Drawing.Point(33, 100);
+            this.lblDataChannel.Name = "lblDataChannel";
+            this.lblDataChannel.Size = new System.Drawing.Size(130, 21);
+            this.lblDataChannel.TabIndex = 0;
+            this.lblDataChannel.Text = "Data Channel:";
             // 
-            // label1
+            // lblPrinterPort
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(54, 55);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(110, 21);
-            this.label1.TabIndex = 1;
-            this.label1.Text = "Printer Port:";
+            this.lblPrinterPort.AutoSize = true;
+            this.lblPrinterPort.Location = new System.Drawing.Point(54, 55);
+            this.lblPrinterPort.Name = "lblPrinterPort";
+            this.lblPrinterPort.Size = new System.Drawing.Size(110, 21);
+            this.lblPrinterPort.TabIndex = 1;
+            this.lblPrinterPort.Text = "Printer Port:";
             // 
             // btnRefreshEndpoints
             // 
@@ -277,8 +277,8 @@ namespace DalriZo.User_Controls
             this.grpDownload.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
             this.grpDownload.BackColor = System.Drawing.SystemColors.ControlLight;
             this.grpDownload.Controls.Add(this.cmbSampleFirmware);
-            this.grpDownload.Controls.Add(this.label4);
-            this.grpDownload.Controls.Add(this.label3);
+            this.grpDownload.Controls.Add(this.lblSampleFirmware);
+            this.grpDownload.Controls.Add(this.lblSelectFirmware);
             this.grpDownload.Controls.Add(this.lblFwFile);
             this.grpDownload.Controls.Add(this.txtFirmwareFile);
             this.grpDownload.Controls.Add(this.btnSelectFile);
@@ -303,24 +303,24 @@ namespace DalriZo.User_Controls
             this.cmbSampleFirmware.Size = new System.Drawing.Size(375, 29);
             this.cmbSampleFirmware.TabIndex = 8;
             // 
-            // label4
+            // lblSampleFirmware
             // 
-            this.label4.AutoSize = true;
-            this.label4.Location = new System.Drawing.Point(33, 112);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(156, 21);
-            this.label4.TabIndex = 7;
-            this.label4.Text = "Sample firmware:";
+            this.lblSampleFirmware.AutoSize = true;
+            this.lblSampleFirmware.Location = new System.Drawing.Point(33, 112);
+            this.lblSampleFirmware.Name = "lblSampleFirmware";
+            this.lblSampleFirmware.Size = new System.Drawing.Size(156, 21);
+            this.lblSampleFirmware.TabIndex = 7;
+            this.lblSampleFirmware.Text = "Sample firmware:";
             // 
-            // label3
+            // lblSelectFirmware
             // 
-            this.label3.AutoSize = true;
-            this.label3.Font = new System.Drawing.Font("Segoe UI", 9F, System.Drawing.FontStyle.Bold);
-            this.label3.Location = new System.Drawing.Point(25, 50);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(342, 30);
-            this.label3.TabIndex = 0;
-            this.label3.Text = "Select a .cbt firmware file to flash";
+            this.lblSelectFirmware.AutoSize = true;
+            this.lblSelectFirmware.Font = new System.Drawing.Font("Segoe UI", 9F, System.Drawing.FontStyle.Bold);
+            this.lblSelectFirmware.Location = new System.Drawing.Point(25, 50);
+            this.lblSelectFirmware.Name = "lblSelectFirmware";
+            this.lblSelectFirmware.Size = new System.Drawing.Size(342, 30);
+            this.lblSelectFirmware.TabIndex = 0;
+            this.lblSelectFirmware.Text = "Select a .cbt firmware file to flash";
             // 
             // lblFwFile
             // 
@@ -406,14 +406,14 @@ namespace DalriZo.User_Controls
             this.txtStatus.Text = "";
             this.txtStatus.WordWrap = false;
             // 
-            // label5
+            // lblActiveLog
             // 
-            this.label5.AutoSize = true;
-            this.label5.Location = new System.Drawing.Point(23, 531);
-            this.label5.Name = "label5";
-            this.label5.Size = new System.Drawing.Size(102, 21);
-            this.label5.TabIndex = 6;
-            this.label5.Text = "Active Log";
+            this.lblActiveLog.AutoSize = true;
+            this.lblActiveLog.Location = new System.Drawing.Point(23, 531);
+            this.lblActiveLog.Name = "lblActiveLog";
+            this.lblActiveLog.Size = new System.Drawing.Size(102, 21);
+            this.lblActiveLog.TabIndex = 6;
+            this.lblActiveLog.Text = "Active Log";
             // 
             // SeparatorLabel
             // 
@@ -432,7 +432,7 @@ namespace DalriZo.User_Controls
             this.BackColor = System.Drawing.Color.FromArgb(215, 215, 215);
             this.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.Controls.Add(this.SeparatorLabel); 
-            this.Controls.Add(this.label5);
+            this.Controls.Add(this.lblActiveLog);
             this.Controls.Add(this.grpDownload);
             this.Controls.Add(this.grpInfo);
             this.Controls.Add(this.grpComm);
@@ -451,7 +451,7 @@ namespace DalriZo.User_Controls
             this.ResumeLayout(false);
             this.PerformLayout();
         }
-        private Label label5;
+        private Label lblActiveLog;
         private Label SeparatorLabel;
     }
 }

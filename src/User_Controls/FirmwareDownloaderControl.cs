@@ -1253,7 +1253,7 @@ namespace DalriZo.User_Controls
                 "Select the port connected to your printer.");
 
             // Data Channel label (static text)
-            _toolTip.SetToolTip(label2,
+            _toolTip.SetToolTip(lblDataChannel,
                 "Displays the currently selected data channel.\r\n" +
                 "These entries are refreshed by clicking 'Refresh'.");
 

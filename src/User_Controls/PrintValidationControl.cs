@@ -1628,10 +1628,10 @@ namespace DalriZo.User_Controls
         private RichTextBox DataLogRichTextBox;
         private Label PrinterPortLabel;
         private Label PrinterModelLabel;
-        private Label label3;
-        private Label label4;
+        private Label PrintTestFileLabel;
+        private Label CopiesLabel;
         private NumericUpDown CopiesNumericUpDown;
-        private Label label1;
+        private Label ActiveLogLabel;
         private Label SeparatorLabel;
 
         /// <summary>
@@ -1656,18 +1656,18 @@ namespace DalriZo.User_Controls
             this.PrinterPortComboBox = new System.Windows.Forms.ComboBox();
             this.PrinterModelComboBox = new System.Windows.Forms.ComboBox();
             this.TestFileGroupBox = new System.Windows.Forms.GroupBox();
-            this.label4 = new System.Windows.Forms.Label();
+            this.CopiesLabel = new System.Windows.Forms.Label();
             this.CopiesNumericUpDown = new System.Windows.Forms.NumericUpDown();
             this.GetStatusButton = new System.Windows.Forms.Button();
             this.PrintFileButton = new System.Windows.Forms.Button();
             this.StatusLabel = new System.Windows.Forms.Label();
             this.StatusPanel = new System.Windows.Forms.Panel();
-            this.label3 = new System.Windows.Forms.Label();
+            this.PrintTestFileLabel = new System.Windows.Forms.Label();
             this.BrowseButton = new System.Windows.Forms.Button();
             this.SelectedFileTextBox = new System.Windows.Forms.TextBox();
             this.UserConfirmCheckBox = new System.Windows.Forms.CheckBox();
             this.DataLogRichTextBox = new System.Windows.Forms.RichTextBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this.ActiveLogLabel = new System.Windows.Forms.Label();
             this.SeparatorLabel = new System.Windows.Forms.Label();
             this.PrinterSetupGroupBox.SuspendLayout();
             this.TestFileGroupBox.SuspendLayout();
@@ -1734,13 +1734,13 @@ namespace DalriZo.User_Controls
             this.TestFileGroupBox.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
             this.TestFileGroupBox.BackColor = System.Drawing.SystemColors.ControlLight;
-            this.TestFileGroupBox.Controls.Add(this.label4);
+            this.TestFileGroupBox.Controls.Add(this.CopiesLabel);
             this.TestFileGroupBox.Controls.Add(this.CopiesNumericUpDown);
             this.TestFileGroupBox.Controls.Add(this.GetStatusButton);
             this.TestFileGroupBox.Controls.Add(this.PrintFileButton);
             this.TestFileGroupBox.Controls.Add(this.StatusLabel);
             this.TestFileGroupBox.Controls.Add(this.StatusPanel);
-            this.TestFileGroupBox.Controls.Add(this.label3);
+            this.TestFileGroupBox.Controls.Add(this.PrintTestFileLabel);
             this.TestFileGroupBox.Controls.Add(this.BrowseButton);
             this.TestFileGroupBox.Controls.Add(this.SelectedFileTextBox);
             this.TestFileGroupBox.Controls.Add(this.UserConfirmCheckBox);
@@ -1753,14 +1753,14 @@ namespace DalriZo.User_Controls
             this.TestFileGroupBox.TabStop = false;
             this.TestFileGroupBox.Text = "TEST PRINTER";
             // 
-            // label4
+            // CopiesLabel
             // 
-            this.label4.AutoSize = true;
-            this.label4.Location = new System.Drawing.Point(371, 148);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(76, 21);
-            this.label4.TabIndex = 6;
-            this.label4.Text = "Copies:";
+            this.CopiesLabel.AutoSize = true;
+            this.CopiesLabel.Location = new System.Drawing.Point(371, 148);
+            this.CopiesLabel.Name = "CopiesLabel";
+            this.CopiesLabel.Size = new System.Drawing.Size(76, 21);
+            this.CopiesLabel.TabIndex = 6;
+            this.CopiesLabel.Text = "Copies:";
             // 
             // CopiesNumericUpDown
             // 
@@ -1809,14 +1809,14 @@ namespace DalriZo.User_Controls
             this.StatusPanel.Size = new System.Drawing.Size(49, 37);
             this.StatusPanel.TabIndex = 0;
             // 
-            // label3
+            // PrintTestFileLabel
             // 
-            this.label3.AutoSize = true;
-            this.label3.Location = new System.Drawing.Point(314, 96);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(133, 21);
-            this.label3.TabIndex = 4;
-            this.label3.Text = "Print Test File:";
+            this.PrintTestFileLabel.AutoSize = true;
+            this.PrintTestFileLabel.Location = new System.Drawing.Point(314, 96);
+            this.PrintTestFileLabel.Name = "PrintTestFileLabel";
+            this.PrintTestFileLabel.Size = new System.Drawing.Size(133, 21);
+            this.PrintTestFileLabel.TabIndex = 4;
+            this.PrintTestFileLabel.Text = "Print Test File:";
             // 
             // BrowseButton
             // 
@@ -1864,14 +1864,14 @@ namespace DalriZo.User_Controls
             this.DataLogRichTextBox.TabIndex = 4;
             this.DataLogRichTextBox.Text = "";
             // 
-            // label1
+            // ActiveLogLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(21, 410);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(102, 21);
-            this.label1.TabIndex = 4;
-            this.label1.Text = "Active Log";
+            this.ActiveLogLabel.AutoSize = true;
+            this.ActiveLogLabel.Location = new System.Drawing.Point(21, 410);
+            this.ActiveLogLabel.Name = "ActiveLogLabel";
+            this.ActiveLogLabel.Size = new System.Drawing.Size(102, 21);
+            this.ActiveLogLabel.TabIndex = 4;
+            this.ActiveLogLabel.Text = "Active Log";
             // 
             // SeparatorLabel
             // 
@@ -1890,7 +1890,7 @@ namespace DalriZo.User_Controls
             this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(215)))), ((int)(((byte)(215)))), ((int)(((byte)(215)))));
             this.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.Controls.Add(this.SeparatorLabel);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.ActiveLogLabel);
             this.Controls.Add(this.PrinterSetupGroupBox);
             this.Controls.Add(this.TestFileGroupBox);
             this.Controls.Add(this.DataLogRichTextBox);
