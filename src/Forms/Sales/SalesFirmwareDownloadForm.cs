@@ -133,15 +133,15 @@ namespace DalriZo.Forms.Sales
             this.Size = new System.Drawing.Size(930, 530);
             this.BackColor = Color.FromArgb(200, 200, 200);
             SalesTabControl.BackColor = Color.FromArgb(245, 245, 245);
-            var tabRF = SalesTabControl.TabPages[0];
-            tabRF.Controls.Clear();
+            var tabFw = SalesTabControl.TabPages[0];
+            tabFw.Controls.Clear();
             firmwareDownloaderControl1 = new User_Controls.FirmwareDownloaderControl
             {
                 Name = "firmwareDownloaderControl1",
                 Dock = DockStyle.Fill,
                 BackColor = Color.FromArgb(215, 215, 215)
             };
-            tabRF.Controls.Add(firmwareDownloaderControl1);
+            tabFw.Controls.Add(firmwareDownloaderControl1);
             firmwareDownloaderControl1.FirmwarePathChanged += (s, e) =>
             {
                 // With no endpoint or no file, the indicator shows OK, so no error is displayed
@@ -369,7 +369,7 @@ namespace DalriZo.Forms.Sales
                 Dock = DockStyle.Fill,
                 Config = _configTelleNo
             };
-            tabPV.Controls.Add(printValidationControl1); // add your real PV control
+            tabPV.Controls.Add(printValidationControl1);
             tabPV.ResumeLayout(true);
             tabPV.PerformLayout();
 
@@ -641,7 +641,7 @@ namespace DalriZo.Forms.Sales
                     return;
                 }
 
-                // --- NEW: read copies from UI + optional delay from config and send in a loop ---
+                // Copies from the UI, the optional delay from config, sent in a loop
                 int totalCopies = printValidationControl1.CopiesToPrint; // from UI
                 // Zero or a negative number of copies is treated as one.
                 if (totalCopies < 1) totalCopies = 1;
@@ -733,7 +733,7 @@ namespace DalriZo.Forms.Sales
                 }
                 else if (completedCopies == 1)
                 {
-                    // Original single-copy message, keeps old behavior
+                    // A single copy ends with the plain completion message
                     printValidationControl1.AppendLogLine("Print job completed.",
                         User_Controls.PrintValidationControl.LogLevel.Success);
                 }
@@ -947,9 +947,9 @@ namespace DalriZo.Forms.Sales
             // C) If still empty, use whatever PV currently shows
             if (string.IsNullOrWhiteSpace(original))
             {
-                string guesses = printValidationControl1.CurrentPrinterModel?.Trim();
-                original = string.IsNullOrWhiteSpace(guesses) || guesses.StartsWith("Unknown", StringComparison.OrdinalIgnoreCase)
-                    ? "Unknown Printer" : guesses;
+                string shownModel = printValidationControl1.CurrentPrinterModel?.Trim();
+                original = string.IsNullOrWhiteSpace(shownModel) || shownModel.StartsWith("Unknown", StringComparison.OrdinalIgnoreCase)
+                    ? "Unknown Printer" : shownModel;
             }
 
             printValidationControl1.SetPrinterModel(original);
@@ -972,13 +972,13 @@ namespace DalriZo.Forms.Sales
             var item = firmwareDownloaderControl1.SelectedEndpointItem;
 
             // Choose comm mode based on whether a COM port is chosen
-            string comPortCwPnp = firmwareDownloaderControl1.SelectedComPort;
-            MainForm.ComMenuItmChk = string.IsNullOrWhiteSpace(comPortCwPnp) ? MainForm.Comm.USB : MainForm.Comm.Serial;
+            string comPort = firmwareDownloaderControl1.SelectedComPort;
+            MainForm.ComMenuItmChk = string.IsNullOrWhiteSpace(comPort) ? MainForm.Comm.USB : MainForm.Comm.Serial;
 
             // If Serial selected, fill the legacy fields the app expects
             if (MainForm.ComMenuItmChk == MainForm.Comm.Serial)
             {
-                MainForm.SerialComPort = comPortCwPnp;
+                MainForm.SerialComPort = comPort;
                 MainForm.SerialComPortBaudRt = firmwareDownloaderControl1.SelectedBaudText;
                 MainForm.SerialComPortHS = firmwareDownloaderControl1.SelectedHandshakeProfile;
                 MainForm.SerialComPortStopBits = firmwareDownloaderControl1.SelectedStopBits;
@@ -1047,8 +1047,7 @@ namespace DalriZo.Forms.Sales
                 printValidationControl1.ForceReconfirm($"Printer model changed to \"{modelDisplay}\".");
                 _lastModelKeyForPv = modelKey;
 
-                // Optional advisory (kept simple; no legacy port checks)
-                var comPortNameNow = printValidationControl1.SelectedComPort;
+                // Advisory only: the selected port is not checked
                 printValidationControl1.AppendLogLine(
                     "Target printer has changed. Please verify that the selected printer port matches the connected printer.",
                     User_Controls.PrintValidationControl.LogLevel.Warning);
@@ -1753,12 +1752,12 @@ namespace DalriZo.Forms.Sales
                     return null;
                 }
 
-                var srvFw = LooksMostlyAscii(fwBytes, MIN_INFO_LEN);
-                var srvBoot = LooksMostlyAscii(bootBytes, MIN_INFO_LEN);
+                var fwIsAscii = LooksMostlyAscii(fwBytes, MIN_INFO_LEN);
+                var bootIsAscii = LooksMostlyAscii(bootBytes, MIN_INFO_LEN);
                 // An all-zero flash reply counts as no answer, even though it passed the length
                 // check.
-                var srvNonZeroFlash = !IsAllZeros(flashBytes);
-                if (!srvFw || !srvBoot || !srvNonZeroFlash)
+                var flashIsNonZero = !IsAllZeros(flashBytes);
+                if (!fwIsAscii || !bootIsAscii || !flashIsNonZero)
                 {
                     firmwareDownloaderControl1.AppendLog("Warning: Unexpected data received while reading printer information. Verify that the correct serial port is selected.",
                         User_Controls.FirmwareDownloaderControl.LogLevel.Warning);
