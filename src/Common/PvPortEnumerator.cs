@@ -45,7 +45,7 @@ namespace DalriZo.Common
                 // Devices without a VID/PID in their id are still listed, with a null model.
                 TryParseVidPid(r.PnpDeviceId, out var vid, out var pid);
 
-                string? model = null;
+                string model = null;
                 if (!string.IsNullOrEmpty(vid) && !string.IsNullOrEmpty(pid))
                 {
                     UsbPrinterMaps.TryResolveModelFromVidPid(map, vid, pid, out model);
@@ -72,12 +72,10 @@ namespace DalriZo.Common
                 .Select(g => g.First());
 
             // Stable sort: numeric COM if present, else caption
-            var ordered = deduped
+            return deduped
                 .OrderBy(r => ExtractComOrdinal(r.ComPort))
                 .ThenBy(r => r.Caption, StringComparer.OrdinalIgnoreCase)
                 .ToList();
-
-            return ordered;
         }
 
         /// <summary>

@@ -21,9 +21,9 @@ namespace DalriZo.Common
         /// When set, this wins over the main-form values until ClearOverrides runs; the next
         /// EnsureOpen then rebuilds the port if the two differ.
         /// </summary>
-        private static SerialSettings? _overrides;                  // if non-null, temporary (e.g., DVT)
+        private static SerialSettings? _overrides;                  // if non-null, temporary (e.g., the Sales window's info read)
 
-        // Some parts of your app already have a legacy SerialPort instance (e.g., mainControlUnit.g_serialPort).
+        // The main window has its own SerialPort instances (serialPort to serialPort3).
         // We'll allow registering those so we can replace them safely when needed.
         private static readonly List<SerialPort> _legacy = new List<SerialPort>();
 
@@ -212,7 +212,7 @@ namespace DalriZo.Common
             }
         }
         /// <summary>
-        /// Register legacy SerialPort instances (e.g., mainControlUnit.g_serialPort).
+        /// Register legacy SerialPort instances (e.g., the main window's serialPort to serialPort3).
         /// We will not auto-close them, but we'll include them in CloseAll for hygiene.
         /// </summary>
         public static void RegisterLegacyPorts(params SerialPort[] ports)
@@ -265,7 +265,7 @@ namespace DalriZo.Common
                 DtrEnable = s.DtrEnable,
                 // If flow-control is using RTS, don't *assert* RTS manually (driver/either-side controls it)
                 RtsEnable = (s.Handshake == Handshake.None) ? s.RtsEnable : false
-                // Copy Gen1 behavior: do NOT enable DiscardNull (false is its default; Mono's
+                // Do NOT enable DiscardNull (false is its default; Mono's
                 // SerialPort throws NotImplementedException on setting it)
             };
             // Buffers are only raised to 64 KiB, never shrunk, so larger coalesced writes fit. The

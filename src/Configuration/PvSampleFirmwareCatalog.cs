@@ -3,8 +3,8 @@ using System;
 namespace DalriZo.Configuration
 {
     /// <summary>
-    /// Central place for session firmware package paths (Secure Reference PV_SAMPLE_FW_*).
-    /// Resolve by printer type when a strip must load the correct product image without a family-wide package key.
+    /// Central place for the PV sample firmware paths: looked up by key (PV_SAMPLE_FW_*) or by
+    /// printer model text.
     /// </summary>
     public sealed class PvSampleFirmwareCatalog
     {
@@ -17,7 +17,7 @@ namespace DalriZo.Configuration
         }
 
         /// <summary>
-        /// Maps SecureReference.Key groups (PV_SAMPLE_FW_EPIC_EDGE, _PLUS, _950) to a configured absolute path.
+        /// Maps the keys PV_SAMPLE_FW_EPIC_EDGE, _PLUS and _950 to a configured absolute path.
         /// Returns null when the key is not recognized.
         /// </summary>
         public string GetPathByKey(string referenceKey)
@@ -38,7 +38,7 @@ namespace DalriZo.Configuration
         }
 
         /// <summary>
-        /// MainForm.PrintingModel style strings (e.g. contains Edge+ vs Edge vs 950) — best-effort.
+        /// Printer model strings (e.g. contains Edge+ vs Edge vs 950) — best-effort.
         /// </summary>
         public string GetPathForPrinterModel(string printerModelText)
         {

@@ -49,7 +49,7 @@ namespace DalriZo.User_Controls
         /// dropped too.
         /// </summary>
         private DateTime _lastPvLogAt;
-        // NEW: holds the last snapshot we rendered so we only log on CHANGES
+        // Holds the last snapshot we rendered so we only log on CHANGES
         private HashSet<string> _lastPortSnapshot = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         /// <summary>
         /// Written only by the RefreshPrinterPortsAsync overload that takes just one argument.
@@ -951,8 +951,7 @@ namespace DalriZo.User_Controls
                 // If the user is interacting with the dropdown, DO NOT touch the combo.
                 if (_userSelectingPorts) return;
 
-                var ports = t.Result.ports;
-                SetPorts(ports, t.Result.prefer);
+                SetPorts(t.Result.ports, t.Result.prefer);
             }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 

@@ -2,16 +2,16 @@ using System;
 
 namespace DalriZo.RBAC_PV.PrintingValidation.Models
 {
+    /// <summary>
+    /// All flags are nullable: null means the reply held no byte carrying that bit, false means
+    /// the bit was read and clear.
+    /// </summary>
     public sealed class StatusDto
     {
         public DateTime Timestamp { get; set; }
 
         // Byte 0 (special vendor bits)
         public bool? PaperOut { get; set; }     // special-0 bit
-        /// <summary>
-        /// All flags are nullable: null means the reply held no byte carrying that bit, false means
-        /// the bit was read and clear.
-        /// </summary>
         public bool? CoverOpen { get; set; }    // special-0 bit
         // Byte 1 (ZXXX)
         public bool? PaperJam { get; set; }     // ZXXX bit
