@@ -299,7 +299,7 @@ namespace DalriZo.User_Controls
             };
 
             // Enable/disable controls based on sample firmware selection
-            this.cmbSampleFirmware.SelectedIndexChanged += cmbSampleFirmware_SelectedIndexChanged;
+            this.cmbSampleFirmware.SelectedIndexChanged += CmbSampleFirmware_SelectedIndexChangedFromConfig;
 
             // Commit endpoint selection
             this.cmbEndpoint.SelectedIndexChanged += CmbEndpoint_SelectedIndexChanged;
@@ -310,7 +310,7 @@ namespace DalriZo.User_Controls
             // cmbSampleFirmware has two SelectedIndexChanged handlers: the config-based one
             // attached above and this catalog-based one. Both run on each user change, and both
             // can set FirmwarePath.
-            this.cmbSampleFirmware.SelectedIndexChanged += CmbSampleFirmware_SelectedIndexChanged;
+            this.cmbSampleFirmware.SelectedIndexChanged += CmbSampleFirmware_SelectedIndexChangedFromCatalog;
         }
 
         private void ConfigureStatusLogContextMenu()
@@ -529,7 +529,7 @@ namespace DalriZo.User_Controls
         }
 
         /// <summary>
-        /// Selected endpoint metadata. Prefer this over string parsing for USB282X.
+        /// Selected endpoint metadata. Prefer this over parsing the endpoint text.
         /// </summary>
         public EndpointItem SelectedEndpointItem
         {
@@ -622,7 +622,7 @@ namespace DalriZo.User_Controls
 
         /// <summary>
         /// Populate endpoint items while preserving hidden metadata such as VID/PID/port/model.
-        /// Use this instead of SetEndpoints(IEnumerable<string>) for USB 282x printers.
+        /// Use this instead of SetEndpoints(IEnumerable<string>) when the items carry that metadata.
         /// </summary>
         public void SetEndpoints(IEnumerable<EndpointItem> endpoints)
         {
@@ -825,7 +825,7 @@ namespace DalriZo.User_Controls
             return false;
         }
 
-        private void cmbSampleFirmware_SelectedIndexChanged(object sender, EventArgs e)
+        private void CmbSampleFirmware_SelectedIndexChangedFromConfig(object sender, EventArgs e)
         {
             if (this.Config == null)
                 return;
@@ -1298,7 +1298,7 @@ namespace DalriZo.User_Controls
                 "Select '(None – use custom file)' to browse or use your own firmware file.");
         }
 
-        private void CmbSampleFirmware_SelectedIndexChanged(object sender, EventArgs e)
+        private void CmbSampleFirmware_SelectedIndexChangedFromCatalog(object sender, EventArgs e)
         {
             // This catalog-based handler runs only when a catalog is assigned. It is separate from
             // the Config-based handler and needs an endpoint to be selected first.
@@ -1389,9 +1389,9 @@ namespace DalriZo.User_Controls
                     // Only the config-based handler is detached while the index is set, so the
                     // selection does not cause FirmwarePath to be written back. The catalog-based
                     // handler stays attached.
-                    this.cmbSampleFirmware.SelectedIndexChanged -= cmbSampleFirmware_SelectedIndexChanged;
+                    this.cmbSampleFirmware.SelectedIndexChanged -= CmbSampleFirmware_SelectedIndexChangedFromConfig;
                     this.cmbSampleFirmware.SelectedIndex = i;
-                    this.cmbSampleFirmware.SelectedIndexChanged += cmbSampleFirmware_SelectedIndexChanged;
+                    this.cmbSampleFirmware.SelectedIndexChanged += CmbSampleFirmware_SelectedIndexChangedFromConfig;
                     return;
                 }
             }
@@ -1403,9 +1403,9 @@ namespace DalriZo.User_Controls
             {
                 if (this.cmbSampleFirmware.Items[i].ToString().StartsWith("(None"))
                 {
-                    this.cmbSampleFirmware.SelectedIndexChanged -= cmbSampleFirmware_SelectedIndexChanged;
+                    this.cmbSampleFirmware.SelectedIndexChanged -= CmbSampleFirmware_SelectedIndexChangedFromConfig;
                     this.cmbSampleFirmware.SelectedIndex = i;
-                    this.cmbSampleFirmware.SelectedIndexChanged += cmbSampleFirmware_SelectedIndexChanged;
+                    this.cmbSampleFirmware.SelectedIndexChanged += CmbSampleFirmware_SelectedIndexChangedFromConfig;
                     return;
                 }
             }
