@@ -102,17 +102,17 @@ namespace DalriZo.Forms.Sales
 
         private System.ComponentModel.IContainer components;
         private MenuStrip menuStrip;
-        private ToolStripMenuItem aboutMenu;
-        private ToolStripMenuItem versionItem;
+        private ToolStripMenuItem fileMenu;
+        private ToolStripMenuItem exitItem;
         private Label lblSelectedInterface;
+        private ToolStripMenuItem settingsToolStripMenuItem;
         private ToolStripMenuItem helpToolStripMenuItem;
-        private ToolStripMenuItem helpToolStripMenuItem1;
         private ToolStripMenuItem applicationConfigToolStripMenuItem;
         private ToolStripMenuItem aboutToolStripMenuItem;
         private TabPage tabPrintValidationPage;
         private TabPage tabFwDownloaderPage;
         private TabControl SalesTabControl;
-        private ToolStripMenuItem helpToolStripMenuItem2;
+        private ToolStripMenuItem userGuideToolStripMenuItem;
 
         private bool IsReadyForCompat()
         {
@@ -133,15 +133,15 @@ namespace DalriZo.Forms.Sales
             this.Size = new System.Drawing.Size(930, 530);
             this.BackColor = Color.FromArgb(200, 200, 200);
             SalesTabControl.BackColor = Color.FromArgb(245, 245, 245);
-            var tabRF = SalesTabControl.TabPages[0];
-            tabRF.Controls.Clear();
+            var tabFw = SalesTabControl.TabPages[0];
+            tabFw.Controls.Clear();
             firmwareDownloaderControl1 = new User_Controls.FirmwareDownloaderControl
             {
                 Name = "firmwareDownloaderControl1",
                 Dock = DockStyle.Fill,
                 BackColor = Color.FromArgb(215, 215, 215)
             };
-            tabRF.Controls.Add(firmwareDownloaderControl1);
+            tabFw.Controls.Add(firmwareDownloaderControl1);
             firmwareDownloaderControl1.FirmwarePathChanged += (s, e) =>
             {
                 // With no endpoint or no file, the indicator shows OK, so no error is displayed
@@ -369,7 +369,7 @@ namespace DalriZo.Forms.Sales
                 Dock = DockStyle.Fill,
                 Config = _configTelleNo
             };
-            tabPV.Controls.Add(printValidationControl1); // add your real PV control
+            tabPV.Controls.Add(printValidationControl1);
             tabPV.ResumeLayout(true);
             tabPV.PerformLayout();
 
@@ -641,7 +641,7 @@ namespace DalriZo.Forms.Sales
                     return;
                 }
 
-                // --- NEW: read copies from UI + optional delay from config and send in a loop ---
+                // Copies from the UI, the optional delay from config, sent in a loop
                 int totalCopies = printValidationControl1.CopiesToPrint; // from UI
                 // Zero or a negative number of copies is treated as one.
                 if (totalCopies < 1) totalCopies = 1;
@@ -733,7 +733,7 @@ namespace DalriZo.Forms.Sales
                 }
                 else if (completedCopies == 1)
                 {
-                    // Original single-copy message, keeps old behavior
+                    // A single copy ends with the plain completion message
                     printValidationControl1.AppendLogLine("Print job completed.",
                         User_Controls.PrintValidationControl.LogLevel.Success);
                 }
@@ -947,9 +947,9 @@ namespace DalriZo.Forms.Sales
             // C) If still empty, use whatever PV currently shows
             if (string.IsNullOrWhiteSpace(original))
             {
-                string guesses = printValidationControl1.CurrentPrinterModel?.Trim();
-                original = string.IsNullOrWhiteSpace(guesses) || guesses.StartsWith("Unknown", StringComparison.OrdinalIgnoreCase)
-                    ? "Unknown Printer" : guesses;
+                string shownModel = printValidationControl1.CurrentPrinterModel?.Trim();
+                original = string.IsNullOrWhiteSpace(shownModel) || shownModel.StartsWith("Unknown", StringComparison.OrdinalIgnoreCase)
+                    ? "Unknown Printer" : shownModel;
             }
 
             printValidationControl1.SetPrinterModel(original);
@@ -972,13 +972,13 @@ namespace DalriZo.Forms.Sales
             var item = firmwareDownloaderControl1.SelectedEndpointItem;
 
             // Choose comm mode based on whether a COM port is chosen
-            string comPortCwPnp = firmwareDownloaderControl1.SelectedComPort;
-            MainForm.ComMenuItmChk = string.IsNullOrWhiteSpace(comPortCwPnp) ? MainForm.Comm.USB : MainForm.Comm.Serial;
+            string comPort = firmwareDownloaderControl1.SelectedComPort;
+            MainForm.ComMenuItmChk = string.IsNullOrWhiteSpace(comPort) ? MainForm.Comm.USB : MainForm.Comm.Serial;
 
             // If Serial selected, fill the legacy fields the app expects
             if (MainForm.ComMenuItmChk == MainForm.Comm.Serial)
             {
-                MainForm.SerialComPort = comPortCwPnp;
+                MainForm.SerialComPort = comPort;
                 MainForm.SerialComPortBaudRt = firmwareDownloaderControl1.SelectedBaudText;
                 MainForm.SerialComPortHS = firmwareDownloaderControl1.SelectedHandshakeProfile;
                 MainForm.SerialComPortStopBits = firmwareDownloaderControl1.SelectedStopBits;
@@ -1047,8 +1047,7 @@ namespace DalriZo.Forms.Sales
                 printValidationControl1.ForceReconfirm($"Printer model changed to \"{modelDisplay}\".");
                 _lastModelKeyForPv = modelKey;
 
-                // Optional advisory (kept simple; no legacy port checks)
-                var comPortNameNow = printValidationControl1.SelectedComPort;
+                // Advisory only: the selected port is not checked
                 printValidationControl1.AppendLogLine(
                     "Target printer has changed. Please verify that the selected printer port matches the connected printer.",
                     User_Controls.PrintValidationControl.LogLevel.Warning);
@@ -1753,12 +1752,12 @@ namespace DalriZo.Forms.Sales
                     return null;
                 }
 
-                var srvFw = LooksMostlyAscii(fwBytes, MIN_INFO_LEN);
-                var srvBoot = LooksMostlyAscii(bootBytes, MIN_INFO_LEN);
+                var fwIsAscii = LooksMostlyAscii(fwBytes, MIN_INFO_LEN);
+                var bootIsAscii = LooksMostlyAscii(bootBytes, MIN_INFO_LEN);
                 // An all-zero flash reply counts as no answer, even though it passed the length
                 // check.
-                var srvNonZeroFlash = !IsAllZeros(flashBytes);
-                if (!srvFw || !srvBoot || !srvNonZeroFlash)
+                var flashIsNonZero = !IsAllZeros(flashBytes);
+                if (!fwIsAscii || !bootIsAscii || !flashIsNonZero)
                 {
                     firmwareDownloaderControl1.AppendLog("Warning: Unexpected data received while reading printer information. Verify that the correct serial port is selected.",
                         User_Controls.FirmwareDownloaderControl.LogLevel.Warning);
@@ -2250,7 +2249,7 @@ namespace DalriZo.Forms.Sales
             using (var dlg = new FirmwareDownloadConfigForm())
             {
                 // Seed dialog with current values
-                dlg.EnableCancelDownload = _configTelleNo.EnableCancelFirmwareDownload;
+                dlg.HideCancelButton = _configTelleNo.EnableCancelFirmwareDownload;
                 dlg.EnableDataLog = _configTelleNo.EnableDataLog;
 
                 dlg.SerialDataBits = _configTelleNo.SerialDataBits.ToString();
@@ -2277,9 +2276,9 @@ namespace DalriZo.Forms.Sales
                         changed = true;
                     }
 
-                    if (dlg.EnableCancelDownload != _configTelleNo.EnableCancelFirmwareDownload)
+                    if (dlg.HideCancelButton != _configTelleNo.EnableCancelFirmwareDownload)
                     {
-                        _configTelleNo.EnableCancelFirmwareDownload = dlg.EnableCancelDownload;
+                        _configTelleNo.EnableCancelFirmwareDownload = dlg.HideCancelButton;
                         changed = true;
                     }
 
@@ -2640,11 +2639,11 @@ namespace DalriZo.Forms.Sales
 
         private void ConfigureHelpMenu()
         {
-            if (helpToolStripMenuItem2 == null)
+            if (userGuideToolStripMenuItem == null)
                 return;
 
             bool hasHelp = HelpFileExists();
-            helpToolStripMenuItem2.Enabled = hasHelp;
+            userGuideToolStripMenuItem.Enabled = hasHelp;
         }
 
         /// <summary>
@@ -2662,7 +2661,7 @@ namespace DalriZo.Forms.Sales
         /// Keeps at most one help window open. It is cleared on close, so the next click makes a
         /// new one.
         /// </summary>
-        private void HelpToolStripMenuItem_Click(object sender, EventArgs e)
+        private void UserGuideToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (!HelpFileExists())
                 return;
@@ -2698,12 +2697,12 @@ namespace DalriZo.Forms.Sales
         private void InitializeComponent()
         {
             this.menuStrip = new System.Windows.Forms.MenuStrip();
-            this.aboutMenu = new System.Windows.Forms.ToolStripMenuItem();
-            this.versionItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.fileMenu = new System.Windows.Forms.ToolStripMenuItem();
+            this.exitItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.settingsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.applicationConfigToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.helpToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
-            this.helpToolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.userGuideToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.lblSelectedInterface = new System.Windows.Forms.Label();
             this.tabPrintValidationPage = new System.Windows.Forms.TabPage();
@@ -2718,36 +2717,36 @@ namespace DalriZo.Forms.Sales
             this.menuStrip.GripMargin = new System.Windows.Forms.Padding(2, 2, 0, 2);
             this.menuStrip.ImageScalingSize = new System.Drawing.Size(28, 28);
             this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.aboutMenu,
-            this.helpToolStripMenuItem,
-            this.helpToolStripMenuItem1});
+            this.fileMenu,
+            this.settingsToolStripMenuItem,
+            this.helpToolStripMenuItem});
             this.menuStrip.Location = new System.Drawing.Point(0, 0);
             this.menuStrip.Name = "menuStrip";
             this.menuStrip.Size = new System.Drawing.Size(996, 38);
             this.menuStrip.TabIndex = 0;
             // 
-            // aboutMenu
+            // fileMenu
             // 
-            this.aboutMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.versionItem});
-            this.aboutMenu.Name = "aboutMenu";
-            this.aboutMenu.Size = new System.Drawing.Size(62, 34);
-            this.aboutMenu.Text = "File";
+            this.fileMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.exitItem});
+            this.fileMenu.Name = "fileMenu";
+            this.fileMenu.Size = new System.Drawing.Size(62, 34);
+            this.fileMenu.Text = "File";
             // 
-            // versionItem
+            // exitItem
             // 
-            this.versionItem.Name = "versionItem";
-            this.versionItem.Size = new System.Drawing.Size(164, 40);
-            this.versionItem.Text = "Exit";
-            this.versionItem.Click += (s, e) => Close();
+            this.exitItem.Name = "exitItem";
+            this.exitItem.Size = new System.Drawing.Size(164, 40);
+            this.exitItem.Text = "Exit";
+            this.exitItem.Click += (s, e) => Close();
             // 
-            // helpToolStripMenuItem
+            // settingsToolStripMenuItem
             // 
-            this.helpToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.settingsToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.applicationConfigToolStripMenuItem});
-            this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
-            this.helpToolStripMenuItem.Size = new System.Drawing.Size(105, 34);
-            this.helpToolStripMenuItem.Text = "Settings";
+            this.settingsToolStripMenuItem.Name = "settingsToolStripMenuItem";
+            this.settingsToolStripMenuItem.Size = new System.Drawing.Size(105, 34);
+            this.settingsToolStripMenuItem.Text = "Settings";
             // 
             // applicationConfigToolStripMenuItem
             // 
@@ -2756,21 +2755,21 @@ namespace DalriZo.Forms.Sales
             this.applicationConfigToolStripMenuItem.Text = "Application Config...";
             this.applicationConfigToolStripMenuItem.Click += new System.EventHandler(this.ApplicationConfigToolStripMenuItem_Click);
             // 
-            // helpToolStripMenuItem1
+            // helpToolStripMenuItem
             // 
-            this.helpToolStripMenuItem1.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.helpToolStripMenuItem2,
+            this.helpToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.userGuideToolStripMenuItem,
             this.aboutToolStripMenuItem});
-            this.helpToolStripMenuItem1.Name = "helpToolStripMenuItem1";
-            this.helpToolStripMenuItem1.Size = new System.Drawing.Size(74, 34);
-            this.helpToolStripMenuItem1.Text = "Help";
+            this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
+            this.helpToolStripMenuItem.Size = new System.Drawing.Size(74, 34);
+            this.helpToolStripMenuItem.Text = "Help";
             // 
-            // helpToolStripMenuItem2
+            // userGuideToolStripMenuItem
             // 
-            this.helpToolStripMenuItem2.Name = "helpToolStripMenuItem2";
-            this.helpToolStripMenuItem2.Size = new System.Drawing.Size(232, 40);
-            this.helpToolStripMenuItem2.Text = "User Guide";
-            this.helpToolStripMenuItem2.Click += new System.EventHandler(this.HelpToolStripMenuItem_Click);
+            this.userGuideToolStripMenuItem.Name = "userGuideToolStripMenuItem";
+            this.userGuideToolStripMenuItem.Size = new System.Drawing.Size(232, 40);
+            this.userGuideToolStripMenuItem.Text = "User Guide";
+            this.userGuideToolStripMenuItem.Click += new System.EventHandler(this.UserGuideToolStripMenuItem_Click);
             // 
             // aboutToolStripMenuItem
             // 
