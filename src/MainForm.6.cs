@@ -296,7 +296,7 @@ namespace DalriZo
         private void SwVerbutton_Click(object sender, EventArgs e)
         {
             GetSwVersion = 0;
-            timer2.Start();
+            UsbPdTimer.Start();
 
         }
 
@@ -464,7 +464,7 @@ namespace DalriZo
         {
             if (!MainTabControl.SelectedTab.Name.Equals(Printers.USBPD.ToString()))
             {
-                timer2.Enabled = false;
+                UsbPdTimer.Enabled = false;
                 return;
             }
 
@@ -558,7 +558,7 @@ namespace DalriZo
 
         private void button4_Click(object sender, EventArgs e)
         {
-            timer2.Stop();
+            UsbPdTimer.Stop();
             GetUsbData[0] = (byte)DataCommands.ReadUsbPdBLVer;
 
             SendAndReceiveViaBulkTransfers(GetUsbData);
@@ -580,12 +580,12 @@ namespace DalriZo
                 label3.Text = Version1.ToString();
                 LstResults.Items.Add(Version1.ToString());
             }
-            timer2.Start();
+            UsbPdTimer.Start();
         }
 
         private void EraseButton_Click(object sender, EventArgs e)
         {
-            timer2.Stop();
+            UsbPdTimer.Stop();
             GetUsbData[0] = 0x03;
             SendAndReceiveViaBulkTransfers(GetUsbData);
             Thread.Sleep(50);
@@ -606,7 +606,7 @@ namespace DalriZo
 
         private async void button6_Click(object sender, EventArgs e)
         {
-            timer2.Stop();
+            UsbPdTimer.Stop();
             _usbRxReceived = true;
             if (!_deviceReady)
             {
@@ -628,7 +628,7 @@ namespace DalriZo
             long percentComplete;
 
 
-            timer2.Stop();
+            UsbPdTimer.Stop();
 
             int lineCount = System.IO.File.ReadAllLines(textBox1.Text).Count(l => l.Length > 0);
 

@@ -21,13 +21,13 @@ namespace DalriZo
             this.SerialToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.NetworkToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.lPTxToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.configToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.settingsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.editSettingsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.ConfigUSBHardwareIDToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.LockValueToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.aboutToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpTopicsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.programmersToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.MainStatusStrip = new DalriZo.User_Controls.TelleNoStatusStrip();
             this.MainPanel = new System.Windows.Forms.Panel();
@@ -51,31 +51,31 @@ namespace DalriZo
             this.BothMechsRadioButton = new System.Windows.Forms.RadioButton();
             this.PrintJobCntrlsGroupBox = new System.Windows.Forms.GroupBox();
             this.CopiesGroupBox = new System.Windows.Forms.GroupBox();
-            this.label4 = new System.Windows.Forms.Label();
+            this.LabelCountLabel = new System.Windows.Forms.Label();
             this.LabelCountNumericUpDown = new System.Windows.Forms.NumericUpDown();
-            this.label8 = new System.Windows.Forms.Label();
+            this.RepeatCountLabel = new System.Windows.Forms.Label();
             this.RepeatCountNumericUpDown = new System.Windows.Forms.NumericUpDown();
-            this.label5 = new System.Windows.Forms.Label();
+            this.DelayLabel = new System.Windows.Forms.Label();
             this.DelayNumericUpDown = new System.Windows.Forms.NumericUpDown();
             this.PrinterStatusCheckBox = new System.Windows.Forms.CheckBox();
             this.RemovePreambleCheckBox = new System.Windows.Forms.CheckBox();
-            this.groupBox5 = new System.Windows.Forms.GroupBox();
-            this.label7 = new System.Windows.Forms.Label();
+            this.CommandGroupBox = new System.Windows.Forms.GroupBox();
+            this.CommandLabel = new System.Windows.Forms.Label();
             this.CommandTextBox = new System.Windows.Forms.TextBox();
-            this.cMD_button = new System.Windows.Forms.Button();
-            this.button13 = new System.Windows.Forms.Button();
+            this.CommandButton = new System.Windows.Forms.Button();
+            this.SelectScriptButton = new System.Windows.Forms.Button();
             this.TranscriptCheckBox = new System.Windows.Forms.CheckBox();
             this.AsciicheckBox = new System.Windows.Forms.CheckBox();
-            this.label6 = new System.Windows.Forms.Label();
+            this.ResponseLabel = new System.Windows.Forms.Label();
             this.MainRespTextBox = new System.Windows.Forms.TextBox();
             this.PrinterInfoGroupBox = new System.Windows.Forms.GroupBox();
-            this.label14 = new System.Windows.Forms.Label();
-            this.FWRevtextBox = new System.Windows.Forms.TextBox();
-            this.label15 = new System.Windows.Forms.Label();
-            this.bLoadertextBox = new System.Windows.Forms.TextBox();
-            this.label16 = new System.Windows.Forms.Label();
-            this.fLASHIDtextBox = new System.Windows.Forms.TextBox();
-            this.g_PrntInfobutton = new System.Windows.Forms.Button();
+            this.FirmwareRevLabel = new System.Windows.Forms.Label();
+            this.FirmwareRevTextBox = new System.Windows.Forms.TextBox();
+            this.BootLoaderLabel = new System.Windows.Forms.Label();
+            this.BootLoaderTextBox = new System.Windows.Forms.TextBox();
+            this.FlashIdLabel = new System.Windows.Forms.Label();
+            this.FlashIdTextBox = new System.Windows.Forms.TextBox();
+            this.GetPrinterInfoButton = new System.Windows.Forms.Button();
             this.SerialBaudRateGroupBox = new System.Windows.Forms.GroupBox();
             this.radioButton_19k = new System.Windows.Forms.RadioButton();
             this.radioButton_38k = new System.Windows.Forms.RadioButton();
@@ -83,13 +83,13 @@ namespace DalriZo
             this.radioButton_115 = new System.Windows.Forms.RadioButton();
             this.radioButton_230 = new System.Windows.Forms.RadioButton();
             this.radioButton_460 = new System.Windows.Forms.RadioButton();
-            this.groupBox8 = new System.Windows.Forms.GroupBox();
+            this.PrinterFwDownloadGroupBox = new System.Windows.Forms.GroupBox();
             this.FwSelectTextBox = new System.Windows.Forms.TextBox();
             this.getFileDLbutton = new System.Windows.Forms.Button();
             this.DownloadButton = new System.Windows.Forms.Button();
-            this.aBortDLbutton = new System.Windows.Forms.Button();
+            this.AbortDownloadButton = new System.Windows.Forms.Button();
             this.ConfigPanel = new System.Windows.Forms.Panel();
-            this.groupBox6 = new System.Windows.Forms.GroupBox();
+            this.PrinterConfigGroupBox = new System.Windows.Forms.GroupBox();
             this.OpenConfigButton = new System.Windows.Forms.Button();
             this.ConfigReadButton = new System.Windows.Forms.Button();
             this.ConfigWriteButton = new System.Windows.Forms.Button();
@@ -103,7 +103,7 @@ namespace DalriZo
             this.UsbVewPortTextBox = new System.Windows.Forms.TextBox();
             this.ListUsbDevicesButton = new System.Windows.Forms.Button();
             this.DeviceListStatusLabel = new System.Windows.Forms.Label();
-            this.label19 = new System.Windows.Forms.Label();
+            this.SelectDeviceLabel = new System.Windows.Forms.Label();
             this.DeviceListBox = new System.Windows.Forms.ListBox();
             this.FileslistBox = new System.Windows.Forms.ListBox();
             this.GetFiles = new System.Windows.Forms.Button();
@@ -120,14 +120,14 @@ namespace DalriZo
             this.RtcCmndGroupBox = new System.Windows.Forms.GroupBox();
             this.RTCSetbutton = new System.Windows.Forms.Button();
             this.RTCGetbutton = new System.Windows.Forms.Button();
-            this.groupBox15 = new System.Windows.Forms.GroupBox();
-            this.label17 = new System.Windows.Forms.Label();
+            this.CalibrationGroupBox = new System.Windows.Forms.GroupBox();
+            this.MeasuredFreqLabel = new System.Windows.Forms.Label();
             this.MeasFrq = new System.Windows.Forms.TextBox();
-            this.label12 = new System.Windows.Forms.Label();
+            this.CalValueLabel = new System.Windows.Forms.Label();
             this.textBox10 = new System.Windows.Forms.TextBox();
             this.SendCal = new System.Windows.Forms.Button();
             this.RtcOutputTextBox = new System.Windows.Forms.TextBox();
-            this.groupBox1 = new System.Windows.Forms.GroupBox();
+            this.DockingBoardGroupBox = new System.Windows.Forms.GroupBox();
             this.CmdFindDevice = new System.Windows.Forms.Button();
             this.SwVerbutton = new System.Windows.Forms.Button();
             this.label1 = new System.Windows.Forms.Label();
@@ -153,19 +153,19 @@ namespace DalriZo
             this.textBox1 = new System.Windows.Forms.TextBox();
             this.DLFbutton = new System.Windows.Forms.Button();
             this.textBox8 = new System.Windows.Forms.TextBox();
-            this.button4 = new System.Windows.Forms.Button();
+            this.BlVersionButton = new System.Windows.Forms.Button();
             this.label3 = new System.Windows.Forms.Label();
             this.EraseButton = new System.Windows.Forms.Button();
-            this.button6 = new System.Windows.Forms.Button();
+            this.UsbPdDownloadButton = new System.Windows.Forms.Button();
             this.button7 = new System.Windows.Forms.Button();
             this.PushTwiceLabel = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
+            this.ProgressLabel = new System.Windows.Forms.Label();
             this.progressBar2 = new System.Windows.Forms.ProgressBar();
             this.DLProgress = new System.Windows.Forms.Label();
             this.MainToolTip = new System.Windows.Forms.ToolTip(this.components);
             this.openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
             this.timer1 = new System.Windows.Forms.Timer(this.components);
-            this.timer2 = new System.Windows.Forms.Timer(this.components);
+            this.UsbPdTimer = new System.Windows.Forms.Timer(this.components);
             this.serialPort = new System.IO.Ports.SerialPort(this.components);
             this.serialPort1 = new System.IO.Ports.SerialPort(this.components);
             this.serialPort2 = new System.IO.Ports.SerialPort(this.components);
@@ -185,17 +185,17 @@ namespace DalriZo
             this.MechOptionsGroupBox.SuspendLayout();
             this.PrintJobCntrlsGroupBox.SuspendLayout();
             this.CopiesGroupBox.SuspendLayout();
-            this.groupBox5.SuspendLayout();
+            this.CommandGroupBox.SuspendLayout();
             this.PrinterInfoGroupBox.SuspendLayout();
             this.SerialBaudRateGroupBox.SuspendLayout();
-            this.groupBox8.SuspendLayout();
+            this.PrinterFwDownloadGroupBox.SuspendLayout();
             this.ConfigPanel.SuspendLayout();
-            this.groupBox6.SuspendLayout();
+            this.PrinterConfigGroupBox.SuspendLayout();
             this.UsbViewPanel.SuspendLayout();
             this.RtcPanel.SuspendLayout();
             this.RtcCmndGroupBox.SuspendLayout();
-            this.groupBox15.SuspendLayout();
-            this.groupBox1.SuspendLayout();
+            this.CalibrationGroupBox.SuspendLayout();
+            this.DockingBoardGroupBox.SuspendLayout();
             this.FwDownloadGroupBox.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.LabelCountNumericUpDown)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.RepeatCountNumericUpDown)).BeginInit();
@@ -208,7 +208,7 @@ namespace DalriZo
             this.mainMenuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.fileToolStripMenuItem,
             this.portToolStripMenuItem,
-            this.configToolStripMenuItem,
+            this.settingsToolStripMenuItem,
             this.helpToolStripMenuItem});
             this.mainMenuStrip.Location = new System.Drawing.Point(0, 0);
             this.mainMenuStrip.Name = "mainMenuStrip";
@@ -275,14 +275,14 @@ namespace DalriZo
             this.lPTxToolStripMenuItem.Text = "LPTx";
             this.lPTxToolStripMenuItem.Click += new System.EventHandler(this.lPTxToolStripMenuItem_Click);
             // 
-            // configToolStripMenuItem
+            // settingsToolStripMenuItem
             // 
-            this.configToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.settingsToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.editSettingsToolStripMenuItem,
             this.ConfigUSBHardwareIDToolStripMenuItem,
             this.LockValueToolStripMenuItem});
-            this.configToolStripMenuItem.Name = "configToolStripMenuItem";
-            this.configToolStripMenuItem.Text = "Settings";
+            this.settingsToolStripMenuItem.Name = "settingsToolStripMenuItem";
+            this.settingsToolStripMenuItem.Text = "Settings";
             // 
             // editSettingsToolStripMenuItem
             // 
@@ -306,7 +306,7 @@ namespace DalriZo
             // 
             this.helpToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.aboutToolStripMenuItem,
-            this.aboutToolStripMenuItem1,
+            this.helpTopicsToolStripMenuItem,
             this.programmersToolStripMenuItem});
             this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
             this.helpToolStripMenuItem.Text = "Help";
@@ -317,10 +317,10 @@ namespace DalriZo
             this.aboutToolStripMenuItem.Text = "About";
             this.aboutToolStripMenuItem.Click += new System.EventHandler(this.AboutToolStripMenuItem_Click);
             // 
-            // aboutToolStripMenuItem1
+            // helpTopicsToolStripMenuItem
             // 
-            this.aboutToolStripMenuItem1.Name = "aboutToolStripMenuItem1";
-            this.aboutToolStripMenuItem1.Text = "Help Topics";
+            this.helpTopicsToolStripMenuItem.Name = "helpTopicsToolStripMenuItem";
+            this.helpTopicsToolStripMenuItem.Text = "Help Topics";
             // 
             // programmersToolStripMenuItem
             // 
@@ -376,7 +376,7 @@ namespace DalriZo
             // 
             this.Downloader.Controls.Add(this.PrinterInfoGroupBox);
             this.Downloader.Controls.Add(this.SerialBaudRateGroupBox);
-            this.Downloader.Controls.Add(this.groupBox8);
+            this.Downloader.Controls.Add(this.PrinterFwDownloadGroupBox);
             this.Downloader.Location = new System.Drawing.Point(4, 22);
             this.Downloader.Name = "Downloader";
             this.Downloader.Size = new System.Drawing.Size(992, 593);
@@ -431,7 +431,7 @@ namespace DalriZo
             // 
             // USBPD
             // 
-            this.USBPD.Controls.Add(this.groupBox1);
+            this.USBPD.Controls.Add(this.DockingBoardGroupBox);
             this.USBPD.Controls.Add(this.FwDownloadGroupBox);
             this.USBPD.Location = new System.Drawing.Point(4, 22);
             this.USBPD.Name = "USBPD";
@@ -445,8 +445,8 @@ namespace DalriZo
             this.TicketPrintTabPanel.Controls.Add(this.KillPrt);
             this.TicketPrintTabPanel.Controls.Add(this.MechOptionsGroupBox);
             this.TicketPrintTabPanel.Controls.Add(this.PrintJobCntrlsGroupBox);
-            this.TicketPrintTabPanel.Controls.Add(this.groupBox5);
-            this.TicketPrintTabPanel.Controls.Add(this.label6);
+            this.TicketPrintTabPanel.Controls.Add(this.CommandGroupBox);
+            this.TicketPrintTabPanel.Controls.Add(this.ResponseLabel);
             this.TicketPrintTabPanel.Controls.Add(this.MainRespTextBox);
             this.TicketPrintTabPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.TicketPrintTabPanel.Location = new System.Drawing.Point(0, 0);
@@ -544,7 +544,7 @@ namespace DalriZo
             // PrintJobCntrlsGroupBox
             // 
             this.PrintJobCntrlsGroupBox.Controls.Add(this.CopiesGroupBox);
-            this.PrintJobCntrlsGroupBox.Controls.Add(this.label5);
+            this.PrintJobCntrlsGroupBox.Controls.Add(this.DelayLabel);
             this.PrintJobCntrlsGroupBox.Controls.Add(this.DelayNumericUpDown);
             this.PrintJobCntrlsGroupBox.Controls.Add(this.PrinterStatusCheckBox);
             this.PrintJobCntrlsGroupBox.Controls.Add(this.RemovePreambleCheckBox);
@@ -556,9 +556,9 @@ namespace DalriZo
             // 
             // CopiesGroupBox
             // 
-            this.CopiesGroupBox.Controls.Add(this.label4);
+            this.CopiesGroupBox.Controls.Add(this.LabelCountLabel);
             this.CopiesGroupBox.Controls.Add(this.LabelCountNumericUpDown);
-            this.CopiesGroupBox.Controls.Add(this.label8);
+            this.CopiesGroupBox.Controls.Add(this.RepeatCountLabel);
             this.CopiesGroupBox.Controls.Add(this.RepeatCountNumericUpDown);
             this.CopiesGroupBox.Location = new System.Drawing.Point(10, 15);
             this.CopiesGroupBox.Name = "CopiesGroupBox";
@@ -566,13 +566,13 @@ namespace DalriZo
             this.CopiesGroupBox.TabIndex = 0;
             this.CopiesGroupBox.Text = "Copies";
             // 
-            // label4
+            // LabelCountLabel
             // 
-            this.label4.AutoSize = true;
-            this.label4.Location = new System.Drawing.Point(10, 24);
-            this.label4.Name = "label4";
-            this.label4.TabIndex = 0;
-            this.label4.Text = "Labels";
+            this.LabelCountLabel.AutoSize = true;
+            this.LabelCountLabel.Location = new System.Drawing.Point(10, 24);
+            this.LabelCountLabel.Name = "LabelCountLabel";
+            this.LabelCountLabel.TabIndex = 0;
+            this.LabelCountLabel.Text = "Labels";
             // 
             // LabelCountNumericUpDown
             // 
@@ -591,13 +591,13 @@ namespace DalriZo
             0,
             0});
             // 
-            // label8
+            // RepeatCountLabel
             // 
-            this.label8.AutoSize = true;
-            this.label8.Location = new System.Drawing.Point(10, 50);
-            this.label8.Name = "label8";
-            this.label8.TabIndex = 2;
-            this.label8.Text = "Repeat";
+            this.RepeatCountLabel.AutoSize = true;
+            this.RepeatCountLabel.Location = new System.Drawing.Point(10, 50);
+            this.RepeatCountLabel.Name = "RepeatCountLabel";
+            this.RepeatCountLabel.TabIndex = 2;
+            this.RepeatCountLabel.Text = "Repeat";
             // 
             // RepeatCountNumericUpDown
             // 
@@ -616,13 +616,13 @@ namespace DalriZo
             0,
             0});
             // 
-            // label5
+            // DelayLabel
             // 
-            this.label5.AutoSize = true;
-            this.label5.Location = new System.Drawing.Point(275, 24);
-            this.label5.Name = "label5";
-            this.label5.TabIndex = 1;
-            this.label5.Text = "Delay (ms)";
+            this.DelayLabel.AutoSize = true;
+            this.DelayLabel.Location = new System.Drawing.Point(275, 24);
+            this.DelayLabel.Name = "DelayLabel";
+            this.DelayLabel.TabIndex = 1;
+            this.DelayLabel.Text = "Delay (ms)";
             // 
             // DelayNumericUpDown
             // 
@@ -659,27 +659,27 @@ namespace DalriZo
             this.RemovePreambleCheckBox.CheckedChanged += new System.EventHandler(this.PrintControlCheckBox_CheckedChanged);
             this.RemovePreambleCheckBox.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
             // 
-            // groupBox5
+            // CommandGroupBox
             // 
-            this.groupBox5.Controls.Add(this.label7);
-            this.groupBox5.Controls.Add(this.CommandTextBox);
-            this.groupBox5.Controls.Add(this.cMD_button);
-            this.groupBox5.Controls.Add(this.button13);
-            this.groupBox5.Controls.Add(this.TranscriptCheckBox);
-            this.groupBox5.Controls.Add(this.AsciicheckBox);
-            this.groupBox5.Location = new System.Drawing.Point(10, 190);
-            this.groupBox5.Name = "groupBox5";
-            this.groupBox5.Size = new System.Drawing.Size(970, 80);
-            this.groupBox5.TabIndex = 4;
-            this.groupBox5.Text = "Command";
+            this.CommandGroupBox.Controls.Add(this.CommandLabel);
+            this.CommandGroupBox.Controls.Add(this.CommandTextBox);
+            this.CommandGroupBox.Controls.Add(this.CommandButton);
+            this.CommandGroupBox.Controls.Add(this.SelectScriptButton);
+            this.CommandGroupBox.Controls.Add(this.TranscriptCheckBox);
+            this.CommandGroupBox.Controls.Add(this.AsciicheckBox);
+            this.CommandGroupBox.Location = new System.Drawing.Point(10, 190);
+            this.CommandGroupBox.Name = "CommandGroupBox";
+            this.CommandGroupBox.Size = new System.Drawing.Size(970, 80);
+            this.CommandGroupBox.TabIndex = 4;
+            this.CommandGroupBox.Text = "Command";
             // 
-            // label7
+            // CommandLabel
             // 
-            this.label7.AutoSize = true;
-            this.label7.Location = new System.Drawing.Point(10, 26);
-            this.label7.Name = "label7";
-            this.label7.TabIndex = 0;
-            this.label7.Text = "Command:";
+            this.CommandLabel.AutoSize = true;
+            this.CommandLabel.Location = new System.Drawing.Point(10, 26);
+            this.CommandLabel.Name = "CommandLabel";
+            this.CommandLabel.TabIndex = 0;
+            this.CommandLabel.Text = "Command:";
             // 
             // CommandTextBox
             // 
@@ -689,23 +689,23 @@ namespace DalriZo
             this.CommandTextBox.TabIndex = 1;
             this.CommandTextBox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.CmdTxtbox_KeyPress);
             // 
-            // cMD_button
+            // CommandButton
             // 
-            this.cMD_button.Location = new System.Drawing.Point(735, 21);
-            this.cMD_button.Name = "cMD_button";
-            this.cMD_button.Size = new System.Drawing.Size(110, 25);
-            this.cMD_button.TabIndex = 2;
-            this.cMD_button.Text = "Send Command";
-            this.cMD_button.Click += new System.EventHandler(this.CommandButton_Click);
+            this.CommandButton.Location = new System.Drawing.Point(735, 21);
+            this.CommandButton.Name = "CommandButton";
+            this.CommandButton.Size = new System.Drawing.Size(110, 25);
+            this.CommandButton.TabIndex = 2;
+            this.CommandButton.Text = "Send Command";
+            this.CommandButton.Click += new System.EventHandler(this.CommandButton_Click);
             // 
-            // button13
+            // SelectScriptButton
             // 
-            this.button13.Location = new System.Drawing.Point(850, 21);
-            this.button13.Name = "button13";
-            this.button13.Size = new System.Drawing.Size(110, 25);
-            this.button13.TabIndex = 3;
-            this.button13.Text = "Select Script";
-            this.button13.Click += new System.EventHandler(this.SelectScript_Click);
+            this.SelectScriptButton.Location = new System.Drawing.Point(850, 21);
+            this.SelectScriptButton.Name = "SelectScriptButton";
+            this.SelectScriptButton.Size = new System.Drawing.Size(110, 25);
+            this.SelectScriptButton.TabIndex = 3;
+            this.SelectScriptButton.Text = "Select Script";
+            this.SelectScriptButton.Click += new System.EventHandler(this.SelectScript_Click);
             // 
             // TranscriptCheckBox
             // 
@@ -727,13 +727,13 @@ namespace DalriZo
             this.AsciicheckBox.Text = "ASCII";
             this.AsciicheckBox.CheckedChanged += new System.EventHandler(this.PrintControlCheckBox_CheckedChanged);
             // 
-            // label6
+            // ResponseLabel
             // 
-            this.label6.AutoSize = true;
-            this.label6.Location = new System.Drawing.Point(10, 280);
-            this.label6.Name = "label6";
-            this.label6.TabIndex = 5;
-            this.label6.Text = "Response:";
+            this.ResponseLabel.AutoSize = true;
+            this.ResponseLabel.Location = new System.Drawing.Point(10, 280);
+            this.ResponseLabel.Name = "ResponseLabel";
+            this.ResponseLabel.TabIndex = 5;
+            this.ResponseLabel.Text = "Response:";
             // 
             // MainRespTextBox
             // 
@@ -750,72 +750,72 @@ namespace DalriZo
             // 
             // PrinterInfoGroupBox
             // 
-            this.PrinterInfoGroupBox.Controls.Add(this.label14);
-            this.PrinterInfoGroupBox.Controls.Add(this.FWRevtextBox);
-            this.PrinterInfoGroupBox.Controls.Add(this.label15);
-            this.PrinterInfoGroupBox.Controls.Add(this.bLoadertextBox);
-            this.PrinterInfoGroupBox.Controls.Add(this.label16);
-            this.PrinterInfoGroupBox.Controls.Add(this.fLASHIDtextBox);
-            this.PrinterInfoGroupBox.Controls.Add(this.g_PrntInfobutton);
+            this.PrinterInfoGroupBox.Controls.Add(this.FirmwareRevLabel);
+            this.PrinterInfoGroupBox.Controls.Add(this.FirmwareRevTextBox);
+            this.PrinterInfoGroupBox.Controls.Add(this.BootLoaderLabel);
+            this.PrinterInfoGroupBox.Controls.Add(this.BootLoaderTextBox);
+            this.PrinterInfoGroupBox.Controls.Add(this.FlashIdLabel);
+            this.PrinterInfoGroupBox.Controls.Add(this.FlashIdTextBox);
+            this.PrinterInfoGroupBox.Controls.Add(this.GetPrinterInfoButton);
             this.PrinterInfoGroupBox.Location = new System.Drawing.Point(10, 10);
             this.PrinterInfoGroupBox.Name = "PrinterInfoGroupBox";
             this.PrinterInfoGroupBox.Size = new System.Drawing.Size(480, 150);
             this.PrinterInfoGroupBox.TabIndex = 0;
             this.PrinterInfoGroupBox.Text = "Printer Info";
             // 
-            // label14
+            // FirmwareRevLabel
             // 
-            this.label14.AutoSize = true;
-            this.label14.Location = new System.Drawing.Point(15, 28);
-            this.label14.Name = "label14";
-            this.label14.TabIndex = 0;
-            this.label14.Text = "Firmware Rev";
+            this.FirmwareRevLabel.AutoSize = true;
+            this.FirmwareRevLabel.Location = new System.Drawing.Point(15, 28);
+            this.FirmwareRevLabel.Name = "FirmwareRevLabel";
+            this.FirmwareRevLabel.TabIndex = 0;
+            this.FirmwareRevLabel.Text = "Firmware Rev";
             // 
-            // FWRevtextBox
+            // FirmwareRevTextBox
             // 
-            this.FWRevtextBox.Location = new System.Drawing.Point(110, 25);
-            this.FWRevtextBox.Name = "FWRevtextBox";
-            this.FWRevtextBox.Size = new System.Drawing.Size(350, 20);
-            this.FWRevtextBox.TabIndex = 1;
+            this.FirmwareRevTextBox.Location = new System.Drawing.Point(110, 25);
+            this.FirmwareRevTextBox.Name = "FirmwareRevTextBox";
+            this.FirmwareRevTextBox.Size = new System.Drawing.Size(350, 20);
+            this.FirmwareRevTextBox.TabIndex = 1;
             // 
-            // label15
+            // BootLoaderLabel
             // 
-            this.label15.AutoSize = true;
-            this.label15.Location = new System.Drawing.Point(15, 58);
-            this.label15.Name = "label15";
-            this.label15.TabIndex = 2;
-            this.label15.Text = "Boot Loader";
+            this.BootLoaderLabel.AutoSize = true;
+            this.BootLoaderLabel.Location = new System.Drawing.Point(15, 58);
+            this.BootLoaderLabel.Name = "BootLoaderLabel";
+            this.BootLoaderLabel.TabIndex = 2;
+            this.BootLoaderLabel.Text = "Boot Loader";
             // 
-            // bLoadertextBox
+            // BootLoaderTextBox
             // 
-            this.bLoadertextBox.Location = new System.Drawing.Point(110, 55);
-            this.bLoadertextBox.Name = "bLoadertextBox";
-            this.bLoadertextBox.Size = new System.Drawing.Size(350, 20);
-            this.bLoadertextBox.TabIndex = 3;
+            this.BootLoaderTextBox.Location = new System.Drawing.Point(110, 55);
+            this.BootLoaderTextBox.Name = "BootLoaderTextBox";
+            this.BootLoaderTextBox.Size = new System.Drawing.Size(350, 20);
+            this.BootLoaderTextBox.TabIndex = 3;
             // 
-            // label16
+            // FlashIdLabel
             // 
-            this.label16.AutoSize = true;
-            this.label16.Location = new System.Drawing.Point(15, 88);
-            this.label16.Name = "label16";
-            this.label16.TabIndex = 4;
-            this.label16.Text = "Flash ID";
+            this.FlashIdLabel.AutoSize = true;
+            this.FlashIdLabel.Location = new System.Drawing.Point(15, 88);
+            this.FlashIdLabel.Name = "FlashIdLabel";
+            this.FlashIdLabel.TabIndex = 4;
+            this.FlashIdLabel.Text = "Flash ID";
             // 
-            // fLASHIDtextBox
+            // FlashIdTextBox
             // 
-            this.fLASHIDtextBox.Location = new System.Drawing.Point(110, 85);
-            this.fLASHIDtextBox.Name = "fLASHIDtextBox";
-            this.fLASHIDtextBox.Size = new System.Drawing.Size(350, 20);
-            this.fLASHIDtextBox.TabIndex = 5;
+            this.FlashIdTextBox.Location = new System.Drawing.Point(110, 85);
+            this.FlashIdTextBox.Name = "FlashIdTextBox";
+            this.FlashIdTextBox.Size = new System.Drawing.Size(350, 20);
+            this.FlashIdTextBox.TabIndex = 5;
             // 
-            // g_PrntInfobutton
+            // GetPrinterInfoButton
             // 
-            this.g_PrntInfobutton.Location = new System.Drawing.Point(110, 115);
-            this.g_PrntInfobutton.Name = "g_PrntInfobutton";
-            this.g_PrntInfobutton.Size = new System.Drawing.Size(140, 25);
-            this.g_PrntInfobutton.TabIndex = 6;
-            this.g_PrntInfobutton.Text = "Get Printer Info";
-            this.g_PrntInfobutton.Click += new System.EventHandler(this.GetPrinterInfoButton_Click);
+            this.GetPrinterInfoButton.Location = new System.Drawing.Point(110, 115);
+            this.GetPrinterInfoButton.Name = "GetPrinterInfoButton";
+            this.GetPrinterInfoButton.Size = new System.Drawing.Size(140, 25);
+            this.GetPrinterInfoButton.TabIndex = 6;
+            this.GetPrinterInfoButton.Text = "Get Printer Info";
+            this.GetPrinterInfoButton.Click += new System.EventHandler(this.GetPrinterInfoButton_Click);
             // 
             // SerialBaudRateGroupBox
             // 
@@ -886,17 +886,17 @@ namespace DalriZo
             this.radioButton_460.TabIndex = 5;
             this.radioButton_460.Text = "460.8k";
             // 
-            // groupBox8
+            // PrinterFwDownloadGroupBox
             // 
-            this.groupBox8.Controls.Add(this.FwSelectTextBox);
-            this.groupBox8.Controls.Add(this.getFileDLbutton);
-            this.groupBox8.Controls.Add(this.DownloadButton);
-            this.groupBox8.Controls.Add(this.aBortDLbutton);
-            this.groupBox8.Location = new System.Drawing.Point(10, 170);
-            this.groupBox8.Name = "groupBox8";
-            this.groupBox8.Size = new System.Drawing.Size(690, 90);
-            this.groupBox8.TabIndex = 2;
-            this.groupBox8.Text = "Firmware Download";
+            this.PrinterFwDownloadGroupBox.Controls.Add(this.FwSelectTextBox);
+            this.PrinterFwDownloadGroupBox.Controls.Add(this.getFileDLbutton);
+            this.PrinterFwDownloadGroupBox.Controls.Add(this.DownloadButton);
+            this.PrinterFwDownloadGroupBox.Controls.Add(this.AbortDownloadButton);
+            this.PrinterFwDownloadGroupBox.Location = new System.Drawing.Point(10, 170);
+            this.PrinterFwDownloadGroupBox.Name = "PrinterFwDownloadGroupBox";
+            this.PrinterFwDownloadGroupBox.Size = new System.Drawing.Size(690, 90);
+            this.PrinterFwDownloadGroupBox.TabIndex = 2;
+            this.PrinterFwDownloadGroupBox.Text = "Firmware Download";
             // 
             // FwSelectTextBox
             // 
@@ -923,18 +923,18 @@ namespace DalriZo
             this.DownloadButton.Text = "Download";
             this.DownloadButton.Click += new System.EventHandler(this.DownloadButton_Click);
             // 
-            // aBortDLbutton
+            // AbortDownloadButton
             // 
-            this.aBortDLbutton.Location = new System.Drawing.Point(145, 55);
-            this.aBortDLbutton.Name = "aBortDLbutton";
-            this.aBortDLbutton.Size = new System.Drawing.Size(120, 25);
-            this.aBortDLbutton.TabIndex = 3;
-            this.aBortDLbutton.Text = "Abort";
-            this.aBortDLbutton.Click += new System.EventHandler(this.AbortDownloadButton_Click);
+            this.AbortDownloadButton.Location = new System.Drawing.Point(145, 55);
+            this.AbortDownloadButton.Name = "AbortDownloadButton";
+            this.AbortDownloadButton.Size = new System.Drawing.Size(120, 25);
+            this.AbortDownloadButton.TabIndex = 3;
+            this.AbortDownloadButton.Text = "Abort";
+            this.AbortDownloadButton.Click += new System.EventHandler(this.AbortDownloadButton_Click);
             // 
             // ConfigPanel
             // 
-            this.ConfigPanel.Controls.Add(this.groupBox6);
+            this.ConfigPanel.Controls.Add(this.PrinterConfigGroupBox);
             this.ConfigPanel.Controls.Add(this.PrintConfigTextBox);
             this.ConfigPanel.Controls.Add(this.verifyGridView);
             this.ConfigPanel.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -943,19 +943,19 @@ namespace DalriZo
             this.ConfigPanel.Size = new System.Drawing.Size(992, 593);
             this.ConfigPanel.TabIndex = 0;
             // 
-            // groupBox6
+            // PrinterConfigGroupBox
             // 
-            this.groupBox6.Controls.Add(this.OpenConfigButton);
-            this.groupBox6.Controls.Add(this.ConfigReadButton);
-            this.groupBox6.Controls.Add(this.ConfigWriteButton);
-            this.groupBox6.Controls.Add(this.ConfigEditButton);
-            this.groupBox6.Controls.Add(this.ConfigSaveButton);
-            this.groupBox6.Controls.Add(this.ConfigVerifyButton);
-            this.groupBox6.Location = new System.Drawing.Point(10, 10);
-            this.groupBox6.Name = "groupBox6";
-            this.groupBox6.Size = new System.Drawing.Size(970, 60);
-            this.groupBox6.TabIndex = 0;
-            this.groupBox6.Text = "Printer Configuration";
+            this.PrinterConfigGroupBox.Controls.Add(this.OpenConfigButton);
+            this.PrinterConfigGroupBox.Controls.Add(this.ConfigReadButton);
+            this.PrinterConfigGroupBox.Controls.Add(this.ConfigWriteButton);
+            this.PrinterConfigGroupBox.Controls.Add(this.ConfigEditButton);
+            this.PrinterConfigGroupBox.Controls.Add(this.ConfigSaveButton);
+            this.PrinterConfigGroupBox.Controls.Add(this.ConfigVerifyButton);
+            this.PrinterConfigGroupBox.Location = new System.Drawing.Point(10, 10);
+            this.PrinterConfigGroupBox.Name = "PrinterConfigGroupBox";
+            this.PrinterConfigGroupBox.Size = new System.Drawing.Size(970, 60);
+            this.PrinterConfigGroupBox.TabIndex = 0;
+            this.PrinterConfigGroupBox.Text = "Printer Configuration";
             // 
             // OpenConfigButton
             // 
@@ -1043,7 +1043,7 @@ namespace DalriZo
             this.UsbViewPanel.Controls.Add(this.UsbVewPortTextBox);
             this.UsbViewPanel.Controls.Add(this.ListUsbDevicesButton);
             this.UsbViewPanel.Controls.Add(this.DeviceListStatusLabel);
-            this.UsbViewPanel.Controls.Add(this.label19);
+            this.UsbViewPanel.Controls.Add(this.SelectDeviceLabel);
             this.UsbViewPanel.Controls.Add(this.DeviceListBox);
             this.UsbViewPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.UsbViewPanel.Location = new System.Drawing.Point(0, 0);
@@ -1088,13 +1088,13 @@ namespace DalriZo
             this.DeviceListStatusLabel.Name = "DeviceListStatusLabel";
             this.DeviceListStatusLabel.TabIndex = 3;
             // 
-            // label19
+            // SelectDeviceLabel
             // 
-            this.label19.AutoSize = true;
-            this.label19.Location = new System.Drawing.Point(500, 45);
-            this.label19.Name = "label19";
-            this.label19.TabIndex = 4;
-            this.label19.Text = "Select a device to connect:";
+            this.SelectDeviceLabel.AutoSize = true;
+            this.SelectDeviceLabel.Location = new System.Drawing.Point(500, 45);
+            this.SelectDeviceLabel.Name = "SelectDeviceLabel";
+            this.SelectDeviceLabel.TabIndex = 4;
+            this.SelectDeviceLabel.Text = "Select a device to connect:";
             // 
             // DeviceListBox
             // 
@@ -1200,7 +1200,7 @@ namespace DalriZo
             // RtcPanel
             // 
             this.RtcPanel.Controls.Add(this.RtcCmndGroupBox);
-            this.RtcPanel.Controls.Add(this.groupBox15);
+            this.RtcPanel.Controls.Add(this.CalibrationGroupBox);
             this.RtcPanel.Controls.Add(this.RtcOutputTextBox);
             this.RtcPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.RtcPanel.Location = new System.Drawing.Point(0, 0);
@@ -1236,26 +1236,26 @@ namespace DalriZo
             this.RTCGetbutton.Text = "Get RTC";
             this.RTCGetbutton.Click += new System.EventHandler(this.RtcGetButton_Click);
             // 
-            // groupBox15
+            // CalibrationGroupBox
             // 
-            this.groupBox15.Controls.Add(this.label17);
-            this.groupBox15.Controls.Add(this.MeasFrq);
-            this.groupBox15.Controls.Add(this.label12);
-            this.groupBox15.Controls.Add(this.textBox10);
-            this.groupBox15.Controls.Add(this.SendCal);
-            this.groupBox15.Location = new System.Drawing.Point(280, 10);
-            this.groupBox15.Name = "groupBox15";
-            this.groupBox15.Size = new System.Drawing.Size(520, 70);
-            this.groupBox15.TabIndex = 1;
-            this.groupBox15.Text = "Calibration";
+            this.CalibrationGroupBox.Controls.Add(this.MeasuredFreqLabel);
+            this.CalibrationGroupBox.Controls.Add(this.MeasFrq);
+            this.CalibrationGroupBox.Controls.Add(this.CalValueLabel);
+            this.CalibrationGroupBox.Controls.Add(this.textBox10);
+            this.CalibrationGroupBox.Controls.Add(this.SendCal);
+            this.CalibrationGroupBox.Location = new System.Drawing.Point(280, 10);
+            this.CalibrationGroupBox.Name = "CalibrationGroupBox";
+            this.CalibrationGroupBox.Size = new System.Drawing.Size(520, 70);
+            this.CalibrationGroupBox.TabIndex = 1;
+            this.CalibrationGroupBox.Text = "Calibration";
             // 
-            // label17
+            // MeasuredFreqLabel
             // 
-            this.label17.AutoSize = true;
-            this.label17.Location = new System.Drawing.Point(15, 28);
-            this.label17.Name = "label17";
-            this.label17.TabIndex = 0;
-            this.label17.Text = "Measured Freq (kHz)";
+            this.MeasuredFreqLabel.AutoSize = true;
+            this.MeasuredFreqLabel.Location = new System.Drawing.Point(15, 28);
+            this.MeasuredFreqLabel.Name = "MeasuredFreqLabel";
+            this.MeasuredFreqLabel.TabIndex = 0;
+            this.MeasuredFreqLabel.Text = "Measured Freq (kHz)";
             // 
             // MeasFrq
             // 
@@ -1265,13 +1265,13 @@ namespace DalriZo
             this.MeasFrq.TabIndex = 1;
             this.MeasFrq.TextChanged += new System.EventHandler(this.MeasFreq_TextChanged);
             // 
-            // label12
+            // CalValueLabel
             // 
-            this.label12.AutoSize = true;
-            this.label12.Location = new System.Drawing.Point(245, 28);
-            this.label12.Name = "label12";
-            this.label12.TabIndex = 2;
-            this.label12.Text = "Cal Value";
+            this.CalValueLabel.AutoSize = true;
+            this.CalValueLabel.Location = new System.Drawing.Point(245, 28);
+            this.CalValueLabel.Name = "CalValueLabel";
+            this.CalValueLabel.TabIndex = 2;
+            this.CalValueLabel.Text = "Cal Value";
             // 
             // textBox10
             // 
@@ -1301,34 +1301,34 @@ namespace DalriZo
             this.RtcOutputTextBox.Size = new System.Drawing.Size(970, 493);
             this.RtcOutputTextBox.TabIndex = 2;
             // 
-            // groupBox1
+            // DockingBoardGroupBox
             // 
-            this.groupBox1.Controls.Add(this.CmdFindDevice);
-            this.groupBox1.Controls.Add(this.SwVerbutton);
-            this.groupBox1.Controls.Add(this.label1);
-            this.groupBox1.Controls.Add(this.SysStatus);
-            this.groupBox1.Controls.Add(this.SysStatusLed_button);
-            this.groupBox1.Controls.Add(this.DockingBoardOnOff_CB);
-            this.groupBox1.Controls.Add(this.DockingBoardOnOff_button);
-            this.groupBox1.Controls.Add(this.BT_Paired);
-            this.groupBox1.Controls.Add(this.BtPairedLed_button);
-            this.groupBox1.Controls.Add(this.checkBox2);
-            this.groupBox1.Controls.Add(this.WifiLed_button);
-            this.groupBox1.Controls.Add(this.checkBox3);
-            this.groupBox1.Controls.Add(this.ExtUsbPortEnable_button);
-            this.groupBox1.Controls.Add(this.checkBox4);
-            this.groupBox1.Controls.Add(this.UsbPdReset_button);
-            this.groupBox1.Controls.Add(this.checkBox6);
-            this.groupBox1.Controls.Add(this.EethernetBridgeReset_button);
-            this.groupBox1.Controls.Add(this.button3);
-            this.groupBox1.Controls.Add(this.button2);
-            this.groupBox1.Controls.Add(this.button1);
-            this.groupBox1.Controls.Add(this.LstResults);
-            this.groupBox1.Location = new System.Drawing.Point(10, 10);
-            this.groupBox1.Name = "groupBox1";
-            this.groupBox1.Size = new System.Drawing.Size(970, 330);
-            this.groupBox1.TabIndex = 0;
-            this.groupBox1.Text = "Docking Board";
+            this.DockingBoardGroupBox.Controls.Add(this.CmdFindDevice);
+            this.DockingBoardGroupBox.Controls.Add(this.SwVerbutton);
+            this.DockingBoardGroupBox.Controls.Add(this.label1);
+            this.DockingBoardGroupBox.Controls.Add(this.SysStatus);
+            this.DockingBoardGroupBox.Controls.Add(this.SysStatusLed_button);
+            this.DockingBoardGroupBox.Controls.Add(this.DockingBoardOnOff_CB);
+            this.DockingBoardGroupBox.Controls.Add(this.DockingBoardOnOff_button);
+            this.DockingBoardGroupBox.Controls.Add(this.BT_Paired);
+            this.DockingBoardGroupBox.Controls.Add(this.BtPairedLed_button);
+            this.DockingBoardGroupBox.Controls.Add(this.checkBox2);
+            this.DockingBoardGroupBox.Controls.Add(this.WifiLed_button);
+            this.DockingBoardGroupBox.Controls.Add(this.checkBox3);
+            this.DockingBoardGroupBox.Controls.Add(this.ExtUsbPortEnable_button);
+            this.DockingBoardGroupBox.Controls.Add(this.checkBox4);
+            this.DockingBoardGroupBox.Controls.Add(this.UsbPdReset_button);
+            this.DockingBoardGroupBox.Controls.Add(this.checkBox6);
+            this.DockingBoardGroupBox.Controls.Add(this.EethernetBridgeReset_button);
+            this.DockingBoardGroupBox.Controls.Add(this.button3);
+            this.DockingBoardGroupBox.Controls.Add(this.button2);
+            this.DockingBoardGroupBox.Controls.Add(this.button1);
+            this.DockingBoardGroupBox.Controls.Add(this.LstResults);
+            this.DockingBoardGroupBox.Location = new System.Drawing.Point(10, 10);
+            this.DockingBoardGroupBox.Name = "DockingBoardGroupBox";
+            this.DockingBoardGroupBox.Size = new System.Drawing.Size(970, 330);
+            this.DockingBoardGroupBox.TabIndex = 0;
+            this.DockingBoardGroupBox.Text = "Docking Board";
             // 
             // CmdFindDevice
             // 
@@ -1511,13 +1511,13 @@ namespace DalriZo
             this.FwDownloadGroupBox.Controls.Add(this.textBox1);
             this.FwDownloadGroupBox.Controls.Add(this.DLFbutton);
             this.FwDownloadGroupBox.Controls.Add(this.textBox8);
-            this.FwDownloadGroupBox.Controls.Add(this.button4);
+            this.FwDownloadGroupBox.Controls.Add(this.BlVersionButton);
             this.FwDownloadGroupBox.Controls.Add(this.label3);
             this.FwDownloadGroupBox.Controls.Add(this.EraseButton);
-            this.FwDownloadGroupBox.Controls.Add(this.button6);
+            this.FwDownloadGroupBox.Controls.Add(this.UsbPdDownloadButton);
             this.FwDownloadGroupBox.Controls.Add(this.button7);
             this.FwDownloadGroupBox.Controls.Add(this.PushTwiceLabel);
-            this.FwDownloadGroupBox.Controls.Add(this.label2);
+            this.FwDownloadGroupBox.Controls.Add(this.ProgressLabel);
             this.FwDownloadGroupBox.Controls.Add(this.progressBar2);
             this.FwDownloadGroupBox.Controls.Add(this.DLProgress);
             this.FwDownloadGroupBox.Location = new System.Drawing.Point(10, 350);
@@ -1549,14 +1549,14 @@ namespace DalriZo
             this.textBox8.Size = new System.Drawing.Size(150, 20);
             this.textBox8.TabIndex = 2;
             // 
-            // button4
+            // BlVersionButton
             // 
-            this.button4.Location = new System.Drawing.Point(15, 58);
-            this.button4.Name = "button4";
-            this.button4.Size = new System.Drawing.Size(110, 28);
-            this.button4.TabIndex = 3;
-            this.button4.Text = "BL Version";
-            this.button4.Click += new System.EventHandler(this.button4_Click);
+            this.BlVersionButton.Location = new System.Drawing.Point(15, 58);
+            this.BlVersionButton.Name = "BlVersionButton";
+            this.BlVersionButton.Size = new System.Drawing.Size(110, 28);
+            this.BlVersionButton.TabIndex = 3;
+            this.BlVersionButton.Text = "BL Version";
+            this.BlVersionButton.Click += new System.EventHandler(this.button4_Click);
             // 
             // label3
             // 
@@ -1575,14 +1575,14 @@ namespace DalriZo
             this.EraseButton.Text = "Erase";
             this.EraseButton.Click += new System.EventHandler(this.EraseButton_Click);
             // 
-            // button6
+            // UsbPdDownloadButton
             // 
-            this.button6.Location = new System.Drawing.Point(135, 93);
-            this.button6.Name = "button6";
-            this.button6.Size = new System.Drawing.Size(110, 28);
-            this.button6.TabIndex = 6;
-            this.button6.Text = "Download";
-            this.button6.Click += new System.EventHandler(this.button6_Click);
+            this.UsbPdDownloadButton.Location = new System.Drawing.Point(135, 93);
+            this.UsbPdDownloadButton.Name = "UsbPdDownloadButton";
+            this.UsbPdDownloadButton.Size = new System.Drawing.Size(110, 28);
+            this.UsbPdDownloadButton.TabIndex = 6;
+            this.UsbPdDownloadButton.Text = "Download";
+            this.UsbPdDownloadButton.Click += new System.EventHandler(this.button6_Click);
             // 
             // button7
             // 
@@ -1601,13 +1601,13 @@ namespace DalriZo
             this.PushTwiceLabel.TabIndex = 8;
             this.PushTwiceLabel.Text = "Push twice";
             // 
-            // label2
+            // ProgressLabel
             // 
-            this.label2.AutoSize = true;
-            this.label2.Location = new System.Drawing.Point(15, 135);
-            this.label2.Name = "label2";
-            this.label2.TabIndex = 9;
-            this.label2.Text = "Progress";
+            this.ProgressLabel.AutoSize = true;
+            this.ProgressLabel.Location = new System.Drawing.Point(15, 135);
+            this.ProgressLabel.Name = "ProgressLabel";
+            this.ProgressLabel.TabIndex = 9;
+            this.ProgressLabel.Text = "Progress";
             // 
             // progressBar2
             // 
@@ -1624,10 +1624,10 @@ namespace DalriZo
             this.DLProgress.TabIndex = 11;
             this.DLProgress.Text = "0 %";
             // 
-            // timer2
+            // UsbPdTimer
             // 
-            this.timer2.Interval = 500;
-            this.timer2.Tick += new System.EventHandler(this.timer2_Tick);
+            this.UsbPdTimer.Interval = 500;
+            this.UsbPdTimer.Tick += new System.EventHandler(this.timer2_Tick);
             // 
             // MainForm
             // 
@@ -1665,25 +1665,25 @@ namespace DalriZo
             this.PrintJobCntrlsGroupBox.PerformLayout();
             this.CopiesGroupBox.ResumeLayout(false);
             this.CopiesGroupBox.PerformLayout();
-            this.groupBox5.ResumeLayout(false);
-            this.groupBox5.PerformLayout();
+            this.CommandGroupBox.ResumeLayout(false);
+            this.CommandGroupBox.PerformLayout();
             this.PrinterInfoGroupBox.ResumeLayout(false);
             this.PrinterInfoGroupBox.PerformLayout();
             this.SerialBaudRateGroupBox.ResumeLayout(false);
             this.SerialBaudRateGroupBox.PerformLayout();
-            this.groupBox8.ResumeLayout(false);
-            this.groupBox8.PerformLayout();
+            this.PrinterFwDownloadGroupBox.ResumeLayout(false);
+            this.PrinterFwDownloadGroupBox.PerformLayout();
             this.ConfigPanel.ResumeLayout(false);
-            this.groupBox6.ResumeLayout(false);
+            this.PrinterConfigGroupBox.ResumeLayout(false);
             this.UsbViewPanel.ResumeLayout(false);
             this.UsbViewPanel.PerformLayout();
             this.RtcPanel.ResumeLayout(false);
             this.RtcPanel.PerformLayout();
             this.RtcCmndGroupBox.ResumeLayout(false);
-            this.groupBox15.ResumeLayout(false);
-            this.groupBox15.PerformLayout();
-            this.groupBox1.ResumeLayout(false);
-            this.groupBox1.PerformLayout();
+            this.CalibrationGroupBox.ResumeLayout(false);
+            this.CalibrationGroupBox.PerformLayout();
+            this.DockingBoardGroupBox.ResumeLayout(false);
+            this.DockingBoardGroupBox.PerformLayout();
             this.FwDownloadGroupBox.ResumeLayout(false);
             this.FwDownloadGroupBox.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.LabelCountNumericUpDown)).EndInit();

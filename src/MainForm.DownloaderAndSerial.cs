@@ -28,9 +28,9 @@ namespace DalriZo
             Print2USB print2Usb = new Print2USB();
             LptComm LPT = new LptComm();
 
-            bLoadertextBox.Clear();
-            FWRevtextBox.Clear();
-            fLASHIDtextBox.Clear();
+            BootLoaderTextBox.Clear();
+            FirmwareRevTextBox.Clear();
+            FlashIdTextBox.Clear();
             PrinterInfoGroupBox.Update();
 
             if (NetworkToolStripMenuItem.Checked)
@@ -103,7 +103,7 @@ namespace DalriZo
                             }
                         }
                         // The pass index, not the command byte, picks the text box: 0 goes to
-                        // FWRevtextBox, 1 to bLoadertextBox, 2 to fLASHIDtextBox.
+                        // FirmwareRevTextBox, 1 to BootLoaderTextBox, 2 to FlashIdTextBox.
                         AppendUsbText(print2Usb.UsbReceiveDataBuffer, print2Usb.UsbReceivedByteCount, i);
                     }
                     else if (lPTxToolStripMenuItem.Checked)
@@ -162,15 +162,15 @@ namespace DalriZo
                 char k = Convert.ToChar(data[j]);
                 if (index == 0)
                 {
-                    FWRevtextBox.Text += k.ToString();
+                    FirmwareRevTextBox.Text += k.ToString();
                 }
                 else if (index == 1)
                 {
-                    bLoadertextBox.Text += k.ToString();
+                    BootLoaderTextBox.Text += k.ToString();
                 }
                 else if (index == 2)
                 {
-                    fLASHIDtextBox.Text += k.ToString();
+                    FlashIdTextBox.Text += k.ToString();
                 }
             }
         }
@@ -182,15 +182,15 @@ namespace DalriZo
                 char x = Convert.ToChar(data[l]);
                 if (index == 0)
                 {
-                    FWRevtextBox.Text += x.ToString();
+                    FirmwareRevTextBox.Text += x.ToString();
                 }
                 else if (index == 1)
                 {
-                    bLoadertextBox.Text += x.ToString();
+                    BootLoaderTextBox.Text += x.ToString();
                 }
                 else if (index == 2)
                 {
-                    fLASHIDtextBox.Text += x.ToString();
+                    FlashIdTextBox.Text += x.ToString();
                 }
             }
         }
@@ -689,15 +689,15 @@ namespace DalriZo
                     {
                         if (GetprinterInfo == 1)
                         {
-                            FWRevtextBox.Invoke(new Action(() =>FWRevtextBox.Text = FWRevtextBox.Text + Strg.ToString()));
+                            FirmwareRevTextBox.Invoke(new Action(() =>FirmwareRevTextBox.Text = FirmwareRevTextBox.Text + Strg.ToString()));
                         }
                         if (GetprinterInfo == 2)
                         {
-                            bLoadertextBox.Invoke(new Action(() =>bLoadertextBox.Text = bLoadertextBox.Text + Strg.ToString()));
+                            BootLoaderTextBox.Invoke(new Action(() =>BootLoaderTextBox.Text = BootLoaderTextBox.Text + Strg.ToString()));
                         }
                         if (GetprinterInfo == 3)
                         {
-                            fLASHIDtextBox.Invoke(new Action(() =>fLASHIDtextBox.Text = fLASHIDtextBox.Text + Strg.ToString()));
+                            FlashIdTextBox.Invoke(new Action(() =>FlashIdTextBox.Text = FlashIdTextBox.Text + Strg.ToString()));
                         }
                     }
                     else if ((activeTabName == "TicketPrint") && TranscriptCheckBox.Checked)
@@ -1041,13 +1041,13 @@ namespace DalriZo
             TabPage DUT = MainTabControl.SelectedTab;
 
             // stop UPD 2000 tab timer in all cases
-            timer2.Enabled = false;
+            UsbPdTimer.Enabled = false;
 
             // if UPD 2000 tab selected, start up UPD timer
             if (DUT.Name.Equals(Printers.USBPD.ToString()))
             {
-                timer2.Enabled = true;
-                timer2.Start();
+                UsbPdTimer.Enabled = true;
+                UsbPdTimer.Start();
             }
 
             // Debug display for in the Printer Configuration - only for Bohaw models

@@ -142,12 +142,12 @@ namespace TelleNo.Tests
             var output = Control<TextBox>("MainRespTextBox");
 
             Control<TextBox>("CommandTextBox").Text = "[ESC]~r<5>";
-            Click("cMD_button", () => output.Text.Contains("00h"));
+            Click("CommandButton", () => output.Text.Contains("00h"));
             Assert.Contains("1Bh   7Eh   72h   05h", output.Text.Replace("\t", " "));
             Assert.Contains("50h   4Ch   55h   53h", output.Text);
 
             Control<TextBox>("CommandTextBox").Text = string.Empty;
-            Click("cMD_button", () => _printer.PrintJobs.Count > 0);
+            Click("CommandButton", () => _printer.PrintJobs.Count > 0);
             Assert.Equal(new[] { 2 }, _printer.PrintJobs);
         }
 
@@ -156,11 +156,11 @@ namespace TelleNo.Tests
         {
             StartPrinter();
             OpenMainWindow();
-            Click("g_PrntInfobutton", () => Control<TextBox>("fLASHIDtextBox").Text.Length == 3);
+            Click("GetPrinterInfoButton", () => Control<TextBox>("FlashIdTextBox").Text.Length == 3);
 
-            Assert.Equal("PLUS-2-22-1", Control<TextBox>("FWRevtextBox").Text);
-            Assert.Equal("BOOT-1.04", Control<TextBox>("bLoadertextBox").Text);
-            Assert.Equal("\u00EF@\u0016", Control<TextBox>("fLASHIDtextBox").Text);
+            Assert.Equal("PLUS-2-22-1", Control<TextBox>("FirmwareRevTextBox").Text);
+            Assert.Equal("BOOT-1.04", Control<TextBox>("BootLoaderTextBox").Text);
+            Assert.Equal("\u00EF@\u0016", Control<TextBox>("FlashIdTextBox").Text);
         }
 
         [Fact]
@@ -171,14 +171,14 @@ namespace TelleNo.Tests
             // the firmware revision and then the shorter bootloader revision.
             string port = MainForm.LPTPortName = Path.GetTempFileName();
             File.WriteAllText(port, "..PLUS-2-22-1");
-            Click("g_PrntInfobutton", () =>
+            Click("GetPrinterInfoButton", () =>
             {
-                if (Control<TextBox>("FWRevtextBox").Text.Length > 0) File.WriteAllText(port, "..BOOT-1.04");
-                return Control<TextBox>("fLASHIDtextBox").Text.Length > 0;
+                if (Control<TextBox>("FirmwareRevTextBox").Text.Length > 0) File.WriteAllText(port, "..BOOT-1.04");
+                return Control<TextBox>("FlashIdTextBox").Text.Length > 0;
             });
 
-            Assert.Equal("PLUS-2-22-1", Control<TextBox>("FWRevtextBox").Text);
-            Assert.Equal("BOOT-1.04", Control<TextBox>("bLoadertextBox").Text);
+            Assert.Equal("PLUS-2-22-1", Control<TextBox>("FirmwareRevTextBox").Text);
+            Assert.Equal("BOOT-1.04", Control<TextBox>("BootLoaderTextBox").Text);
             File.Delete(port);
             MainForm.LPTPortName = null;
         }
@@ -216,7 +216,7 @@ namespace TelleNo.Tests
             List<string> boxes = MessageBoxes(() =>
             {
                 Click("DownloadButton");
-                Click("aBortDLbutton", done);
+                Click("AbortDownloadButton", done);
                 File.Delete(image);
                 Click("DownloadButton", done);
             });
@@ -267,8 +267,8 @@ namespace TelleNo.Tests
                 Click("EraseButton");
                 AnswerFileDialog(hex);
                 Click("DLFbutton");
-                Click("button6", () => results.Items.Contains("DownLoad Complete"));
-                Click("button4");
+                Click("UsbPdDownloadButton", () => results.Items.Contains("DownLoad Complete"));
+                Click("BlVersionButton");
                 // Leaving the tab stops its polling. Transfers still under way (a read whose reply a
                 // later packet overwrote waits out the board's 2 s pipe timeout) call back into the
                 // window, so it has to outlive them.
