@@ -19,7 +19,7 @@ namespace DalriZo
         private RadioButton M9000V1RadioButton;
         private GroupBox ModelGroupBox;
         private RadioButton E880RadioButton;
-        private RadioButton E888RadioButton;
+        private RadioButton Tr80RadioButton;
         private RadioButton XlRadioButton;
         private RadioButton BohaCntrlRadioButton;
         private Timer timer1;
@@ -27,13 +27,13 @@ namespace DalriZo
         private RadioButton UltraRadioButton;
         private RadioButton M9000V2RadioButton;
         private RadioButton E8850RadioButton;
-        private RadioButton EdgeRtRadioButton;
+        private RadioButton EdgePlusRadioButton;
         private RadioButton UsbpdRadioButton;
-        private Label label2;
+        private Label ControlBoardsLabel;
         private Button CancelBtn;
         private RadioButton M9000V3RadioButton;
         private Label InterfaceLabel;
-        private Label label1;
+        private Label InterfaceCaptionLabel;
 
         /// <summary>
         /// Declaration of variable used for storing model name
@@ -76,17 +76,17 @@ namespace DalriZo
             BringToFront();
 
             //Check the model name received from previous form (printer selection) in the Model type group box
-            RadioButton? model_item = ModelGroupBox.Controls.OfType<RadioButton>().FirstOrDefault(rb =>
+            RadioButton? modelButton = ModelGroupBox.Controls.OfType<RadioButton>().FirstOrDefault(rb =>
             rb.Text.Equals(MainForm.Model, StringComparison.OrdinalIgnoreCase));
 
-            if (model_item != null)
+            if (modelButton != null)
             {
                 // Setting Checked raises CheckedChanged, which copies the previous model into
                 // modelName. Pressing OK without touching the list then writes back the same
-                // model. The match is on the displayed text, ignoring case, so the E888 button
-                // matches "TR80". If nothing matches, or the interface below disables the match,
-                // modelName stays empty and OK clears MainForm.Model.
-                model_item.Checked = true;
+                // model. The match is on the displayed text, ignoring case. If nothing matches, or
+                // the interface below disables the match, modelName stays empty and OK clears
+                // MainForm.Model.
+                modelButton.Checked = true;
             }
 
             //Enable and disable the Model type group box based on interface name and predefined list
@@ -97,20 +97,20 @@ namespace DalriZo
                 // they disable is cleared after the switch.
                 case MainForm.Comm.Network:
                     EdgeRadioButton.Enabled = false;
-                    EdgeRtRadioButton.Enabled= false;
+                    EdgePlusRadioButton.Enabled= false;
                     M950RadioButton.Enabled = false;
                     BohaRadioButton.Enabled = true;
                     M9000V1RadioButton.Enabled = true;
                     M9000V2RadioButton.Enabled = true;
                     E880RadioButton.Enabled = false;
                     E8850RadioButton.Enabled = false;
-                    E888RadioButton.Enabled = false;
+                    Tr80RadioButton.Enabled = false;
                     UltraRadioButton.Enabled = false;
                     BohaCntrlRadioButton.Enabled = false;
                     XlRadioButton.Enabled = false;
                     // On Network BOHA! WS replaces a carried-in model that the network does not
                     // allow, or none. It also updates modelName through CheckedChanged.
-                    if (model_item == null || !model_item.Enabled)
+                    if (modelButton == null || !modelButton.Enabled)
                         BohaRadioButton.Checked = true;
                     break;
 
@@ -118,14 +118,14 @@ namespace DalriZo
                 // given by the designer.
                 case MainForm.Comm.USB:
                     EdgeRadioButton.Enabled = true;
-                    EdgeRtRadioButton.Enabled = true;
+                    EdgePlusRadioButton.Enabled = true;
                     M950RadioButton.Enabled = true;
                     BohaRadioButton.Enabled = false;
                     M9000V1RadioButton.Enabled = true;
                     M9000V2RadioButton.Enabled = true;
                     E880RadioButton.Enabled = true;
                     E8850RadioButton.Enabled = true;
-                    E888RadioButton.Enabled = true;
+                    Tr80RadioButton.Enabled = true;
                     UltraRadioButton.Enabled = true;
                     BohaCntrlRadioButton.Enabled = true;
                     XlRadioButton.Enabled = true;
@@ -133,7 +133,7 @@ namespace DalriZo
 
                 case MainForm.Comm.Serial:
                     EdgeRadioButton.Enabled = true;
-                    EdgeRtRadioButton.Enabled = true;
+                    EdgePlusRadioButton.Enabled = true;
                     M950RadioButton.Enabled = true;
                     BohaRadioButton.Enabled = false;
                     M9000V1RadioButton.Enabled = true;
@@ -141,7 +141,7 @@ namespace DalriZo
                     M9000V3RadioButton.Enabled = true;
                     E880RadioButton.Enabled = true;
                     E8850RadioButton.Enabled = true;
-                    E888RadioButton.Enabled = true;
+                    Tr80RadioButton.Enabled = true;
                     UltraRadioButton.Enabled = false;
                     BohaCntrlRadioButton.Enabled = false;
                     XlRadioButton.Enabled = false;
@@ -150,7 +150,7 @@ namespace DalriZo
                 // Only this case sets USBPD, so it is disabled only for a parallel connection.
                 case MainForm.Comm.LPTx:
                     EdgeRadioButton.Enabled = true;
-                    EdgeRtRadioButton.Enabled = true;
+                    EdgePlusRadioButton.Enabled = true;
                     M950RadioButton.Enabled = true;
                     BohaRadioButton.Enabled = false;
                     M9000V1RadioButton.Enabled = true;
@@ -158,7 +158,7 @@ namespace DalriZo
                     M9000V3RadioButton.Enabled = false;
                     E880RadioButton.Enabled = true;
                     E8850RadioButton.Enabled = true;
-                    E888RadioButton.Enabled = true;
+                    Tr80RadioButton.Enabled = true;
                     UltraRadioButton.Enabled = false;
                     BohaCntrlRadioButton.Enabled = false;
                     XlRadioButton.Enabled = false;
@@ -167,9 +167,9 @@ namespace DalriZo
             }
 
             // A carried-in model that this interface disables is not kept.
-            if (model_item != null && model_item.Checked && !model_item.Enabled)
+            if (modelButton != null && modelButton.Checked && !modelButton.Enabled)
             {
-                model_item.Checked = false;
+                modelButton.Checked = false;
                 modelName = String.Empty;
             }
 
@@ -233,20 +233,20 @@ namespace DalriZo
             this.ModelGroupBox = new GroupBox();
             this.M9000V3RadioButton = new RadioButton();
             this.UsbpdRadioButton = new RadioButton();
-            this.EdgeRtRadioButton = new RadioButton();
+            this.EdgePlusRadioButton = new RadioButton();
             this.E8850RadioButton = new RadioButton();
             this.M9000V2RadioButton = new RadioButton();
             this.UltraRadioButton = new RadioButton();
-            this.label2 = new Label();
+            this.ControlBoardsLabel = new Label();
             this.XlRadioButton = new RadioButton();
             this.E880RadioButton = new RadioButton();
             this.BohaCntrlRadioButton = new RadioButton();
-            this.E888RadioButton = new RadioButton();
+            this.Tr80RadioButton = new RadioButton();
             this.timer1 = new Timer(this.components);
             this.OkButton = new Button();
             this.CancelBtn = new Button();
             this.InterfaceLabel = new Label();
-            this.label1 = new Label();
+            this.InterfaceCaptionLabel = new Label();
             this.ModelGroupBox.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -302,15 +302,15 @@ namespace DalriZo
             // 
             this.ModelGroupBox.Controls.Add(this.M9000V3RadioButton);
             this.ModelGroupBox.Controls.Add(this.UsbpdRadioButton);
-            this.ModelGroupBox.Controls.Add(this.EdgeRtRadioButton);
+            this.ModelGroupBox.Controls.Add(this.EdgePlusRadioButton);
             this.ModelGroupBox.Controls.Add(this.E8850RadioButton);
             this.ModelGroupBox.Controls.Add(this.M9000V2RadioButton);
             this.ModelGroupBox.Controls.Add(this.UltraRadioButton);
-            this.ModelGroupBox.Controls.Add(this.label2);
+            this.ModelGroupBox.Controls.Add(this.ControlBoardsLabel);
             this.ModelGroupBox.Controls.Add(this.XlRadioButton);
             this.ModelGroupBox.Controls.Add(this.E880RadioButton);
             this.ModelGroupBox.Controls.Add(this.BohaCntrlRadioButton);
-            this.ModelGroupBox.Controls.Add(this.E888RadioButton);
+            this.ModelGroupBox.Controls.Add(this.Tr80RadioButton);
             this.ModelGroupBox.Controls.Add(this.EdgeRadioButton);
             this.ModelGroupBox.Controls.Add(this.BohaRadioButton);
             this.ModelGroupBox.Controls.Add(this.M950RadioButton);
@@ -347,17 +347,17 @@ namespace DalriZo
             this.UsbpdRadioButton.UseVisualStyleBackColor = true;
             this.UsbpdRadioButton.CheckedChanged += new EventHandler(this.ModelRadioButton_CheckedChanged);
             // 
-            // EdgeRtRadioButton
+            // EdgePlusRadioButton
             // 
-            this.EdgeRtRadioButton.AutoSize = true;
-            this.EdgeRtRadioButton.Location = new Point(32, 50);
-            this.EdgeRtRadioButton.Name = "EdgeRtRadioButton";
-            this.EdgeRtRadioButton.Size = new Size(56, 17);
-            this.EdgeRtRadioButton.TabIndex = 10;
-            this.EdgeRtRadioButton.TabStop = true;
-            this.EdgeRtRadioButton.Text = "Edge+";
-            this.EdgeRtRadioButton.UseVisualStyleBackColor = true;
-            this.EdgeRtRadioButton.CheckedChanged += new EventHandler(this.ModelRadioButton_CheckedChanged);
+            this.EdgePlusRadioButton.AutoSize = true;
+            this.EdgePlusRadioButton.Location = new Point(32, 50);
+            this.EdgePlusRadioButton.Name = "EdgePlusRadioButton";
+            this.EdgePlusRadioButton.Size = new Size(56, 17);
+            this.EdgePlusRadioButton.TabIndex = 10;
+            this.EdgePlusRadioButton.TabStop = true;
+            this.EdgePlusRadioButton.Text = "Edge+";
+            this.EdgePlusRadioButton.UseVisualStyleBackColor = true;
+            this.EdgePlusRadioButton.CheckedChanged += new EventHandler(this.ModelRadioButton_CheckedChanged);
             // 
             // E8850RadioButton
             // 
@@ -398,15 +398,15 @@ namespace DalriZo
             this.UltraRadioButton.UseVisualStyleBackColor = true;
             this.UltraRadioButton.CheckedChanged += new EventHandler(this.ModelRadioButton_CheckedChanged);
             // 
-            // label2
+            // ControlBoardsLabel
             // 
-            this.label2.AutoSize = true;
-            this.label2.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
-            this.label2.Location = new Point(164, 28);
-            this.label2.Name = "label2";
-            this.label2.Size = new Size(143, 13);
-            this.label2.TabIndex = 6;
-            this.label2.Text = "Control/Docking Boards";
+            this.ControlBoardsLabel.AutoSize = true;
+            this.ControlBoardsLabel.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+            this.ControlBoardsLabel.Location = new Point(164, 28);
+            this.ControlBoardsLabel.Name = "ControlBoardsLabel";
+            this.ControlBoardsLabel.Size = new Size(143, 13);
+            this.ControlBoardsLabel.TabIndex = 6;
+            this.ControlBoardsLabel.Text = "Control/Docking Boards";
             // 
             // XlRadioButton
             // 
@@ -444,17 +444,17 @@ namespace DalriZo
             this.BohaCntrlRadioButton.UseVisualStyleBackColor = true;
             this.BohaCntrlRadioButton.CheckedChanged += new EventHandler(this.ModelRadioButton_CheckedChanged);
             // 
-            // E888RadioButton
+            // Tr80RadioButton
             // 
-            this.E888RadioButton.AutoSize = true;
-            this.E888RadioButton.Location = new Point(32, 227);
-            this.E888RadioButton.Name = "E888RadioButton";
-            this.E888RadioButton.Size = new Size(52, 17);
-            this.E888RadioButton.TabIndex = 4;
-            this.E888RadioButton.TabStop = true;
-            this.E888RadioButton.Text = "TR80";
-            this.E888RadioButton.UseVisualStyleBackColor = true;
-            this.E888RadioButton.CheckedChanged += new EventHandler(this.ModelRadioButton_CheckedChanged);
+            this.Tr80RadioButton.AutoSize = true;
+            this.Tr80RadioButton.Location = new Point(32, 227);
+            this.Tr80RadioButton.Name = "Tr80RadioButton";
+            this.Tr80RadioButton.Size = new Size(52, 17);
+            this.Tr80RadioButton.TabIndex = 4;
+            this.Tr80RadioButton.TabStop = true;
+            this.Tr80RadioButton.Text = "TR80";
+            this.Tr80RadioButton.UseVisualStyleBackColor = true;
+            this.Tr80RadioButton.CheckedChanged += new EventHandler(this.ModelRadioButton_CheckedChanged);
             // 
             // timer1
             // 
@@ -475,7 +475,7 @@ namespace DalriZo
             // 
             this.CancelBtn.DialogResult = DialogResult.Cancel;
             this.CancelBtn.Location = new Point(364, 241);
-            this.CancelBtn.Name = "CancelLoginButton";
+            this.CancelBtn.Name = "CancelBtn";
             this.CancelBtn.Size = new Size(88, 32);
             this.CancelBtn.TabIndex = 7;
             this.CancelBtn.Text = "CANCEL";
@@ -492,15 +492,15 @@ namespace DalriZo
             this.InterfaceLabel.TabIndex = 8;
             this.InterfaceLabel.Text = "Interface Name";
             // 
-            // label1
+            // InterfaceCaptionLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-            this.label1.Location = new Point(23, 21);
-            this.label1.Name = "label1";
-            this.label1.Size = new Size(100, 13);
-            this.label1.TabIndex = 9;
-            this.label1.Text = "Selected Interface :";
+            this.InterfaceCaptionLabel.AutoSize = true;
+            this.InterfaceCaptionLabel.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.InterfaceCaptionLabel.Location = new Point(23, 21);
+            this.InterfaceCaptionLabel.Name = "InterfaceCaptionLabel";
+            this.InterfaceCaptionLabel.Size = new Size(100, 13);
+            this.InterfaceCaptionLabel.TabIndex = 9;
+            this.InterfaceCaptionLabel.Text = "Selected Interface :";
             // 
             // ModelSelect
             // 
@@ -508,7 +508,7 @@ namespace DalriZo
             this.AutoScaleMode = AutoScaleMode.Font;
             this.ClientSize = new Size(480, 346);
             this.ControlBox = false;
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.InterfaceCaptionLabel);
             this.Controls.Add(this.InterfaceLabel);
             this.Controls.Add(this.CancelBtn);
             this.Controls.Add(this.OkButton);
