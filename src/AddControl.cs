@@ -13,12 +13,12 @@ namespace DalriZo
         /// This selects CurrentValue in the combobox named LabelName, ignoring case. For textboxes
         /// it does nothing.
         /// </summary>
-        public void SelectCurVal_inComboBox(string LabelName, string CurrentValue, Form MainForm)
+        public void SelectCurVal_inComboBox(string LabelName, string CurrentValue, Form form)
         {
             ZentatorWS Zentator = new ZentatorWS();
             Zentator.Delay(40);
             Thread.Sleep(10);
-            foreach (Control c in MainForm.Controls)
+            foreach (Control c in form.Controls)
             {
                 if (c.Name.ToLower() == LabelName.ToLower())
                 {
@@ -36,9 +36,9 @@ namespace DalriZo
         /// duplicates. Position comes from the static CurrentLocation fields, which the caller sets
         /// first.
         /// </summary>
-        public void AddControltoForm(string Type, string ID, bool IsReadonly, Form MainForm)
+        public void AddControltoForm(string Type, string ID, bool IsReadonly, Form form)
         {
-            foreach(Control c in MainForm.Controls)
+            foreach(Control c in form.Controls)
             {
                 if(c.Name.ToLower() == ID.ToLower())
                 {
@@ -52,26 +52,24 @@ namespace DalriZo
             // combobox/textbox selected based on ps file content
             if(Type.ToLower() == "combobox")
             {
-                ComboBox TmpCombo = new ComboBox();
-                ComboBox Combo = TmpCombo;
-                TmpCombo.Name = ID;
-                TmpCombo.Enabled = true;
-                TmpCombo.Size = new Size(142, 20);
-                TmpCombo.Location = new Point(CurrentLocation_x, CurrentLocation_y);
-                TmpCombo.Visible = true;
-                MainForm.Controls.Add(Combo);
+                ComboBox combo = new ComboBox();
+                combo.Name = ID;
+                combo.Enabled = true;
+                combo.Size = new Size(142, 20);
+                combo.Location = new Point(CurrentLocation_x, CurrentLocation_y);
+                combo.Visible = true;
+                form.Controls.Add(combo);
                 Application.DoEvents();
             }
             if(Type.ToLower() == "textbox")
             {
-                TextBox TmpTextbox = new TextBox();
-                TextBox Textbox = TmpTextbox;
-                TmpTextbox.Name = ID;
-                TmpTextbox.ReadOnly = IsReadonly;
-                TmpTextbox.Size = new Size(142, 20);
-                TmpTextbox.Location = new Point(CurrentLocation_x, CurrentLocation_y);
-                TmpTextbox.Visible = true;
-                MainForm.Controls.Add(Textbox);
+                TextBox textbox = new TextBox();
+                textbox.Name = ID;
+                textbox.ReadOnly = IsReadonly;
+                textbox.Size = new Size(142, 20);
+                textbox.Location = new Point(CurrentLocation_x, CurrentLocation_y);
+                textbox.Visible = true;
+                form.Controls.Add(textbox);
                 Application.DoEvents();
             }
         }
@@ -135,9 +133,9 @@ namespace DalriZo
             comboBox.EndUpdate();
         }
 
-        public void AddValuetoTextbox(string ID, string CurrentValue, Form MainForm)
+        public void AddValuetoTextbox(string ID, string CurrentValue, Form form)
         {
-            foreach (Control c in MainForm.Controls)
+            foreach (Control c in form.Controls)
             {
                 if (c.Name.ToLower() == ID.ToLower() && c is TextBox)
                 {
@@ -188,38 +186,38 @@ namespace DalriZo
         public string GetCurrentVal(string printerVar)
         {
             string CurVal = string.Empty;
-            string[][] ParsedMapTableClone = MainForm.ParsedMapTable;
-            string[][] ParsedOptTableClone = MainForm.ParsedOptTable;
+            string[][] mapTable = MainForm.ParsedMapTable;
+            string[][] optTable = MainForm.ParsedOptTable;
             // The map table lists this setting as "Firmware".
             if (printerVar == "Firmware_ID") printerVar = "Firmware";
-            for (int i = 0; i < ParsedMapTableClone.Length; i++)
+            for (int i = 0; i < mapTable.Length; i++)
             {
-                if (ParsedMapTableClone[i][0].ToLower() == printerVar.ToLower())
+                if (mapTable[i][0].ToLower() == printerVar.ToLower())
                 {
-                    CurVal = ParsedMapTableClone[i][ParsedMapTableClone[i].Length - 1];
+                    CurVal = mapTable[i][mapTable[i].Length - 1];
                     break;
                 }
             }
 
-            for (int i = 0; i < ParsedOptTableClone.Length; i++)
+            for (int i = 0; i < optTable.Length; i++)
             {
-                if (ParsedOptTableClone[i][0].ToLower() == printerVar.ToLower())
+                if (optTable[i][0].ToLower() == printerVar.ToLower())
                 {
                     // For a plain list entry that starts with the stored value, the whole entry is
                     // returned with tabs turned into spaces. For example, "2\tFast" becomes "2
                     // Fast". Range ("%") and string ("S") entries fall through.
-                    if (!string.IsNullOrEmpty(CurVal) && ParsedOptTableClone[i][1].ToLower() != "none" && ParsedOptTableClone[i][2].IndexOf(CurVal) == 0 && ParsedOptTableClone[i][2].IndexOf("%") == -1 && ParsedOptTableClone[i][2].IndexOf("S") != 0)
+                    if (!string.IsNullOrEmpty(CurVal) && optTable[i][1].ToLower() != "none" && optTable[i][2].IndexOf(CurVal) == 0 && optTable[i][2].IndexOf("%") == -1 && optTable[i][2].IndexOf("S") != 0)
                     {
-                        CurVal = ParsedOptTableClone[i][2].Replace("\t", " ");
+                        CurVal = optTable[i][2].Replace("\t", " ");
                         CurVal = CurVal.TrimStart('\t', ' ', '\0').TrimEnd('\t', ' ', '\0');
                         return CurVal;
                     }
                     // For a range entry, the entry's text from "%i" onward is appended to the
                     // stored number with "%i" removed, giving the number followed by the unit
                     // text.
-                    if (ParsedOptTableClone[i][2].IndexOf("%i") != -1 && ParsedOptTableClone[i][2].IndexOf("-") != -1)
+                    if (optTable[i][2].IndexOf("%i") != -1 && optTable[i][2].IndexOf("-") != -1)
                     {
-                        CurVal = CurVal + " " + ParsedOptTableClone[i][2].Substring(ParsedOptTableClone[i][2].IndexOf("%i"));
+                        CurVal = CurVal + " " + optTable[i][2].Substring(optTable[i][2].IndexOf("%i"));
                         CurVal = CurVal.Replace("%i", string.Empty);
                     }
                 }
@@ -236,7 +234,7 @@ namespace DalriZo
         {
             // A new form's field points at the same shared MainForm.ParsedMapTable. Writing
             // through it edits that table's rows, not a private copy.
-            ConfigEditForm ConfigEditForm = new ConfigEditForm();
+            ConfigEditForm editForm = new ConfigEditForm();
             string CurVal = string.Empty;
             string CurKey = string.Empty;
 
@@ -266,21 +264,21 @@ namespace DalriZo
                         CurVal = CurVal.Trim();
                     }
 
-                    for (int i = 0; i < ConfigEditForm.ParsedMapTableCloned.Length; i++)
+                    for (int i = 0; i < editForm.ParsedMapTable.Length; i++)
                     {
-                        if (ConfigEditForm.ParsedMapTableCloned[i][0].ToLower() == CurKey)
+                        if (editForm.ParsedMapTable[i][0].ToLower() == CurKey)
                         {
                             // clear current value if string empty
                             if (String.IsNullOrEmpty(CurVal))
                             {
                                 // An empty entry is stored as the string "\0".
-                                ConfigEditForm.ParsedMapTableCloned[i][ConfigEditForm.ParsedMapTableCloned[i].Length - 1] = '\0'.ToString();
+                                editForm.ParsedMapTable[i][editForm.ParsedMapTable[i].Length - 1] = '\0'.ToString();
                                 break;
                             }
                             // break if current val in parsedmap equal to newly selected val
-                            if (ConfigEditForm.ParsedMapTableCloned[i][ConfigEditForm.ParsedMapTableCloned[i].Length - 1] == CurVal)
+                            if (editForm.ParsedMapTable[i][editForm.ParsedMapTable[i].Length - 1] == CurVal)
                                 break;
-                            ConfigEditForm.ParsedMapTableCloned[i][ConfigEditForm.ParsedMapTableCloned[i].Length - 1] = CurVal;
+                            editForm.ParsedMapTable[i][editForm.ParsedMapTable[i].Length - 1] = CurVal;
                             break;
                         }
                     }

@@ -17,9 +17,9 @@ namespace DalriZo
         /// Field initializers copy only the array references, so these fields and MainForm's tables
         /// are the same arrays. Writes into their rows change the shared tables directly.
         /// </summary>
-        public string[][] ParsedMapTableCloned = MainForm.ParsedMapTable;
-        private readonly string[][] ParsedOptTableCloned = MainForm.ParsedOptTable;
-        private readonly string[][] ConfigGroupNValuesCloned = MainForm.ConfigGroupNValues;
+        public string[][] ParsedMapTable = MainForm.ParsedMapTable;
+        private readonly string[][] ParsedOptTable = MainForm.ParsedOptTable;
+        private readonly string[][] ConfigGroupNValues = MainForm.ConfigGroupNValues;
         /// <summary>
         /// This is false when there is no group table, and the form then closes itself during Load.
         /// Callers can check it after the form closes.
@@ -30,7 +30,7 @@ namespace DalriZo
 
         private void ConfigEditForm_Load(object sender, EventArgs e)
         {
-            if (ConfigGroupNValuesCloned == null)
+            if (ConfigGroupNValues == null)
             {
                 this.LoadSuccessful = false;
                 this.Close();
@@ -39,12 +39,12 @@ namespace DalriZo
             this.LoadSuccessful = true;
 
             // add groups to list
-            for (int i = 0; i < ConfigGroupNValuesCloned.Length; i++)
+            for (int i = 0; i < ConfigGroupNValues.Length; i++)
             {
                 // A group named "none" (in any case) is listed as "Printer". List order matches
-                // ConfigGroupNValuesCloned, so a list index is also a row index into that table.
-                string ListItem = ConfigGroupNValuesCloned[i][0].ToLower() == "none" 
-                    ? "Printer" : ConfigGroupNValuesCloned[i][0];
+                // ConfigGroupNValues, so a list index is also a row index into that table.
+                string ListItem = ConfigGroupNValues[i][0].ToLower() == "none" 
+                    ? "Printer" : ConfigGroupNValues[i][0];
                 CategoryListBox.Items.Add(ListItem);
             }
         }
@@ -57,11 +57,11 @@ namespace DalriZo
         private void SaveNExitbutton_Click(object sender, EventArgs e)
         {
             // update parsed map table
-            AddControl AddControl = new AddControl();
-            AddControl.UpdateChangedValues(this);
+            AddControl addControl = new AddControl();
+            addControl.UpdateChangedValues(this);
 
             // write new values back to the map table
-            MainForm.ParsedMapTable = ParsedMapTableCloned;
+            MainForm.ParsedMapTable = ParsedMapTable;
 
             // exit
             this.Close();
@@ -87,58 +87,58 @@ namespace DalriZo
             // IsReadonly and Type are not reset for each setting. A setting with no matching
             // option row keeps the values left by the previous setting.
             int CurrValFound = 0;
-            int n = ConfigGroupNValuesCloned[CurrentIndex].Length;
+            int n = ConfigGroupNValues[CurrentIndex].Length;
             string Type = "Textbox";
 
             Label[] Labels = new Label[n - 1];
 
-            AddControl AddControl = new AddControl();
+            AddControl addControl = new AddControl();
 
             // preserve shown values
-            AddControl.UpdateChangedValues(this);
+            addControl.UpdateChangedValues(this);
 
             // clear all controls except selection/buttons
-            AddControl.RemoveControls(this);
+            addControl.RemoveControls(this);
 
             // add new controls
             for (int i = 1; i < n; i++)
             {
-                string LabelName = ConfigGroupNValuesCloned[CurrentIndex][i];
-                Label Label = new Label();
-                Labels[i - 1] = Label;
-                Label.Text = LabelName;
-                Label.AutoSize = false;
-                Label.TextAlign = ContentAlignment.MiddleRight;
-                Label.Size = new Size(142, 20);
+                string LabelName = ConfigGroupNValues[CurrentIndex][i];
+                Label label = new Label();
+                Labels[i - 1] = label;
+                label.Text = LabelName;
+                label.AutoSize = false;
+                label.TextAlign = ContentAlignment.MiddleRight;
+                label.Size = new Size(142, 20);
                 // Labels sit 2px above their controls (18 vs 20 + i*20), so each label lines up
                 // with its box. For i=1 the label is at y=38 and the box at y=40.
-                Label.Location = new Point(230, 18 + (i * 20));
-                this.Controls.Add(Label);
+                label.Location = new Point(230, 18 + (i * 20));
+                this.Controls.Add(label);
 
-                for (int j = 0; j < ParsedOptTableCloned.Length; j++)
+                for (int j = 0; j < ParsedOptTable.Length; j++)
                 {
-                    if (ParsedOptTableCloned[j][0].ToLower() == LabelName.ToLower())
+                    if (ParsedOptTable[j][0].ToLower() == LabelName.ToLower())
                     {
                         // if writable flag present or range list
-                        if (ParsedOptTableCloned[j][2].IndexOf("CanBeWritten",
+                        if (ParsedOptTable[j][2].IndexOf("CanBeWritten",
                             StringComparison.OrdinalIgnoreCase) != -1 ||
-                            ParsedOptTableCloned[j][1].ToLower() == "none")
+                            ParsedOptTable[j][1].ToLower() == "none")
                         {
                             // writable
-                            if (ParsedOptTableCloned[j][2].IndexOf("Y") != -1)
+                            if (ParsedOptTable[j][2].IndexOf("Y") != -1)
                                 IsReadonly = false;
 
                             // readonly
-                            if (ParsedOptTableCloned[j][2].IndexOf("N") != -1 ||
-                                ParsedOptTableCloned[j][1].ToLower() == "none")
+                            if (ParsedOptTable[j][2].IndexOf("N") != -1 ||
+                                ParsedOptTable[j][1].ToLower() == "none")
                                 IsReadonly = true;
 
                             // Range value
                             if (j > 0)
                             {
                                 // textbox if string entry
-                                if (ParsedOptTableCloned[j-1][2].IndexOf("S") == 0
-                                    && ParsedOptTableCloned[j-1][0] == LabelName)
+                                if (ParsedOptTable[j-1][2].IndexOf("S") == 0
+                                    && ParsedOptTable[j-1][0] == LabelName)
                                 {
                                     Type = "Textbox";
                                 }
@@ -161,21 +161,21 @@ namespace DalriZo
                 if (LabelName.ToLower() == "firmware_id")
                     LabelName = "Firmware";
 
-                for (int k = 0; k < ParsedMapTableCloned.Length; k++)
+                for (int k = 0; k < ParsedMapTable.Length; k++)
                 {
-                    if (ParsedMapTableCloned[k][0].ToLower() 
+                    if (ParsedMapTable[k][0].ToLower() 
                         == LabelName.ToLower())
                     {
                         // This second-to-last map column only tells whether the setting is
                         // present. The displayed value comes from the last column through
                         // GetCurrentVal.
-                        CurrentValue = ParsedMapTableCloned[k][ParsedMapTableCloned[k].Length - 2];
-                        PrinterVar = AddControl.GetCurrentVal(LabelName);
+                        CurrentValue = ParsedMapTable[k][ParsedMapTable[k].Length - 2];
+                        PrinterVar = addControl.GetCurrentVal(LabelName);
                         break;
                     }
                 }
                 if (LabelName.ToLower() == "firmware")
-                    LabelName = ConfigGroupNValuesCloned[CurrentIndex][i];
+                    LabelName = ConfigGroupNValues[CurrentIndex][i];
 
                 // If parsed opt table has entry
                 // and current value found in parsed map table
@@ -186,12 +186,12 @@ namespace DalriZo
                     AddControl.CurrentLocation_x = 375;
 
                     AddControl.CurrentLocation_y = 20 + (i * 20);
-                    AddControl.AddControltoForm(Type, LabelName, IsReadonly, this);
+                    addControl.AddControltoForm(Type, LabelName, IsReadonly, this);
                     if (Type == "Textbox")
-                        AddControl.AddValuetoTextbox(LabelName, PrinterVar, this);
+                        addControl.AddValuetoTextbox(LabelName, PrinterVar, this);
                     if (Type == "Combobox")
-                        AddControl.AddRangetoControl(LabelName, ParsedOptTableCloned, this);
-                    AddControl.SelectCurVal_inComboBox(LabelName, PrinterVar, this);
+                        addControl.AddRangetoControl(LabelName, ParsedOptTable, this);
+                    addControl.SelectCurVal_inComboBox(LabelName, PrinterVar, this);
                     CurrValFound = 0;
                 }
             }
