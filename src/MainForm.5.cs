@@ -137,7 +137,7 @@ namespace DalriZo
                     System.Threading.Thread.Sleep(100);
                     int NmbBytes = serialPort3.BytesToRead;
                     RespBytes = new byte[NmbBytes];
-                    RespBytes = SerialPort3_DataReceived(NmbBytes);
+                    RespBytes = ReadSerialPort3(NmbBytes);
                     Serial3Write(man.Fat_AuthAnswer(RespBytes), 4);
                     System.Threading.Thread.Sleep(50);
                 }
@@ -289,7 +289,7 @@ namespace DalriZo
                 PortRead = false;
                 System.Threading.Thread.Sleep(1000);
 
-                FileBytes = SerialPort3_DataReceived(FileLen);
+                FileBytes = ReadSerialPort3(FileLen);
                 // A single-byte result is taken as the sign that no file data came back.
                 if (FileBytes.Length == 1)
                 {
@@ -528,7 +528,7 @@ namespace DalriZo
                 Thread.Sleep(500);
                 int NmbBytes = serialPort3.BytesToRead;
                 FileBytes1 = new byte[NmbBytes];
-                FileBytes1 = SerialPort3_DataReceived(NmbBytes);
+                FileBytes1 = ReadSerialPort3(NmbBytes);
             }
             if (ComMenuItmChk == Comm.USB)
             {

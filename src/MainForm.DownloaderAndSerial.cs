@@ -74,10 +74,10 @@ namespace DalriZo
                 byte[] command = new byte[] { 0x02, 0x00 };
                 for (int i=0;i<3; i++)
                 {
-                    // GetprinterInfo runs 1..3 and tells SerialPort1_DataReceived which text box
+                    // PrinterInfoPass runs 1..3 and tells SerialPort1_DataReceived which text box
                     // gets the serial reply for this pass. It must be set before the write,
                     // because the reply arrives on another thread.
-                    GetprinterInfo = i + 1;
+                    PrinterInfoPass = i + 1;
 
                     command[1] = GetCommandByte(i);
                     if (SerialToolStripMenuItem.Checked)
@@ -198,7 +198,7 @@ namespace DalriZo
         private void GetFileDwnldButton_Click(object sender, EventArgs e)
         {
             FwSelectTextBox.Clear();
-            OpenFileDialog openFileDialog1 = new OpenFileDialog
+            OpenFileDialog fileDialog = new OpenFileDialog
             {
                 Title = "Select A File",
                 Filter = "Files (*.cbt,*.prn,*.sbt)|*.cbt;*.prn;*.sbt|All Files (*.*)|*.*",
@@ -207,9 +207,9 @@ namespace DalriZo
 
             // If the dialog is cancelled, fileNameString keeps its earlier value, and that value
             // is shown again below.
-            if (openFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK) //_OK - the return value
+            if (fileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK) //_OK - the return value
             {
-                fileNameString = openFileDialog1.FileName;
+                fileNameString = fileDialog.FileName;
             }
 
             FwSelectTextBox.Text = fileNameString;
@@ -589,14 +589,14 @@ namespace DalriZo
                 serialPort3.StopBits = (StopBits)Enum.Parse(typeof(StopBits), SerialComPortStopBits, true);
                 serialPort3.Handshake = (Handshake)Enum.Parse(typeof(Handshake), SerialComPortHS, true);
                 // A threshold of 1 raises DataReceived for every byte that arrives.
-                // SerialPort3_DataReceived_2 reassembles the frames.
+                // SerialPort3_DataReceived reassembles the frames.
                 serialPort3.ReceivedBytesThreshold = 1;
                 serialPort3.ReadTimeout = 5000;
                 serialPort3.WriteTimeout = 5000;
 
                 // 🔧 Attach the handler using true evented parsing logic
-                serialPort3.DataReceived -= SerialPort3_DataReceived_2;
-                serialPort3.DataReceived += SerialPort3_DataReceived_2;
+                serialPort3.DataReceived -= SerialPort3_DataReceived;
+                serialPort3.DataReceived += SerialPort3_DataReceived;
 
                 serialPort3.Open();
                 // Stale input is discarded so the parser buffer starts on fresh data.
@@ -683,19 +683,19 @@ namespace DalriZo
                 for (int I = 0; I < BytesToRead; I++)
                 {
                     Strg = Convert.ToChar(bytes[I]);
-                    // On the Downloader tab, the bytes go to the box chosen by GetprinterInfo (1
+                    // On the Downloader tab, the bytes go to the box chosen by PrinterInfoPass (1
                     // firmware, 2 boot loader, 3 flash ID). Any other value shows nothing.
                     if (activeTabName == "Downloader")
                     {
-                        if (GetprinterInfo == 1)
+                        if (PrinterInfoPass == 1)
                         {
                             FirmwareRevTextBox.Invoke(new Action(() =>FirmwareRevTextBox.Text = FirmwareRevTextBox.Text + Strg.ToString()));
                         }
-                        if (GetprinterInfo == 2)
+                        if (PrinterInfoPass == 2)
                         {
                             BootLoaderTextBox.Invoke(new Action(() =>BootLoaderTextBox.Text = BootLoaderTextBox.Text + Strg.ToString()));
                         }
-                        if (GetprinterInfo == 3)
+                        if (PrinterInfoPass == 3)
                         {
                             FlashIdTextBox.Invoke(new Action(() =>FlashIdTextBox.Text = FlashIdTextBox.Text + Strg.ToString()));
                         }
@@ -747,7 +747,7 @@ namespace DalriZo
         /// A count of 0 gives an empty array. Other errors show a message and return the buffer as
         /// read so far.
         /// </summary>
-        public byte[] SerialPort3_DataReceived(int BytesToRead)
+        public byte[] ReadSerialPort3(int BytesToRead)
         {
             byte[] bytes = new byte[BytesToRead];
             try
@@ -778,7 +778,7 @@ namespace DalriZo
         /// each one to SerialCollector. Incomplete frames stay in _serialInputBuffer until more
         /// bytes arrive.
         /// </summary>
-        private void SerialPort3_DataReceived_2(object sender, SerialDataReceivedEventArgs e)
+        private void SerialPort3_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             try
             {
@@ -895,7 +895,7 @@ namespace DalriZo
         /// Older parser: '~g' and '~r' as above, and other data cut at CR LF. It passes on only
         /// lines whose bytes are all printable ASCII.
         /// </summary>
-        private void SerialPort3_DataReceived_2_saved(object sender, SerialDataReceivedEventArgs e)
+        private void SerialPort3_DataReceivedOld(object sender, SerialDataReceivedEventArgs e)
         {
             try
             {
@@ -1038,20 +1038,20 @@ namespace DalriZo
 
         private void MainTabControl_SelectedIndexChanged(object sender, EventArgs e)
         {
-            TabPage DUT = MainTabControl.SelectedTab;
+            TabPage selectedTab = MainTabControl.SelectedTab;
 
             // stop UPD 2000 tab timer in all cases
             UsbPdTimer.Enabled = false;
 
             // if UPD 2000 tab selected, start up UPD timer
-            if (DUT.Name.Equals(Printers.USBPD.ToString()))
+            if (selectedTab.Name.Equals(Printers.USBPD.ToString()))
             {
                 UsbPdTimer.Enabled = true;
                 UsbPdTimer.Start();
             }
 
             // Debug display for in the Printer Configuration - only for Bohaw models
-            if ((DUT == PrinterConfig) &&
+            if ((selectedTab == PrinterConfig) &&
                 (MainTabControl.SelectedTab == PrinterConfig) &&
                 (ComMenuItmChk==Comm.Network) &&
                 (Model == (Printers.BOHAWS.ToString())))
@@ -1062,7 +1062,7 @@ namespace DalriZo
             }
 
             // Serial baud rate radio buttons are only available if Comm path is Serial
-            else if (DUT == Downloader)
+            else if (selectedTab == Downloader)
             {
                 // The baud radio buttons matter only for serial downloads, so they are enabled
                 // only when the link is serial.

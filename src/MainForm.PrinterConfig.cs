@@ -289,9 +289,9 @@ namespace DalriZo
                             // ends the whole read.
                             if (payloadLen > 0 && btRead >= 3 + payloadLen)
                             {
-                                byte[] d1 = new byte[payloadLen];
-                                Array.Copy(usbPrinter.UsbReceiveDataBuffer, 3, d1, 0, payloadLen);
-                                dataString[i] = d1;
+                                byte[] payload = new byte[payloadLen];
+                                Array.Copy(usbPrinter.UsbReceiveDataBuffer, 3, payload, 0, payloadLen);
+                                dataString[i] = payload;
                             }
                             else
                             {
@@ -314,23 +314,23 @@ namespace DalriZo
                     }
                     else if (NetworkToolStripMenuItem.Checked)
                     {
-                        NetWrkRecieve tst;
+                        NetWrkRecieve reply;
                         // For this model the byte at index 5 of the command is raised by one
                         // before it is sent. The command is built fresh for each table, so the
                         // change does not carry over between tables.
                         if (Model == Printers.BOHAWS.ToString())
                         { stringBytesToSend[5] += 1; }
 
-                        tst = NetworkComm.NetworkListener(IPAddrText, stringBytesToSend, "read", false);
+                        reply = NetworkComm.NetworkListener(IPAddrText, stringBytesToSend, "read", false);
                         // Any reply that holds the three header items is accepted, and they are
                         // dropped. The payload length byte is not checked, so the payload is the
                         // rest of the reply.
-                        if (tst.nmbItems > 2)
+                        if (reply.nmbItems > 2)
                         {
-                            dataString[i] = new byte[tst.nmbItems - 3];
-                            for (int k = 3; k < tst.nmbItems; k++)
+                            dataString[i] = new byte[reply.nmbItems - 3];
+                            for (int k = 3; k < reply.nmbItems; k++)
                             {
-                                dataString[i][k - 3] = tst.RtnItems[k];
+                                dataString[i][k - 3] = reply.RtnItems[k];
                             }
                         }
                         else
@@ -478,17 +478,17 @@ namespace DalriZo
                         }
 						else if (NetworkToolStripMenuItem.Checked)
 						{
-							NetWrkRecieve tst = NetworkComm.NetworkListener(IPAddrText, stringBytesToSend, "read", false);
+							NetWrkRecieve reply = NetworkComm.NetworkListener(IPAddrText, stringBytesToSend, "read", false);
 							msg = string.Empty;
-							for (int j = 3; j < tst.nmbItems; j++)
+							for (int j = 3; j < reply.nmbItems; j++)
 							{
 								if (ParsedMapTable[i][1].IndexOf(".", StringComparison.OrdinalIgnoreCase) != -1)
 								{
-									msg = msg + tst.RtnItems[j].ToString("X2") + " ";
+									msg = msg + reply.RtnItems[j].ToString("X2") + " ";
 								}
 								else
 								{
-									msg += ((char)tst.RtnItems[j]).ToString();
+									msg += ((char)reply.RtnItems[j]).ToString();
 								}
 							}
 							ptool.AppendValues(ref ParsedMapTable[i], msg, msg);
@@ -752,8 +752,8 @@ namespace DalriZo
                     else
                     {   // This is not a heading Title, it's a Name Value Pair so build the string.
 
-                        Font _rBox = new Font(PrintConfigTextBox.Font, FontStyle.Regular);
-                        PrintConfigTextBox.SelectionFont = _rBox;
+                        Font regularFont = new Font(PrintConfigTextBox.Font, FontStyle.Regular);
+                        PrintConfigTextBox.SelectionFont = regularFont;
 
                         setting = tool.GetCurrentVal(ConfigGroupNValues[i][j]);
                         setting = setting.TrimStart(Array.Empty<char>());
@@ -823,8 +823,8 @@ namespace DalriZo
                     // models go through the listener with "write".
                     if (Model != nameof(Printers.M9000V1))
                     {
-                        NetWrkRecieve tst = NetworkComm.NetworkListener(IPAddrText, stringBytesToSend, "write", false);
-                        if (tst.RtnItems.Length != 0)
+                        NetWrkRecieve reply = NetworkComm.NetworkListener(IPAddrText, stringBytesToSend, "write", false);
+                        if (reply.RtnItems.Length != 0)
                             returnBool = true;
                     }
                     else
@@ -864,10 +864,10 @@ namespace DalriZo
                 case Comm.Network:
                     if (Model != nameof(Printers.M9000V1))
                     {
-                        NetWrkRecieve retT = NetworkComm.NetworkListener(IPAddrText,
+                        NetWrkRecieve reply = NetworkComm.NetworkListener(IPAddrText,
                             DeviceConfigManager.GetPrinterDiagMode(), "write", true);
 
-                        if (retT.RtnItems.Count() > 0) { returnBool = true; }
+                        if (reply.RtnItems.Count() > 0) { returnBool = true; }
                     }
                     else
                     {

@@ -84,7 +84,8 @@ namespace DalriZo
 
             // A path without ".dmo" anywhere in it is sent as raw PRN data. A DMO file is
             // converted here, so the file in the box is the one sent, and swapped for the PRN file
-            // stored in RtnPrn; fileNameString is repointed so the network path sends that file too.
+            // stored in convertedPrnFile; fileNameString is repointed so the network path sends that
+            // file too.
             if (fileNameString.ToLower().IndexOf(".dmo") == -1) // PRN
             {
                 read = new FileStream(fileNameString, FileMode.Open, FileAccess.Read);
@@ -92,8 +93,8 @@ namespace DalriZo
             else // DMO
             {
                 UpdatePrnDataString(fileNameString);
-                read = new FileStream(RtnPrn, FileMode.Open, FileAccess.Read);
-                fileNameString = RtnPrn;
+                read = new FileStream(convertedPrnFile, FileMode.Open, FileAccess.Read);
+                fileNameString = convertedPrnFile;
             }
             // The whole file is read into memory in one pass, so the length is cast to int and
             // files are limited to what one byte array can hold.
@@ -369,9 +370,10 @@ namespace DalriZo
             {
                 fileNameString = file.FileName; //Store file name path
             }
-            // RtnPrn receives the copied file that SendPrintButton_Click and SendDMOBut_Click
-            // later read as the PRN data. The DMO file is converted after the copy is made.
-            RtnPrn = DMOprt.CopyFile(fileNameString);
+            // convertedPrnFile receives the copied file that SendPrintButton_Click and
+            // SendDMOBut_Click later read as the PRN data. The DMO file is converted after the copy
+            // is made.
+            convertedPrnFile = DMOprt.CopyFile(fileNameString);
             DMOprt.DMOtoPRN(fileNameString);
         }
 
@@ -379,9 +381,9 @@ namespace DalriZo
         {
             int Delay = Convert.ToInt32(DelayNumericUpDown.Value);
             int NumTck = Convert.ToInt32(LabelCountNumericUpDown.Value);
-            // A DMO must have been picked and converted first. RtnPrn holds the file that gets
-            // sent.
-            if(string.IsNullOrEmpty(RtnPrn))
+            // A DMO must have been picked and converted first. convertedPrnFile holds the file that
+            // gets sent.
+            if(string.IsNullOrEmpty(convertedPrnFile))
             {
                 MessageBox.Show("No DMO File Selected");
                 return;
@@ -400,7 +402,7 @@ namespace DalriZo
             NetWrkRecieve TcpRcvPkts = new NetWrkRecieve();
             Print2USB PrintUsb = new Print2USB();
 
-            FileStream read = new FileStream(RtnPrn, FileMode.Open, FileAccess.Read);
+            FileStream read = new FileStream(convertedPrnFile, FileMode.Open, FileAccess.Read);
             int TotalLength = (int)read.Length;
             int sentdata = 0;
             byte[] ReadFileData = new byte[TotalLength];
@@ -431,7 +433,7 @@ namespace DalriZo
                 {
                     if (SelectMech == 0 || SelectMech == 1)
                     {
-                        TcpRcvPkts = NetworkComm.SendTCP(RtnPrn, IPAddrText, SelectMech, Repeat);
+                        TcpRcvPkts = NetworkComm.SendTCP(convertedPrnFile, IPAddrText, SelectMech, Repeat);
                         if (SelectMech == 0)
                         {
                             PrnsToPrnt = "Left";
@@ -462,7 +464,7 @@ namespace DalriZo
                             {
                                 PrnsToPrnt = "Right";
                             }
-                            TcpRcvPkts = NetworkComm.SendTCP(RtnPrn, IPAddrText, j, Repeat);
+                            TcpRcvPkts = NetworkComm.SendTCP(convertedPrnFile, IPAddrText, j, Repeat);
                             if (TranscriptCheckBox.Checked)
                             {
                                 MainRespTextBox.Text += string.Format("Recieved From {0} Printer:  \r\n", PrnsToPrnt);
@@ -643,7 +645,7 @@ namespace DalriZo
             bool PrinterError = false;
             Print2USB Ps = new Print2USB();
             byte[] Enq20 = { 0x05, 20 };
-            byte[] ReadUsbData = new byte[10];
+            byte[] statusReply = new byte[10];
 
 			if (Ps.SendUsbData(Enq20) == false)
             {
@@ -660,7 +662,7 @@ namespace DalriZo
 			{
 				for (int i = 0; i < Ps.UsbReceivedByteCount; i++)
 				{
-                    ReadUsbData[Num+i] = Ps.UsbReceiveDataBuffer[i];
+                    statusReply[Num+i] = Ps.UsbReceiveDataBuffer[i];
 				}
 				
 				Num += Ps.UsbReceivedByteCount;
@@ -671,21 +673,21 @@ namespace DalriZo
             {
                 // Byte 6 of the reply holds the left mechanism's status and byte 3 holds the
                 // right's. PrinterStatusErrors takes 1 for left and 0 for right.
-                if (PrinterStatusHandler.PrinterStatusErrors(1, ReadUsbData[6])) // 1 = Left Printer
+                if (PrinterStatusHandler.PrinterStatusErrors(1, statusReply[6])) // 1 = Left Printer
                 {
                     PrinterError = true;
                 }
             }
             else if (RightMechRadioButton.Checked)
             {
-                if (PrinterStatusHandler.PrinterStatusErrors(0, ReadUsbData[3])) // 0 = Right Printer
+                if (PrinterStatusHandler.PrinterStatusErrors(0, statusReply[3])) // 0 = Right Printer
                 {
                     PrinterError = true;
                 }
             }
             else if (BothMechsRadioButton.Checked)
             {
-                if(PrinterStatusHandler.PrinterStatusErrors(1, ReadUsbData[6]) || PrinterStatusHandler.PrinterStatusErrors(0, ReadUsbData[3])) // Both Printer
+                if(PrinterStatusHandler.PrinterStatusErrors(1, statusReply[6]) || PrinterStatusHandler.PrinterStatusErrors(0, statusReply[3])) // Both Printer
                 {
                     PrinterError = true;
                 }

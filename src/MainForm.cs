@@ -51,7 +51,7 @@ public partial class MainForm : Form, IPrinterWriter
     private ManagementEventWatcher _deviceRemovedWatcher;
     private WinUsbCommunications.SafeWinUsbHandle _winUsbHandle;
     private CancellationTokenSource _flashCancelTokenSource;
-    public static int GetprinterInfo;
+    public static int PrinterInfoPass;
     private string mapFileName;
     private WinUsbCommunications.DeviceInfo _myDeviceInfo = new WinUsbCommunications.DeviceInfo();
     private readonly DeviceManagement _myDeviceManagement = new DeviceManagement();
@@ -73,7 +73,7 @@ public partial class MainForm : Form, IPrinterWriter
     public static string LPTPortName;
     public static bool RemovePreamble;
     private string fileNameString;
-    private string RtnPrn;
+    private string convertedPrnFile;
     private bool SerialComPortEnabled;
     private int KillPrint, NetwrkErr;
     // BOHA! WS_T2 mechanism select prefix sent ahead of a command.
@@ -595,7 +595,7 @@ public partial class MainForm : Form, IPrinterWriter
         MainStatusStrip.ResetDirtyData();
         serialPort1.DataReceived += SerialPort1_DataReceived;
         serialPort2.DataReceived += SerialPort2_DataReceived;
-        serialPort3.DataReceived += SerialPort3_DataReceived_2;
+        serialPort3.DataReceived += SerialPort3_DataReceived;
         verifyGridView.AutoGenerateColumns = true;
         UpdateVerifyButtonState();
         ShowOutputView(OutputViewType.TextBox);
@@ -670,15 +670,15 @@ public partial class MainForm : Form, IPrinterWriter
     {
         var convert = new DmoConverter();
         // Matching ignores case and finds ".dmo" anywhere in the path, not only at the end; any
-        // other file leaves RtnPrn empty.
+        // other file leaves convertedPrnFile empty.
         if (dmoFilePath.ToLower().IndexOf(".dmo") != -1)         //if dmo file, convert to data
         {
-            RtnPrn = convert.CopyFile(dmoFilePath);       //get extracted data from dmo file
+            convertedPrnFile = convert.CopyFile(dmoFilePath);       //get extracted data from dmo file
             convert.DMOtoPRN(dmoFilePath);
         }
         else
         {
-            RtnPrn = string.Empty;            //invalid file type
+            convertedPrnFile = string.Empty;            //invalid file type
         }
     }
     private void MainForm_ModelChanged(object sender, EventArgs e)
