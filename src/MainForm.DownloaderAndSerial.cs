@@ -675,7 +675,6 @@ namespace DalriZo
             {
                 byte[] bytes = new byte[BytesToRead];
                 serialPort1.Read(bytes, 0, BytesToRead);
-                string strRcvdData = System.Text.Encoding.Default.GetString(bytes);
                 // SerialRtnInfo holds only the latest chunk; each event replaces it.
                 SerialRtnInfo = bytes;
 
@@ -730,8 +729,6 @@ namespace DalriZo
             {
                 byte[] bytes = new byte[BytesToRead];
                 serialPort2.Read(bytes, 0, BytesToRead);
-                string strRcvdData = System.Text.Encoding.Default.GetString(bytes);
-                byte retCommand = bytes[0];
                 SerialRtnInfo = bytes;
 
                 // Convert raw bytes to ASCII and output to text box(es)
@@ -1030,10 +1027,8 @@ namespace DalriZo
                 UsbFilter.Instance.UninstallUsbFilter();
 
             // Close the process - just to make sure it dies and doesn't hang around in Task Manager
-            Process proc;
-            proc = Process.GetCurrentProcess();
             // Kill ends the process immediately, so nothing runs after this handler.
-            proc.Kill();
+            Process.GetCurrentProcess().Kill();
         }
 
         private void MainTabControl_SelectedIndexChanged(object sender, EventArgs e)

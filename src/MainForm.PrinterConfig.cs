@@ -902,7 +902,7 @@ namespace DalriZo
                 case Comm.Network:
                     if (Model != nameof(Printers.M9000V1))
                     {
-                        NetWrkRecieve tst = NetworkComm.NetworkListener(IPAddrText, DeviceConfigManager.GetEndPrinterDiagMode(), "read", true);
+                        NetworkComm.NetworkListener(IPAddrText, DeviceConfigManager.GetEndPrinterDiagMode(), "read", true);
                     }
                     else
                     {
@@ -937,8 +937,7 @@ namespace DalriZo
         {
             BohaConfig = true;
 
-            byte[] writeHeader = { 0x1b, 0x7e, 0x77 };    // Equivalent to @"\x1b~w"
-            byte[] writeBytes = new byte[2];
+            byte[] writeBytes;
             ConfigOpenTab = true;
 
             InvokeIfRequired(() => ShowOutputView(OutputViewType.TextBox));

@@ -550,9 +550,6 @@ public partial class MainForm : Form, IPrinterWriter
     private void MainForm_Load(object sender, EventArgs e)
     {
         var mvf = new ConfigVerifyMapOptFile();  //validate config setting files
-        var args = Environment.GetCommandLineArgs();
-        // The configuration verifier is built here for its checks when it is created.
-        var validArgs = new[] { "Setup", "None" };
 
         // Always re-register so that a release build in production always
         // reflects the descriptors in THIS binary (upgrade path).
@@ -773,22 +770,19 @@ public partial class MainForm : Form, IPrinterWriter
 
         BohaConfig = false;
         MainRespTextBox.Text += $"Command Sent to Printers:\t{CommandTextBox.Text,5} {Environment.NewLine}";
-        // This local hides the static CMDval field, so the parsed command is never stored in the
-        // field; the new array is dropped straight away because the parsed array replaces it.
-        var CMDval = new byte[parseCmdObj.CMDval.Length];
-        CMDval = parseCmdObj.CMDval;
-        if (CMDval.Length != 0)     // valid command values                     
+        var commandBytes = parseCmdObj.CMDval;
+        if (commandBytes.Length != 0)     // valid command values                     
         {
-            MainRespTextBox.Text += $"Command In Hex:\t{CMDval[0].ToString("X2"),20}h";
-            for (int i = 1; i < CMDval.Length; i++)
-                MainRespTextBox.Text += $@"{CMDval[i].ToString("X2"),5}h";
+            MainRespTextBox.Text += $"Command In Hex:\t{commandBytes[0].ToString("X2"),20}h";
+            for (int i = 1; i < commandBytes.Length; i++)
+                MainRespTextBox.Text += $@"{commandBytes[i].ToString("X2"),5}h";
             MainRespTextBox.Text += $@"{Environment.NewLine}";
         }
         else
         {
             MainRespTextBox.Text += "Command In Hex:\t0x0A\t 0x0D";
             MainRespTextBox.Text += $@"{Environment.NewLine}";
-            CMDval = new byte[] { 0x0A, 0x0D };
+            commandBytes = new byte[] { 0x0A, 0x0D };
         }
         #region -----NEW USB COMMAND INTERFACE COMMENT-OUT--------------------------
         if (UsbToolStripMenuItem.Checked)                   //USB port selected
@@ -810,8 +804,8 @@ public partial class MainForm : Form, IPrinterWriter
             // hex line already written to the output.
             if (string.IsNullOrEmpty(CommandTextBox.Text))
             {
-                CMDval = new byte[] { 0x0A, 0x0D };                            //no cmd sent
-                if (usb2Print.SendUsbData(CMDval) == false)
+                commandBytes = new byte[] { 0x0A, 0x0D };                            //no cmd sent
+                if (usb2Print.SendUsbData(commandBytes) == false)
                 {
                     MessageBox.Show(@"Send USB Data failed", "Send Command Data",
                         MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -820,16 +814,14 @@ public partial class MainForm : Form, IPrinterWriter
             }
             else
             {
-                if (usb2Print.SendUsbData(CMDval) == false)
+                if (usb2Print.SendUsbData(commandBytes) == false)
                 {
                     MessageBox.Show(@"Send USB Data failed", "Send Command Data",
                         MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     return;
                 }
             }
-            // Placeholder only; both branches below replace it with an array sized from the
-            // received byte count.
-            byte[] readUsbdata = new byte[10];
+            byte[] readUsbdata;
             // BOHA - T720 sends 010B 025F 000D in response for Get Info Raw Data cmd ie. "?V)<"
             await Task.Delay(20);
             // When fewer than 2 reply bytes arrived after the 20 ms wait and the model is one of
@@ -842,7 +834,7 @@ public partial class MainForm : Form, IPrinterWriter
                  Model == Printers.BOHAWST2.ToString()))
             {
                 usb2Print.ReadUsbData();
-                usb2Print.SendUsbData(CMDval);
+                usb2Print.SendUsbData(commandBytes);
                 readUsbdata = new byte[usb2Print.UsbReceivedByteCount];
                 int j = 0;
                 // Six passes (i = 0..5): each copies the bytes from the last read at offset j,
@@ -886,10 +878,9 @@ public partial class MainForm : Form, IPrinterWriter
         #region -----NEW NETWORK COMMUNICATION INTERFACE COMMMENT OUT---------------------------
         if (NetworkToolStripMenuItem.Checked)               //Network port selected
         {
-            var nxtReceived = new NetWrkRecieve();
             // The reply length is taken from nmbItems, so RtnItems may hold more entries than were
             // received.
-            nxtReceived = NetworkComm.NetworkListener(IPAddrText, CMDval, "write", false);
+            var nxtReceived = NetworkComm.NetworkListener(IPAddrText, commandBytes, "write", false);
             MainRespTextBox.Text += $@"Response from Unit: {Environment.NewLine}";
             for (int i = 0; i < nxtReceived.nmbItems; i++)     //number of bytes recieved
                 MainRespTextBox.Text += $@"0x{nxtReceived.RtnItems[i].ToString("X2")}    ";
@@ -904,7 +895,7 @@ public partial class MainForm : Form, IPrinterWriter
         {
             // Serial replies are not read here; they arrive through the DataReceived handlers
             // wired in MainForm_Load.
-            Serial1Write(CMDval, CMDval.Length);
+            Serial1Write(commandBytes, commandBytes.Length);
             MainRespTextBox.Text += $@"Response from Printer:{Environment.NewLine}";
 
         }
