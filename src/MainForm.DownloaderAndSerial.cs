@@ -127,7 +127,6 @@ namespace DalriZo
         /// </summary>
         private byte GetCommandByte(int index)
         {
-            { 
             if (Model == Printers.BOHAWST2.ToString())
             {
                 switch (index)
@@ -147,7 +146,6 @@ namespace DalriZo
                     case 2: return 0x45; // 'E' - Flashing Command
                     default: return 0x00;
                 }
-            }
             }
         }
 

@@ -29,13 +29,13 @@ public partial class MainForm : Form, IPrinterWriter
     private string UserPassword;
     private string UserName;
 
-    public static byte[] SerialRtnInfo = null!;
-    public static byte[] CMDval = null!;
-    public static string IPAddrText = null!;
-    public static string[][] ParsedMapTable = null!;
-    public static string[][] ParsedOptTable = null!;
-    public static byte[][] TableNBytes = null!;
-    public static string[][] ConfigGroupNValues = null!;
+    public static byte[] SerialRtnInfo;
+    public static byte[] CMDval;
+    public static string IPAddrText;
+    public static string[][] ParsedMapTable;
+    public static string[][] ParsedOptTable;
+    public static byte[][] TableNBytes;
+    public static string[][] ConfigGroupNValues;
 
     private const string DeviceInterfaceGuid = "{88bae032-5a81-49f0-bc3d-a4ff138216d6}";
     private bool _usbRxReceived = false;

@@ -76,7 +76,7 @@ namespace DalriZo
             BringToFront();
 
             //Check the model name received from previous form (printer selection) in the Model type group box
-            RadioButton? modelButton = ModelGroupBox.Controls.OfType<RadioButton>().FirstOrDefault(rb =>
+            RadioButton modelButton = ModelGroupBox.Controls.OfType<RadioButton>().FirstOrDefault(rb =>
             rb.Text.Equals(MainForm.Model, StringComparison.OrdinalIgnoreCase));
 
             if (modelButton != null)
