@@ -29,13 +29,13 @@ public partial class MainForm : Form, IPrinterWriter
     private string UserPassword;
     private string UserName;
 
-    public static byte[] SerialRtnInfo = null!;
-    public static byte[] CMDval = null!;
-    public static string IPAddrText = null!;
-    public static string[][] ParsedMapTable = null!;
-    public static string[][] ParsedOptTable = null!;
-    public static byte[][] TableNBytes = null!;
-    public static string[][] ConfigGroupNValues = null!;
+    public static byte[] SerialRtnInfo;
+    public static byte[] CMDval;
+    public static string IPAddrText;
+    public static string[][] ParsedMapTable;
+    public static string[][] ParsedOptTable;
+    public static byte[][] TableNBytes;
+    public static string[][] ConfigGroupNValues;
 
     private const string DeviceInterfaceGuid = "{88bae032-5a81-49f0-bc3d-a4ff138216d6}";
     private bool _usbRxReceived = false;
@@ -51,7 +51,7 @@ public partial class MainForm : Form, IPrinterWriter
     private ManagementEventWatcher _deviceRemovedWatcher;
     private WinUsbCommunications.SafeWinUsbHandle _winUsbHandle;
     private CancellationTokenSource _flashCancelTokenSource;
-    public static int GetprinterInfo;
+    public static int PrinterInfoPass;
     private string mapFileName;
     private WinUsbCommunications.DeviceInfo _myDeviceInfo = new WinUsbCommunications.DeviceInfo();
     private readonly DeviceManagement _myDeviceManagement = new DeviceManagement();
@@ -73,7 +73,7 @@ public partial class MainForm : Form, IPrinterWriter
     public static string LPTPortName;
     public static bool RemovePreamble;
     private string fileNameString;
-    private string RtnPrn;
+    private string convertedPrnFile;
     private bool SerialComPortEnabled;
     private int KillPrint, NetwrkErr;
     // BOHA! WS_T2 mechanism select prefix sent ahead of a command.
@@ -175,41 +175,41 @@ public partial class MainForm : Form, IPrinterWriter
     private RadioButton BothMechsRadioButton;
     private RadioButton RightMechRadioButton;
     private RadioButton LeftMechRadioButton;
-    private GroupBox groupBox5;
+    private GroupBox CommandGroupBox;
     private TabPage USBViewPort;
     private Button GetPortsButton;
     private TextBox UsbVewPortTextBox;
-    private GroupBox groupBox6;
+    private GroupBox PrinterConfigGroupBox;
     private Button ConfigVerifyButton;
     private Button ConfigEditButton;
     private Button ConfigReadButton;
     private Button ConfigSaveButton;
     private Button OpenConfigButton;
-    private Button button13;
+    private Button SelectScriptButton;
     private TextBox CommandTextBox;
-    private Button cMD_button;
-    private GroupBox groupBox8;
-    private Button aBortDLbutton;
+    private Button CommandButton;
+    private GroupBox PrinterFwDownloadGroupBox;
+    private Button AbortDownloadButton;
     private Button DownloadButton;
     private Button getFileDLbutton;
     private TextBox FwSelectTextBox;
     private GroupBox PrinterInfoGroupBox;
-    private Button g_PrntInfobutton;
-    private TextBox bLoadertextBox;
-    private TextBox fLASHIDtextBox;
-    private TextBox FWRevtextBox;
-    private Label label14;
-    private Label label16;
-    private Label label15;
+    private Button GetPrinterInfoButton;
+    private TextBox BootLoaderTextBox;
+    private TextBox FlashIdTextBox;
+    private TextBox FirmwareRevTextBox;
+    private Label FirmwareRevLabel;
+    private Label FlashIdLabel;
+    private Label BootLoaderLabel;
     public GroupBox MechOptionsGroupBox;
     private GroupBox PrintJobCntrlsGroupBox;
     private NumericUpDown DelayNumericUpDown;
     private NumericUpDown LabelCountNumericUpDown;
-    private Label label5;
-    private Label label4;
+    private Label DelayLabel;
+    private Label LabelCountLabel;
     private SerialPort serialPort2;
     private NumericUpDown RepeatCountNumericUpDown;
-    private Label label8;
+    private Label RepeatCountLabel;
     private RichTextBox PrintConfigTextBox;
     private Button ConfigWriteButton;
     private CheckBox TranscriptCheckBox;
@@ -230,7 +230,7 @@ public partial class MainForm : Form, IPrinterWriter
     public TextBox MainRespTextBox;
     private Button KillPrt;
     private CheckBox RemovePreambleCheckBox;
-    private ToolStripMenuItem aboutToolStripMenuItem1;
+    private ToolStripMenuItem helpTopicsToolStripMenuItem;
     private ToolStripMenuItem lPTxToolStripMenuItem;
     private CheckBox AsciicheckBox;
     public SerialPort serialPort;
@@ -240,7 +240,7 @@ public partial class MainForm : Form, IPrinterWriter
     private RadioButton radioButton_230;
     private RadioButton radioButton_38k;
     private RadioButton radioButton_19k;
-    private GroupBox groupBox1;
+    private GroupBox DockingBoardGroupBox;
     private ListBox LstResults;
     private Button CmdFindDevice;
     private Button button3;
@@ -260,32 +260,32 @@ public partial class MainForm : Form, IPrinterWriter
     private Button SysStatusLed_button;
     private Button BtPairedLed_button;
     private Button DockingBoardOnOff_button;
-    private System.Windows.Forms.Timer timer2;
+    private System.Windows.Forms.Timer UsbPdTimer;
     private Label label1;
     private Button SwVerbutton;
     private GroupBox FwDownloadGroupBox;
     private TextBox textBox1;
     private Button DLFbutton;
-    private Button button4;
-    private Button button6;
+    private Button BlVersionButton;
+    private Button UsbPdDownloadButton;
     private Button EraseButton;
     private Button button7;
     private Label label3;
-    private Label label2;
+    private Label ProgressLabel;
     private ProgressBar progressBar2;
     private Label DLProgress;
     private TextBox textBox8;
     private Label PushTwiceLabel;
     private TabPage RTCPage;
-    private Label label12;
+    private Label CalValueLabel;
     private Button SendCal;
     private Button RTCGetbutton;
     private Button RTCSetbutton;
-    private GroupBox groupBox15;
+    private GroupBox CalibrationGroupBox;
     private GroupBox RtcCmndGroupBox;
     private TextBox textBox10;
     private TextBox MeasFrq;
-    private Label label17;
+    private Label MeasuredFreqLabel;
     private TextBox RtcOutputTextBox;
     private GroupBox CopiesGroupBox;
     private Panel TicketPrintTabPanel;
@@ -293,9 +293,9 @@ public partial class MainForm : Form, IPrinterWriter
     private Panel RtcPanel;
     public DalriZo.User_Controls.TelleNoStatusStrip MainStatusStrip;
     private Panel MainPanel;
-    private Label label7;
-    private Label label6;
-    private ToolStripMenuItem configToolStripMenuItem;
+    private Label CommandLabel;
+    private Label ResponseLabel;
+    private ToolStripMenuItem settingsToolStripMenuItem;
     private ToolStripMenuItem editSettingsToolStripMenuItem;
     private CheckBox PrinterStatusCheckBox;
     private ToolTip MainToolTip;
@@ -305,7 +305,7 @@ public partial class MainForm : Form, IPrinterWriter
     private Button ListUsbDevicesButton;
     private ListBox DeviceListBox;
     private Label DeviceListStatusLabel;
-    private Label label19;
+    private Label SelectDeviceLabel;
     private ToolStripMenuItem ConfigUSBHardwareIDToolStripMenuItem;
     private DataGridView verifyGridView;
     private RadioButton radioButton_57k;
@@ -550,9 +550,6 @@ public partial class MainForm : Form, IPrinterWriter
     private void MainForm_Load(object sender, EventArgs e)
     {
         var mvf = new ConfigVerifyMapOptFile();  //validate config setting files
-        var args = Environment.GetCommandLineArgs();
-        // The configuration verifier is built here for its checks when it is created.
-        var validArgs = new[] { "Setup", "None" };
 
         // Always re-register so that a release build in production always
         // reflects the descriptors in THIS binary (upgrade path).
@@ -595,7 +592,7 @@ public partial class MainForm : Form, IPrinterWriter
         MainStatusStrip.ResetDirtyData();
         serialPort1.DataReceived += SerialPort1_DataReceived;
         serialPort2.DataReceived += SerialPort2_DataReceived;
-        serialPort3.DataReceived += SerialPort3_DataReceived_2;
+        serialPort3.DataReceived += SerialPort3_DataReceived;
         verifyGridView.AutoGenerateColumns = true;
         UpdateVerifyButtonState();
         ShowOutputView(OutputViewType.TextBox);
@@ -670,15 +667,15 @@ public partial class MainForm : Form, IPrinterWriter
     {
         var convert = new DmoConverter();
         // Matching ignores case and finds ".dmo" anywhere in the path, not only at the end; any
-        // other file leaves RtnPrn empty.
+        // other file leaves convertedPrnFile empty.
         if (dmoFilePath.ToLower().IndexOf(".dmo") != -1)         //if dmo file, convert to data
         {
-            RtnPrn = convert.CopyFile(dmoFilePath);       //get extracted data from dmo file
+            convertedPrnFile = convert.CopyFile(dmoFilePath);       //get extracted data from dmo file
             convert.DMOtoPRN(dmoFilePath);
         }
         else
         {
-            RtnPrn = string.Empty;            //invalid file type
+            convertedPrnFile = string.Empty;            //invalid file type
         }
     }
     private void MainForm_ModelChanged(object sender, EventArgs e)
@@ -773,22 +770,19 @@ public partial class MainForm : Form, IPrinterWriter
 
         BohaConfig = false;
         MainRespTextBox.Text += $"Command Sent to Printers:\t{CommandTextBox.Text,5} {Environment.NewLine}";
-        // This local hides the static CMDval field, so the parsed command is never stored in the
-        // field; the new array is dropped straight away because the parsed array replaces it.
-        var CMDval = new byte[parseCmdObj.CMDval.Length];
-        CMDval = parseCmdObj.CMDval;
-        if (CMDval.Length != 0)     // valid command values                     
+        var commandBytes = parseCmdObj.CMDval;
+        if (commandBytes.Length != 0)     // valid command values                     
         {
-            MainRespTextBox.Text += $"Command In Hex:\t{CMDval[0].ToString("X2"),20}h";
-            for (int i = 1; i < CMDval.Length; i++)
-                MainRespTextBox.Text += $@"{CMDval[i].ToString("X2"),5}h";
+            MainRespTextBox.Text += $"Command In Hex:\t{commandBytes[0].ToString("X2"),20}h";
+            for (int i = 1; i < commandBytes.Length; i++)
+                MainRespTextBox.Text += $@"{commandBytes[i].ToString("X2"),5}h";
             MainRespTextBox.Text += $@"{Environment.NewLine}";
         }
         else
         {
             MainRespTextBox.Text += "Command In Hex:\t0x0A\t 0x0D";
             MainRespTextBox.Text += $@"{Environment.NewLine}";
-            CMDval = new byte[] { 0x0A, 0x0D };
+            commandBytes = new byte[] { 0x0A, 0x0D };
         }
         #region -----NEW USB COMMAND INTERFACE COMMENT-OUT--------------------------
         if (UsbToolStripMenuItem.Checked)                   //USB port selected
@@ -810,8 +804,8 @@ public partial class MainForm : Form, IPrinterWriter
             // hex line already written to the output.
             if (string.IsNullOrEmpty(CommandTextBox.Text))
             {
-                CMDval = new byte[] { 0x0A, 0x0D };                            //no cmd sent
-                if (usb2Print.SendUsbData(CMDval) == false)
+                commandBytes = new byte[] { 0x0A, 0x0D };                            //no cmd sent
+                if (usb2Print.SendUsbData(commandBytes) == false)
                 {
                     MessageBox.Show(@"Send USB Data failed", "Send Command Data",
                         MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -820,16 +814,14 @@ public partial class MainForm : Form, IPrinterWriter
             }
             else
             {
-                if (usb2Print.SendUsbData(CMDval) == false)
+                if (usb2Print.SendUsbData(commandBytes) == false)
                 {
                     MessageBox.Show(@"Send USB Data failed", "Send Command Data",
                         MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     return;
                 }
             }
-            // Placeholder only; both branches below replace it with an array sized from the
-            // received byte count.
-            byte[] readUsbdata = new byte[10];
+            byte[] readUsbdata;
             // BOHA - T720 sends 010B 025F 000D in response for Get Info Raw Data cmd ie. "?V)<"
             await Task.Delay(20);
             // When fewer than 2 reply bytes arrived after the 20 ms wait and the model is one of
@@ -842,7 +834,7 @@ public partial class MainForm : Form, IPrinterWriter
                  Model == Printers.BOHAWST2.ToString()))
             {
                 usb2Print.ReadUsbData();
-                usb2Print.SendUsbData(CMDval);
+                usb2Print.SendUsbData(commandBytes);
                 readUsbdata = new byte[usb2Print.UsbReceivedByteCount];
                 int j = 0;
                 // Six passes (i = 0..5): each copies the bytes from the last read at offset j,
@@ -886,10 +878,9 @@ public partial class MainForm : Form, IPrinterWriter
         #region -----NEW NETWORK COMMUNICATION INTERFACE COMMMENT OUT---------------------------
         if (NetworkToolStripMenuItem.Checked)               //Network port selected
         {
-            var nxtReceived = new NetWrkRecieve();
             // The reply length is taken from nmbItems, so RtnItems may hold more entries than were
             // received.
-            nxtReceived = NetworkComm.NetworkListener(IPAddrText, CMDval, "write", false);
+            var nxtReceived = NetworkComm.NetworkListener(IPAddrText, commandBytes, "write", false);
             MainRespTextBox.Text += $@"Response from Unit: {Environment.NewLine}";
             for (int i = 0; i < nxtReceived.nmbItems; i++)     //number of bytes recieved
                 MainRespTextBox.Text += $@"0x{nxtReceived.RtnItems[i].ToString("X2")}    ";
@@ -904,7 +895,7 @@ public partial class MainForm : Form, IPrinterWriter
         {
             // Serial replies are not read here; they arrive through the DataReceived handlers
             // wired in MainForm_Load.
-            Serial1Write(CMDval, CMDval.Length);
+            Serial1Write(commandBytes, commandBytes.Length);
             MainRespTextBox.Text += $@"Response from Printer:{Environment.NewLine}";
 
         }
