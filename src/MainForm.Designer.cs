@@ -124,43 +124,43 @@ namespace DalriZo
             this.label17 = new System.Windows.Forms.Label();
             this.MeasFrq = new System.Windows.Forms.TextBox();
             this.label12 = new System.Windows.Forms.Label();
-            this.textBox10 = new System.Windows.Forms.TextBox();
+            this.CalValueTextBox = new System.Windows.Forms.TextBox();
             this.SendCal = new System.Windows.Forms.Button();
             this.RtcOutputTextBox = new System.Windows.Forms.TextBox();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
             this.CmdFindDevice = new System.Windows.Forms.Button();
             this.SwVerbutton = new System.Windows.Forms.Button();
-            this.label1 = new System.Windows.Forms.Label();
+            this.SwVersionLabel = new System.Windows.Forms.Label();
             this.SysStatus = new System.Windows.Forms.CheckBox();
             this.SysStatusLed_button = new System.Windows.Forms.Button();
             this.DockingBoardOnOff_CB = new System.Windows.Forms.CheckBox();
             this.DockingBoardOnOff_button = new System.Windows.Forms.Button();
             this.BT_Paired = new System.Windows.Forms.CheckBox();
             this.BtPairedLed_button = new System.Windows.Forms.Button();
-            this.checkBox2 = new System.Windows.Forms.CheckBox();
+            this.WifiCheckBox = new System.Windows.Forms.CheckBox();
             this.WifiLed_button = new System.Windows.Forms.Button();
-            this.checkBox3 = new System.Windows.Forms.CheckBox();
+            this.ExtUsbPortEnableCheckBox = new System.Windows.Forms.CheckBox();
             this.ExtUsbPortEnable_button = new System.Windows.Forms.Button();
-            this.checkBox4 = new System.Windows.Forms.CheckBox();
+            this.UsbPdResetCheckBox = new System.Windows.Forms.CheckBox();
             this.UsbPdReset_button = new System.Windows.Forms.Button();
-            this.checkBox6 = new System.Windows.Forms.CheckBox();
-            this.EethernetBridgeReset_button = new System.Windows.Forms.Button();
-            this.button3 = new System.Windows.Forms.Button();
-            this.button2 = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
+            this.EthernetBridgeResetCheckBox = new System.Windows.Forms.CheckBox();
+            this.EthernetBridgeReset_button = new System.Windows.Forms.Button();
+            this.PowerButtonIndicator = new System.Windows.Forms.Button();
+            this.CancelPrintButtonIndicator = new System.Windows.Forms.Button();
+            this.InfoButtonIndicator = new System.Windows.Forms.Button();
             this.LstResults = new System.Windows.Forms.ListBox();
             this.FwDownloadGroupBox = new System.Windows.Forms.GroupBox();
-            this.textBox1 = new System.Windows.Forms.TextBox();
-            this.DLFbutton = new System.Windows.Forms.Button();
+            this.HexFileTextBox = new System.Windows.Forms.TextBox();
+            this.SelectHexFileButton = new System.Windows.Forms.Button();
             this.textBox8 = new System.Windows.Forms.TextBox();
-            this.button4 = new System.Windows.Forms.Button();
-            this.label3 = new System.Windows.Forms.Label();
+            this.BootloaderVersionButton = new System.Windows.Forms.Button();
+            this.BootloaderVersionLabel = new System.Windows.Forms.Label();
             this.EraseButton = new System.Windows.Forms.Button();
-            this.button6 = new System.Windows.Forms.Button();
-            this.button7 = new System.Windows.Forms.Button();
+            this.HexDownloadButton = new System.Windows.Forms.Button();
+            this.Command07Button = new System.Windows.Forms.Button();
             this.PushTwiceLabel = new System.Windows.Forms.Label();
             this.label2 = new System.Windows.Forms.Label();
-            this.progressBar2 = new System.Windows.Forms.ProgressBar();
+            this.HexDownloadProgressBar = new System.Windows.Forms.ProgressBar();
             this.DLProgress = new System.Windows.Forms.Label();
             this.MainToolTip = new System.Windows.Forms.ToolTip(this.components);
             this.openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
@@ -1241,7 +1241,7 @@ namespace DalriZo
             this.groupBox15.Controls.Add(this.label17);
             this.groupBox15.Controls.Add(this.MeasFrq);
             this.groupBox15.Controls.Add(this.label12);
-            this.groupBox15.Controls.Add(this.textBox10);
+            this.groupBox15.Controls.Add(this.CalValueTextBox);
             this.groupBox15.Controls.Add(this.SendCal);
             this.groupBox15.Location = new System.Drawing.Point(280, 10);
             this.groupBox15.Name = "groupBox15";
@@ -1273,12 +1273,12 @@ namespace DalriZo
             this.label12.TabIndex = 2;
             this.label12.Text = "Cal Value";
             // 
-            // textBox10
+            // CalValueTextBox
             // 
-            this.textBox10.Location = new System.Drawing.Point(305, 25);
-            this.textBox10.Name = "textBox10";
-            this.textBox10.Size = new System.Drawing.Size(60, 20);
-            this.textBox10.TabIndex = 3;
+            this.CalValueTextBox.Location = new System.Drawing.Point(305, 25);
+            this.CalValueTextBox.Name = "CalValueTextBox";
+            this.CalValueTextBox.Size = new System.Drawing.Size(60, 20);
+            this.CalValueTextBox.TabIndex = 3;
             // 
             // SendCal
             // 
@@ -1305,24 +1305,24 @@ namespace DalriZo
             // 
             this.groupBox1.Controls.Add(this.CmdFindDevice);
             this.groupBox1.Controls.Add(this.SwVerbutton);
-            this.groupBox1.Controls.Add(this.label1);
+            this.groupBox1.Controls.Add(this.SwVersionLabel);
             this.groupBox1.Controls.Add(this.SysStatus);
             this.groupBox1.Controls.Add(this.SysStatusLed_button);
             this.groupBox1.Controls.Add(this.DockingBoardOnOff_CB);
             this.groupBox1.Controls.Add(this.DockingBoardOnOff_button);
             this.groupBox1.Controls.Add(this.BT_Paired);
             this.groupBox1.Controls.Add(this.BtPairedLed_button);
-            this.groupBox1.Controls.Add(this.checkBox2);
+            this.groupBox1.Controls.Add(this.WifiCheckBox);
             this.groupBox1.Controls.Add(this.WifiLed_button);
-            this.groupBox1.Controls.Add(this.checkBox3);
+            this.groupBox1.Controls.Add(this.ExtUsbPortEnableCheckBox);
             this.groupBox1.Controls.Add(this.ExtUsbPortEnable_button);
-            this.groupBox1.Controls.Add(this.checkBox4);
+            this.groupBox1.Controls.Add(this.UsbPdResetCheckBox);
             this.groupBox1.Controls.Add(this.UsbPdReset_button);
-            this.groupBox1.Controls.Add(this.checkBox6);
-            this.groupBox1.Controls.Add(this.EethernetBridgeReset_button);
-            this.groupBox1.Controls.Add(this.button3);
-            this.groupBox1.Controls.Add(this.button2);
-            this.groupBox1.Controls.Add(this.button1);
+            this.groupBox1.Controls.Add(this.EthernetBridgeResetCheckBox);
+            this.groupBox1.Controls.Add(this.EthernetBridgeReset_button);
+            this.groupBox1.Controls.Add(this.PowerButtonIndicator);
+            this.groupBox1.Controls.Add(this.CancelPrintButtonIndicator);
+            this.groupBox1.Controls.Add(this.InfoButtonIndicator);
             this.groupBox1.Controls.Add(this.LstResults);
             this.groupBox1.Location = new System.Drawing.Point(10, 10);
             this.groupBox1.Name = "groupBox1";
@@ -1348,13 +1348,13 @@ namespace DalriZo
             this.SwVerbutton.Text = "SW Version";
             this.SwVerbutton.Click += new System.EventHandler(this.SwVerbutton_Click);
             // 
-            // label1
+            // SwVersionLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(255, 33);
-            this.label1.Name = "label1";
-            this.label1.TabIndex = 2;
-            this.label1.Text = "Rev";
+            this.SwVersionLabel.AutoSize = true;
+            this.SwVersionLabel.Location = new System.Drawing.Point(255, 33);
+            this.SwVersionLabel.Name = "SwVersionLabel";
+            this.SwVersionLabel.TabIndex = 2;
+            this.SwVersionLabel.Text = "Rev";
             // 
             // SysStatus
             // 
@@ -1381,7 +1381,7 @@ namespace DalriZo
             this.DockingBoardOnOff_CB.Size = new System.Drawing.Size(150, 17);
             this.DockingBoardOnOff_CB.TabIndex = 5;
             this.DockingBoardOnOff_CB.Text = "Docking Board On/Off";
-            this.DockingBoardOnOff_CB.CheckedChanged += new System.EventHandler(this.DockingBoardOnOff_CB_CheckedChanged_1);
+            this.DockingBoardOnOff_CB.CheckedChanged += new System.EventHandler(this.DockingBoardOnOff_CB_CheckedChanged);
             // 
             // DockingBoardOnOff_button
             // 
@@ -1398,7 +1398,7 @@ namespace DalriZo
             this.BT_Paired.Size = new System.Drawing.Size(84, 17);
             this.BT_Paired.TabIndex = 7;
             this.BT_Paired.Text = "BT Paired";
-            this.BT_Paired.CheckedChanged += new System.EventHandler(this.BT_Paired_CheckedChanged_1);
+            this.BT_Paired.CheckedChanged += new System.EventHandler(this.BT_Paired_CheckedChanged);
             // 
             // BtPairedLed_button
             // 
@@ -1407,15 +1407,15 @@ namespace DalriZo
             this.BtPairedLed_button.Size = new System.Drawing.Size(40, 23);
             this.BtPairedLed_button.TabIndex = 8;
             // 
-            // checkBox2
+            // WifiCheckBox
             // 
-            this.checkBox2.AutoSize = true;
-            this.checkBox2.Location = new System.Drawing.Point(15, 175);
-            this.checkBox2.Name = "checkBox2";
-            this.checkBox2.Size = new System.Drawing.Size(54, 17);
-            this.checkBox2.TabIndex = 9;
-            this.checkBox2.Text = "WiFi";
-            this.checkBox2.CheckedChanged += new System.EventHandler(this.checkBox2_CheckedChanged_1);
+            this.WifiCheckBox.AutoSize = true;
+            this.WifiCheckBox.Location = new System.Drawing.Point(15, 175);
+            this.WifiCheckBox.Name = "WifiCheckBox";
+            this.WifiCheckBox.Size = new System.Drawing.Size(54, 17);
+            this.WifiCheckBox.TabIndex = 9;
+            this.WifiCheckBox.Text = "WiFi";
+            this.WifiCheckBox.CheckedChanged += new System.EventHandler(this.WifiCheckBox_CheckedChanged);
             // 
             // WifiLed_button
             // 
@@ -1424,15 +1424,15 @@ namespace DalriZo
             this.WifiLed_button.Size = new System.Drawing.Size(40, 23);
             this.WifiLed_button.TabIndex = 10;
             // 
-            // checkBox3
+            // ExtUsbPortEnableCheckBox
             // 
-            this.checkBox3.AutoSize = true;
-            this.checkBox3.Location = new System.Drawing.Point(15, 210);
-            this.checkBox3.Name = "checkBox3";
-            this.checkBox3.Size = new System.Drawing.Size(144, 17);
-            this.checkBox3.TabIndex = 11;
-            this.checkBox3.Text = "Ext USB Port Enable";
-            this.checkBox3.CheckedChanged += new System.EventHandler(this.checkBox3_CheckedChanged_1);
+            this.ExtUsbPortEnableCheckBox.AutoSize = true;
+            this.ExtUsbPortEnableCheckBox.Location = new System.Drawing.Point(15, 210);
+            this.ExtUsbPortEnableCheckBox.Name = "ExtUsbPortEnableCheckBox";
+            this.ExtUsbPortEnableCheckBox.Size = new System.Drawing.Size(144, 17);
+            this.ExtUsbPortEnableCheckBox.TabIndex = 11;
+            this.ExtUsbPortEnableCheckBox.Text = "Ext USB Port Enable";
+            this.ExtUsbPortEnableCheckBox.CheckedChanged += new System.EventHandler(this.ExtUsbPortEnableCheckBox_CheckedChanged);
             // 
             // ExtUsbPortEnable_button
             // 
@@ -1441,15 +1441,15 @@ namespace DalriZo
             this.ExtUsbPortEnable_button.Size = new System.Drawing.Size(40, 23);
             this.ExtUsbPortEnable_button.TabIndex = 12;
             // 
-            // checkBox4
+            // UsbPdResetCheckBox
             // 
-            this.checkBox4.AutoSize = true;
-            this.checkBox4.Location = new System.Drawing.Point(15, 245);
-            this.checkBox4.Name = "checkBox4";
-            this.checkBox4.Size = new System.Drawing.Size(102, 17);
-            this.checkBox4.TabIndex = 13;
-            this.checkBox4.Text = "USB-PD Reset";
-            this.checkBox4.CheckedChanged += new System.EventHandler(this.checkBox4_CheckedChanged_1);
+            this.UsbPdResetCheckBox.AutoSize = true;
+            this.UsbPdResetCheckBox.Location = new System.Drawing.Point(15, 245);
+            this.UsbPdResetCheckBox.Name = "UsbPdResetCheckBox";
+            this.UsbPdResetCheckBox.Size = new System.Drawing.Size(102, 17);
+            this.UsbPdResetCheckBox.TabIndex = 13;
+            this.UsbPdResetCheckBox.Text = "USB-PD Reset";
+            this.UsbPdResetCheckBox.CheckedChanged += new System.EventHandler(this.UsbPdResetCheckBox_CheckedChanged);
             // 
             // UsbPdReset_button
             // 
@@ -1458,46 +1458,46 @@ namespace DalriZo
             this.UsbPdReset_button.Size = new System.Drawing.Size(40, 23);
             this.UsbPdReset_button.TabIndex = 14;
             // 
-            // checkBox6
+            // EthernetBridgeResetCheckBox
             // 
-            this.checkBox6.AutoSize = true;
-            this.checkBox6.Location = new System.Drawing.Point(15, 280);
-            this.checkBox6.Name = "checkBox6";
-            this.checkBox6.Size = new System.Drawing.Size(156, 17);
-            this.checkBox6.TabIndex = 15;
-            this.checkBox6.Text = "Ethernet Bridge Reset";
-            this.checkBox6.CheckedChanged += new System.EventHandler(this.checkBox6_CheckedChanged_1);
+            this.EthernetBridgeResetCheckBox.AutoSize = true;
+            this.EthernetBridgeResetCheckBox.Location = new System.Drawing.Point(15, 280);
+            this.EthernetBridgeResetCheckBox.Name = "EthernetBridgeResetCheckBox";
+            this.EthernetBridgeResetCheckBox.Size = new System.Drawing.Size(156, 17);
+            this.EthernetBridgeResetCheckBox.TabIndex = 15;
+            this.EthernetBridgeResetCheckBox.Text = "Ethernet Bridge Reset";
+            this.EthernetBridgeResetCheckBox.CheckedChanged += new System.EventHandler(this.EthernetBridgeResetCheckBox_CheckedChanged);
             // 
-            // EethernetBridgeReset_button
+            // EthernetBridgeReset_button
             // 
-            this.EethernetBridgeReset_button.Location = new System.Drawing.Point(170, 276);
-            this.EethernetBridgeReset_button.Name = "EethernetBridgeReset_button";
-            this.EethernetBridgeReset_button.Size = new System.Drawing.Size(40, 23);
-            this.EethernetBridgeReset_button.TabIndex = 16;
+            this.EthernetBridgeReset_button.Location = new System.Drawing.Point(170, 276);
+            this.EthernetBridgeReset_button.Name = "EthernetBridgeReset_button";
+            this.EthernetBridgeReset_button.Size = new System.Drawing.Size(40, 23);
+            this.EthernetBridgeReset_button.TabIndex = 16;
             // 
-            // button3
+            // PowerButtonIndicator
             // 
-            this.button3.Location = new System.Drawing.Point(230, 66);
-            this.button3.Name = "button3";
-            this.button3.Size = new System.Drawing.Size(190, 28);
-            this.button3.TabIndex = 17;
-            this.button3.Text = "Power Button";
+            this.PowerButtonIndicator.Location = new System.Drawing.Point(230, 66);
+            this.PowerButtonIndicator.Name = "PowerButtonIndicator";
+            this.PowerButtonIndicator.Size = new System.Drawing.Size(190, 28);
+            this.PowerButtonIndicator.TabIndex = 17;
+            this.PowerButtonIndicator.Text = "Power Button";
             // 
-            // button2
+            // CancelPrintButtonIndicator
             // 
-            this.button2.Location = new System.Drawing.Point(230, 101);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(190, 28);
-            this.button2.TabIndex = 18;
-            this.button2.Text = "Cancel Print Button";
+            this.CancelPrintButtonIndicator.Location = new System.Drawing.Point(230, 101);
+            this.CancelPrintButtonIndicator.Name = "CancelPrintButtonIndicator";
+            this.CancelPrintButtonIndicator.Size = new System.Drawing.Size(190, 28);
+            this.CancelPrintButtonIndicator.TabIndex = 18;
+            this.CancelPrintButtonIndicator.Text = "Cancel Print Button";
             // 
-            // button1
+            // InfoButtonIndicator
             // 
-            this.button1.Location = new System.Drawing.Point(230, 136);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(190, 28);
-            this.button1.TabIndex = 19;
-            this.button1.Text = "Info Button";
+            this.InfoButtonIndicator.Location = new System.Drawing.Point(230, 136);
+            this.InfoButtonIndicator.Name = "InfoButtonIndicator";
+            this.InfoButtonIndicator.Size = new System.Drawing.Size(190, 28);
+            this.InfoButtonIndicator.TabIndex = 19;
+            this.InfoButtonIndicator.Text = "Info Button";
             // 
             // LstResults
             // 
@@ -1508,17 +1508,17 @@ namespace DalriZo
             // 
             // FwDownloadGroupBox
             // 
-            this.FwDownloadGroupBox.Controls.Add(this.textBox1);
-            this.FwDownloadGroupBox.Controls.Add(this.DLFbutton);
+            this.FwDownloadGroupBox.Controls.Add(this.HexFileTextBox);
+            this.FwDownloadGroupBox.Controls.Add(this.SelectHexFileButton);
             this.FwDownloadGroupBox.Controls.Add(this.textBox8);
-            this.FwDownloadGroupBox.Controls.Add(this.button4);
-            this.FwDownloadGroupBox.Controls.Add(this.label3);
+            this.FwDownloadGroupBox.Controls.Add(this.BootloaderVersionButton);
+            this.FwDownloadGroupBox.Controls.Add(this.BootloaderVersionLabel);
             this.FwDownloadGroupBox.Controls.Add(this.EraseButton);
-            this.FwDownloadGroupBox.Controls.Add(this.button6);
-            this.FwDownloadGroupBox.Controls.Add(this.button7);
+            this.FwDownloadGroupBox.Controls.Add(this.HexDownloadButton);
+            this.FwDownloadGroupBox.Controls.Add(this.Command07Button);
             this.FwDownloadGroupBox.Controls.Add(this.PushTwiceLabel);
             this.FwDownloadGroupBox.Controls.Add(this.label2);
-            this.FwDownloadGroupBox.Controls.Add(this.progressBar2);
+            this.FwDownloadGroupBox.Controls.Add(this.HexDownloadProgressBar);
             this.FwDownloadGroupBox.Controls.Add(this.DLProgress);
             this.FwDownloadGroupBox.Location = new System.Drawing.Point(10, 350);
             this.FwDownloadGroupBox.Name = "FwDownloadGroupBox";
@@ -1526,21 +1526,21 @@ namespace DalriZo
             this.FwDownloadGroupBox.TabIndex = 1;
             this.FwDownloadGroupBox.Text = "Firmware Download";
             // 
-            // textBox1
+            // HexFileTextBox
             // 
-            this.textBox1.Location = new System.Drawing.Point(15, 25);
-            this.textBox1.Name = "textBox1";
-            this.textBox1.Size = new System.Drawing.Size(500, 20);
-            this.textBox1.TabIndex = 0;
+            this.HexFileTextBox.Location = new System.Drawing.Point(15, 25);
+            this.HexFileTextBox.Name = "HexFileTextBox";
+            this.HexFileTextBox.Size = new System.Drawing.Size(500, 20);
+            this.HexFileTextBox.TabIndex = 0;
             // 
-            // DLFbutton
+            // SelectHexFileButton
             // 
-            this.DLFbutton.Location = new System.Drawing.Point(525, 23);
-            this.DLFbutton.Name = "DLFbutton";
-            this.DLFbutton.Size = new System.Drawing.Size(100, 25);
-            this.DLFbutton.TabIndex = 1;
-            this.DLFbutton.Text = "Select File";
-            this.DLFbutton.Click += new System.EventHandler(this.DLFbutton_Click);
+            this.SelectHexFileButton.Location = new System.Drawing.Point(525, 23);
+            this.SelectHexFileButton.Name = "SelectHexFileButton";
+            this.SelectHexFileButton.Size = new System.Drawing.Size(100, 25);
+            this.SelectHexFileButton.TabIndex = 1;
+            this.SelectHexFileButton.Text = "Select File";
+            this.SelectHexFileButton.Click += new System.EventHandler(this.SelectHexFileButton_Click);
             // 
             // textBox8
             // 
@@ -1549,22 +1549,22 @@ namespace DalriZo
             this.textBox8.Size = new System.Drawing.Size(150, 20);
             this.textBox8.TabIndex = 2;
             // 
-            // button4
+            // BootloaderVersionButton
             // 
-            this.button4.Location = new System.Drawing.Point(15, 58);
-            this.button4.Name = "button4";
-            this.button4.Size = new System.Drawing.Size(110, 28);
-            this.button4.TabIndex = 3;
-            this.button4.Text = "BL Version";
-            this.button4.Click += new System.EventHandler(this.button4_Click);
+            this.BootloaderVersionButton.Location = new System.Drawing.Point(15, 58);
+            this.BootloaderVersionButton.Name = "BootloaderVersionButton";
+            this.BootloaderVersionButton.Size = new System.Drawing.Size(110, 28);
+            this.BootloaderVersionButton.TabIndex = 3;
+            this.BootloaderVersionButton.Text = "BL Version";
+            this.BootloaderVersionButton.Click += new System.EventHandler(this.BootloaderVersionButton_Click);
             // 
-            // label3
+            // BootloaderVersionLabel
             // 
-            this.label3.AutoSize = true;
-            this.label3.Location = new System.Drawing.Point(135, 66);
-            this.label3.Name = "label3";
-            this.label3.TabIndex = 4;
-            this.label3.Text = "BL Rev";
+            this.BootloaderVersionLabel.AutoSize = true;
+            this.BootloaderVersionLabel.Location = new System.Drawing.Point(135, 66);
+            this.BootloaderVersionLabel.Name = "BootloaderVersionLabel";
+            this.BootloaderVersionLabel.TabIndex = 4;
+            this.BootloaderVersionLabel.Text = "BL Rev";
             // 
             // EraseButton
             // 
@@ -1575,23 +1575,23 @@ namespace DalriZo
             this.EraseButton.Text = "Erase";
             this.EraseButton.Click += new System.EventHandler(this.EraseButton_Click);
             // 
-            // button6
+            // HexDownloadButton
             // 
-            this.button6.Location = new System.Drawing.Point(135, 93);
-            this.button6.Name = "button6";
-            this.button6.Size = new System.Drawing.Size(110, 28);
-            this.button6.TabIndex = 6;
-            this.button6.Text = "Download";
-            this.button6.Click += new System.EventHandler(this.button6_Click);
+            this.HexDownloadButton.Location = new System.Drawing.Point(135, 93);
+            this.HexDownloadButton.Name = "HexDownloadButton";
+            this.HexDownloadButton.Size = new System.Drawing.Size(110, 28);
+            this.HexDownloadButton.TabIndex = 6;
+            this.HexDownloadButton.Text = "Download";
+            this.HexDownloadButton.Click += new System.EventHandler(this.HexDownloadButton_Click);
             // 
-            // button7
+            // Command07Button
             // 
-            this.button7.Location = new System.Drawing.Point(255, 93);
-            this.button7.Name = "button7";
-            this.button7.Size = new System.Drawing.Size(110, 28);
-            this.button7.TabIndex = 7;
-            this.button7.Text = "Command 07";
-            this.button7.Click += new System.EventHandler(this.button7_Click);
+            this.Command07Button.Location = new System.Drawing.Point(255, 93);
+            this.Command07Button.Name = "Command07Button";
+            this.Command07Button.Size = new System.Drawing.Size(110, 28);
+            this.Command07Button.TabIndex = 7;
+            this.Command07Button.Text = "Command 07";
+            this.Command07Button.Click += new System.EventHandler(this.Command07Button_Click);
             // 
             // PushTwiceLabel
             // 
@@ -1609,12 +1609,12 @@ namespace DalriZo
             this.label2.TabIndex = 9;
             this.label2.Text = "Progress";
             // 
-            // progressBar2
+            // HexDownloadProgressBar
             // 
-            this.progressBar2.Location = new System.Drawing.Point(80, 130);
-            this.progressBar2.Name = "progressBar2";
-            this.progressBar2.Size = new System.Drawing.Size(400, 23);
-            this.progressBar2.TabIndex = 10;
+            this.HexDownloadProgressBar.Location = new System.Drawing.Point(80, 130);
+            this.HexDownloadProgressBar.Name = "HexDownloadProgressBar";
+            this.HexDownloadProgressBar.Size = new System.Drawing.Size(400, 23);
+            this.HexDownloadProgressBar.TabIndex = 10;
             // 
             // DLProgress
             // 

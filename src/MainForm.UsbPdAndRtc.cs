@@ -187,7 +187,7 @@ namespace DalriZo
 
         }
 
-        private void DockingBoardOnOff_CB_CheckedChanged_1(object sender, EventArgs e)
+        private void DockingBoardOnOff_CB_CheckedChanged(object sender, EventArgs e)
         {
             if (DockingBoardOnOff_CB.Checked == true)
             {
@@ -214,7 +214,7 @@ namespace DalriZo
             }
         }
 
-        private void BT_Paired_CheckedChanged_1(object sender, EventArgs e)
+        private void BT_Paired_CheckedChanged(object sender, EventArgs e)
         {
             if (BT_Paired.Checked == true)
             {
@@ -230,9 +230,9 @@ namespace DalriZo
 
         }
 
-        private void checkBox2_CheckedChanged_1(object sender, EventArgs e)
+        private void WifiCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox2.Checked == true)
+            if (WifiCheckBox.Checked == true)
             {
                 Data2Send[1] = ((byte)(Data2Send[1] | 0x00020));
                 WifiLed_button.BackColor = Color.Lime;
@@ -246,9 +246,9 @@ namespace DalriZo
 
         }
 
-        private void checkBox3_CheckedChanged_1(object sender, EventArgs e)
+        private void ExtUsbPortEnableCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox3.Checked == true)
+            if (ExtUsbPortEnableCheckBox.Checked == true)
             {
                 Data2Send[1] = ((byte)(Data2Send[1] | 0x00002));
                 ExtUsbPortEnable_button.BackColor = Color.Lime;
@@ -263,9 +263,9 @@ namespace DalriZo
 
         }
 
-        private void checkBox4_CheckedChanged_1(object sender, EventArgs e)
+        private void UsbPdResetCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox4.Checked == true)
+            if (UsbPdResetCheckBox.Checked == true)
             {
                 Data2Send[1] = ((byte)(Data2Send[1] & ~0x00088));
                 UsbPdReset_button.BackColor = Color.Red;
@@ -278,17 +278,17 @@ namespace DalriZo
             RequestToSendDataViaBulkTransfer(Data2Send);
         }
 
-        private void checkBox6_CheckedChanged_1(object sender, EventArgs e)
+        private void EthernetBridgeResetCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox6.Checked == true)
+            if (EthernetBridgeResetCheckBox.Checked == true)
             {
                 Data2Send[1] = ((byte)(Data2Send[1] & ~0x000C0));
-                EethernetBridgeReset_button.BackColor = Color.Red;
+                EthernetBridgeReset_button.BackColor = Color.Red;
             }
             else
             {
                 Data2Send[1] = ((byte)(Data2Send[1] | 0x00040));
-                EethernetBridgeReset_button.BackColor = Color.Lime;
+                EthernetBridgeReset_button.BackColor = Color.Lime;
             }
             RequestToSendDataViaBulkTransfer(Data2Send);
         }
@@ -480,36 +480,36 @@ namespace DalriZo
 
                     if (((Datareturn[2] & 0x00040) >> 6) == 1)
                     {
-                        button3.BackColor = Color.Lime;
-                        button3.Text = "Power Button";
+                        PowerButtonIndicator.BackColor = Color.Lime;
+                        PowerButtonIndicator.Text = "Power Button";
                     }
                     else
                     if (((Datareturn[2] & 0x00040) >> 6) == 0)
                     {
-                        button3.BackColor = Color.Red;
-                        button3.Text = "Power Button Pressed";
+                        PowerButtonIndicator.BackColor = Color.Red;
+                        PowerButtonIndicator.Text = "Power Button Pressed";
                     }
                     if (((Datareturn[2] & 0x00020) >> 5) == 1)
                     {
-                        button2.BackColor = Color.Lime;
-                        button2.Text = "Cancel Print Button";
+                        CancelPrintButtonIndicator.BackColor = Color.Lime;
+                        CancelPrintButtonIndicator.Text = "Cancel Print Button";
                     }
                     else
                       if (((Datareturn[2] & 0x00020) >> 5) == 0)
                     {
-                        button2.BackColor = Color.Red;
-                        button2.Text = "Cancel Print Button Pressed";
+                        CancelPrintButtonIndicator.BackColor = Color.Red;
+                        CancelPrintButtonIndicator.Text = "Cancel Print Button Pressed";
                     }
                     if (((Datareturn[2] & 0x00010) >> 4) == 1)
                     {
-                        button1.BackColor = Color.Lime;
-                        button1.Text = "Info Button";
+                        InfoButtonIndicator.BackColor = Color.Lime;
+                        InfoButtonIndicator.Text = "Info Button";
                     }
                     else
                       if (((Datareturn[2] & 0x00010) >> 4) == 0)
                     {
-                        button1.BackColor = Color.Red;
-                        button1.Text = "Info Button Pressed";
+                        InfoButtonIndicator.BackColor = Color.Red;
+                        InfoButtonIndicator.Text = "Info Button Pressed";
                     }
 
                 }
@@ -528,7 +528,7 @@ namespace DalriZo
                             Thread.Sleep(50);
                             Datareturn[i] = Datareturn[i + 1];
                         }
-                        label1.Text = "Rev " + Encoding.ASCII.GetString(Datareturn, 0, 7).TrimEnd('\0');
+                        SwVersionLabel.Text = "Rev " + Encoding.ASCII.GetString(Datareturn, 0, 7).TrimEnd('\0');
                     }
 
                 }
@@ -537,7 +537,7 @@ namespace DalriZo
             Application.DoEvents();
         }
         #region DLFirmware
-        private void DLFbutton_Click(object sender, EventArgs e)
+        private void SelectHexFileButton_Click(object sender, EventArgs e)
         {
             OpenFileDialog xDlg = new OpenFileDialog();
 
@@ -551,12 +551,12 @@ namespace DalriZo
 
             if (xDlg.ShowDialog() == DialogResult.OK)
             {
-                textBox1.Text = xDlg.FileName;
+                HexFileTextBox.Text = xDlg.FileName;
             }
 
         }
 
-        private void button4_Click(object sender, EventArgs e)
+        private void BootloaderVersionButton_Click(object sender, EventArgs e)
         {
             timer2.Stop();
             GetUsbData[0] = (byte)DataCommands.ReadUsbPdBLVer;
@@ -577,7 +577,7 @@ namespace DalriZo
                 }
 
                 Version1 = Version1 + "\tStatus\t " + Datareturn[3].ToString("X2");
-                label3.Text = Version1.ToString();
+                BootloaderVersionLabel.Text = Version1.ToString();
                 LstResults.Items.Add(Version1.ToString());
             }
             timer2.Start();
@@ -604,7 +604,7 @@ namespace DalriZo
             }
         }
 
-        private async void button6_Click(object sender, EventArgs e)
+        private async void HexDownloadButton_Click(object sender, EventArgs e)
         {
             timer2.Stop();
             _usbRxReceived = true;
@@ -630,9 +630,9 @@ namespace DalriZo
 
             timer2.Stop();
 
-            int lineCount = System.IO.File.ReadAllLines(textBox1.Text).Count(l => l.Length > 0);
+            int lineCount = System.IO.File.ReadAllLines(HexFileTextBox.Text).Count(l => l.Length > 0);
 
-            using (FileStream fileStream = File.OpenRead(textBox1.Text))
+            using (FileStream fileStream = File.OpenRead(HexFileTextBox.Text))
             {
                 using (StreamReader streamReader = new StreamReader(fileStream, Encoding.UTF8, true, fileStreamBufferSize))
                 {
@@ -657,7 +657,7 @@ namespace DalriZo
 
                         percentComplete = (lineNumber * 100 / lineCount);
 
-                        progressBar2.Value = (int)percentComplete;
+                        HexDownloadProgressBar.Value = (int)percentComplete;
 
                         DLProgress.Text = percentComplete.ToString() + " %";
                     }
@@ -772,7 +772,7 @@ namespace DalriZo
         #region Unused
 
 
-        private void button7_Click(object sender, EventArgs e)
+        private void Command07Button_Click(object sender, EventArgs e)
         {
 
             GetUsbData[0] = 0x07;
@@ -954,7 +954,7 @@ namespace DalriZo
 
         private void MeasFreq_TextChanged(object sender, EventArgs e)
         {
-            textBox10.Text = "Text Changed";
+            CalValueTextBox.Text = "Text Changed";
             CalculateCalVal();
         }
 
@@ -1035,7 +1035,7 @@ namespace DalriZo
                     calval = (byte)(((short)Math.Round(cal, MidpointRounding.ToEven) & 0x0f) | 0x10);
                 else
                     calval = (byte)(Math.Round(cal, MidpointRounding.ToEven));
-                textBox10.Text = calval.ToString("X2");
+                CalValueTextBox.Text = calval.ToString("X2");
             }
             return true;
         }

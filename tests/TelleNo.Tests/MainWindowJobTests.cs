@@ -262,13 +262,13 @@ namespace TelleNo.Tests
                 Control<TabControl>("MainTabControl").SelectedTab = Control<TabPage>("USBPD");
                 // The tab reads the reply 50 ms after sending 0x83; a reply that lands later leaves
                 // only "Rev", and a user clicks again.
-                Func<bool> versionShown = () => Control<Label>("label1").Text.StartsWith("Rev 1.04");
+                Func<bool> versionShown = () => Control<Label>("SwVersionLabel").Text.StartsWith("Rev 1.04");
                 for (int click = 0; click < 3 && !versionShown(); click++) Click("SwVerbutton", versionShown);
                 Click("EraseButton");
                 AnswerFileDialog(hex);
-                Click("DLFbutton");
-                Click("button6", () => results.Items.Contains("DownLoad Complete"));
-                Click("button4");
+                Click("SelectHexFileButton");
+                Click("HexDownloadButton", () => results.Items.Contains("DownLoad Complete"));
+                Click("BootloaderVersionButton");
                 // Leaving the tab stops its polling. Transfers still under way (a read whose reply a
                 // later packet overwrote waits out the board's 2 s pipe timeout) call back into the
                 // window, so it has to outlive them.
@@ -278,9 +278,9 @@ namespace TelleNo.Tests
 
             Assert.Contains("Device is low or full speed", results.Items.Cast<string>());
             Assert.Contains("My device found (WMI):", results.Items.Cast<string>());
-            Assert.StartsWith("Rev 1.04", Control<Label>("label1").Text);
+            Assert.StartsWith("Rev 1.04", Control<Label>("SwVersionLabel").Text);
             // Status 00 after the end: the board took every line, in order, with its checksum.
-            Assert.Equal("BL Rev 01 02 \tStatus\t 00", Control<Label>("label3").Text);
+            Assert.Equal("BL Rev 01 02 \tStatus\t 00", Control<Label>("BootloaderVersionLabel").Text);
             File.Delete(hex);
         }
 
