@@ -113,9 +113,9 @@ namespace DalriZo
             this.DeleteFilebutton = new System.Windows.Forms.Button();
             this.DeleteAllbutton = new System.Windows.Forms.Button();
             this.ResetPrinterbutton = new System.Windows.Forms.Button();
-            this.progressBar1 = new System.Windows.Forms.ProgressBar();
+            this.FileTransferProgressBar = new System.Windows.Forms.ProgressBar();
             this.label9 = new System.Windows.Forms.Label();
-            this.label10 = new System.Windows.Forms.Label();
+            this.FileTransferStatusLabel = new System.Windows.Forms.Label();
             this.RtcPanel = new System.Windows.Forms.Panel();
             this.RtcCmndGroupBox = new System.Windows.Forms.GroupBox();
             this.RTCSetbutton = new System.Windows.Forms.Button();
@@ -411,9 +411,9 @@ namespace DalriZo
             this.FileTransfer.Controls.Add(this.DeleteFilebutton);
             this.FileTransfer.Controls.Add(this.DeleteAllbutton);
             this.FileTransfer.Controls.Add(this.ResetPrinterbutton);
-            this.FileTransfer.Controls.Add(this.progressBar1);
+            this.FileTransfer.Controls.Add(this.FileTransferProgressBar);
             this.FileTransfer.Controls.Add(this.label9);
-            this.FileTransfer.Controls.Add(this.label10);
+            this.FileTransfer.Controls.Add(this.FileTransferStatusLabel);
             this.FileTransfer.Location = new System.Drawing.Point(4, 22);
             this.FileTransfer.Name = "FileTransfer";
             this.FileTransfer.Size = new System.Drawing.Size(992, 593);
@@ -657,7 +657,7 @@ namespace DalriZo
             this.RemovePreambleCheckBox.TabIndex = 4;
             this.RemovePreambleCheckBox.Text = "Remove Preamble";
             this.RemovePreambleCheckBox.CheckedChanged += new System.EventHandler(this.PrintControlCheckBox_CheckedChanged);
-            this.RemovePreambleCheckBox.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.RemovePreambleCheckBox.CheckedChanged += new System.EventHandler(this.RemovePreambleCheckBox_CheckedChanged);
             // 
             // groupBox5
             // 
@@ -687,7 +687,7 @@ namespace DalriZo
             this.CommandTextBox.Name = "CommandTextBox";
             this.CommandTextBox.Size = new System.Drawing.Size(650, 20);
             this.CommandTextBox.TabIndex = 1;
-            this.CommandTextBox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.CmdTxtbox_KeyPress);
+            this.CommandTextBox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.CommandTextBox_KeyPress);
             // 
             // cMD_button
             // 
@@ -746,7 +746,7 @@ namespace DalriZo
             this.MainRespTextBox.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
             this.MainRespTextBox.Size = new System.Drawing.Size(970, 285);
             this.MainRespTextBox.TabIndex = 6;
-            this.MainRespTextBox.TextChanged += new System.EventHandler(this.textBox4_TextChanged);
+            this.MainRespTextBox.TextChanged += new System.EventHandler(this.MainRespTextBox_TextChanged);
             // 
             // PrinterInfoGroupBox
             // 
@@ -1174,12 +1174,12 @@ namespace DalriZo
             this.ResetPrinterbutton.TabIndex = 7;
             this.ResetPrinterbutton.Text = "Reset Printer";
             // 
-            // progressBar1
+            // FileTransferProgressBar
             // 
-            this.progressBar1.Location = new System.Drawing.Point(10, 495);
-            this.progressBar1.Name = "progressBar1";
-            this.progressBar1.Size = new System.Drawing.Size(480, 23);
-            this.progressBar1.TabIndex = 8;
+            this.FileTransferProgressBar.Location = new System.Drawing.Point(10, 495);
+            this.FileTransferProgressBar.Name = "FileTransferProgressBar";
+            this.FileTransferProgressBar.Size = new System.Drawing.Size(480, 23);
+            this.FileTransferProgressBar.TabIndex = 8;
             // 
             // label9
             // 
@@ -1189,13 +1189,13 @@ namespace DalriZo
             this.label9.TabIndex = 9;
             this.label9.Text = "Status:";
             // 
-            // label10
+            // FileTransferStatusLabel
             // 
-            this.label10.AutoSize = true;
-            this.label10.Location = new System.Drawing.Point(60, 528);
-            this.label10.Name = "label10";
-            this.label10.TabIndex = 10;
-            this.label10.Text = "IDLE";
+            this.FileTransferStatusLabel.AutoSize = true;
+            this.FileTransferStatusLabel.Location = new System.Drawing.Point(60, 528);
+            this.FileTransferStatusLabel.Name = "FileTransferStatusLabel";
+            this.FileTransferStatusLabel.TabIndex = 10;
+            this.FileTransferStatusLabel.Text = "IDLE";
             // 
             // RtcPanel
             // 

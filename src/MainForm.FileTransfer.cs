@@ -36,12 +36,12 @@ namespace DalriZo
         /// <param name="e"></param>
         void ReadSavebutton_Click(object sender, EventArgs e)
         {
-            // Progress events from MyData go to ChangeProgressBar; ProgressStatus 0 makes it label
-            // the bar as a download.
-            EventChecker MyData = new EventChecker();
-            MyData.TestChar += new ProgBarEventHandler(ChangeProgressBar);
+            // Progress events go to ChangeProgressBar; ProgressStatus 0 makes it label the bar as a
+            // download.
+            ProgressReporter progress = new ProgressReporter();
+            progress.ProgressChanged += new ProgBarEventHandler(ChangeProgressBar);
             ProgressStatus = 0;
-            progressBar1.Value = 0;
+            FileTransferProgressBar.Value = 0;
             // Closes the serial port before a new transfer starts; Serial3Write is then relied on
             // to reach the printer for the rest of this method.
             if (serialPort3.IsOpen) serialPort3.Close();
@@ -246,13 +246,13 @@ namespace DalriZo
 
                         Array.Resize(ref FileBytes, FileBytes.Length + prnusb.UsbReceivedByteCount);
                     }
-                    MyData.NewVal = totalbytesrd;
+                    progress.NewVal = totalbytesrd;
                     // Math.Min keeps the bar and its label within 100 when the printer returns
                     // more bytes than the listed size.
-                    progressBar1.Value = Math.Min(totalbytesrd * 100 / FileLen, 100);
+                    FileTransferProgressBar.Value = Math.Min(totalbytesrd * 100 / FileLen, 100);
 
                     String Percent1 = String.Format("Download Progress {0}%", Math.Min(totalbytesrd * 100 / FileLen, 100));
-                    label10.Text = Percent1;
+                    FileTransferStatusLabel.Text = Percent1;
                 }
                 WrFile.Write(FileBytes);
                 WrFile.Close();
@@ -326,15 +326,15 @@ namespace DalriZo
                 LptComm lptx = new LptComm();
                 lptx.SendLptData(FileBufferClose, LptComm.Action.ReadWrite);
             }
-            progressBar1.Value = 100;
-            label10.Text = "DOWNLOAD COMPLETE";
+            FileTransferProgressBar.Value = 100;
+            FileTransferStatusLabel.Text = "DOWNLOAD COMPLETE";
             Application.DoEvents();
             serialPort3.Close();
         }
 
         void FreeSpacebutton_Click(object sender, EventArgs e)
         {
-            progressBar1.Value = 0;
+            FileTransferProgressBar.Value = 0;
             byte dr = 1;
             // Builds the free-space query; the last byte is the drive number.
             byte[] getspace = new byte[] { 0x1b, 0x1e, 0x73, dr };
@@ -343,12 +343,12 @@ namespace DalriZo
 
         void ROMtoFilebutton_Click(object sender, EventArgs e)
         {
-            progressBar1.Value = 0;
+            FileTransferProgressBar.Value = 0;
         }
 
         void FileslistBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            progressBar1.Value = 0;
+            FileTransferProgressBar.Value = 0;
         }
 
 
@@ -361,8 +361,8 @@ namespace DalriZo
         {
             FileManager man = new FileManager();
             Print2USB prnusb = new Print2USB();
-            EventChecker MyData = new EventChecker();
-            MyData.TestChar += new ProgBarEventHandler(ChangeProgressBar);
+            ProgressReporter progress = new ProgressReporter();
+            progress.ProgressChanged += new ProgBarEventHandler(ChangeProgressBar);
             ProgressStatus = 1;
             // Write-file open command: same layout as the read, but with 0x77. The resize adds one
             // more byte, which stays zero and ends the name.
@@ -462,10 +462,10 @@ namespace DalriZo
                     TotalPackLength += MaxBytes;
                     totalbytesrd = TotalPackLength;
 
-                    // Setting NewVal raises the progress event, which recomputes myval from
-                    // totalbytesrd and filelen.
-                    MyData.NewVal = 0;
-                    progressBar1.Value = myval;
+                    // Setting NewVal raises the progress event, which recomputes progressPercent
+                    // from totalbytesrd and filelen.
+                    progress.NewVal = 0;
+                    FileTransferProgressBar.Value = progressPercent;
                     Application.DoEvents();
                 }
 
@@ -570,7 +570,7 @@ namespace DalriZo
                 }
             }
             timer1.Enabled = false;
-            label10.Text = "UPLOAD COMPLETE";
+            FileTransferStatusLabel.Text = "UPLOAD COMPLETE";
         }
 
         public static void SetTabWidth(TextBox textbox, int tabWidth)
@@ -632,7 +632,7 @@ namespace DalriZo
             return 0;
         }
 
-        public void checkBox1_CheckedChanged(object sender, EventArgs e)
+        public void RemovePreambleCheckBox_CheckedChanged(object sender, EventArgs e)
         {
             // The checkbox toggles the flag rather than reading Checked, so it relies on every
             // change firing this event exactly once.
@@ -656,7 +656,7 @@ namespace DalriZo
 
             NetWrkRecieve RcvdVal = default(NetWrkRecieve);
             RcvdVal.nmbItems = 0;
-            byte[] rcvheader = null;
+            byte[] chunk = null;
             Byte[] rcvbuffer = new Byte[256];
             TcpClient tclient = null;
             NetworkStream nstream = null;
@@ -697,9 +697,9 @@ namespace DalriZo
                     {
                         bytesToSend = Filelen;
                     }
-                    rcvheader = new byte[bytesToSend];
-                    SourceStream.Read(rcvheader, 0, bytesToSend);
-                    nstream.Write(rcvheader, 0, rcvheader.Length);
+                    chunk = new byte[bytesToSend];
+                    SourceStream.Read(chunk, 0, bytesToSend);
+                    nstream.Write(chunk, 0, chunk.Length);
                 }
 
                 // One read of up to 256 bytes, bounded by the 2 s ReceiveTimeout, collects the
@@ -867,26 +867,26 @@ namespace DalriZo
         {
             // Percentage done, for example 500 of 2000 bytes gives 25. A printer that sends more
             // than the listed size leaves it at 100, the bar's maximum.
-            myval = Math.Min(totalbytesrd * 100 / filelen, 100);
+            progressPercent = Math.Min(totalbytesrd * 100 / filelen, 100);
             if (ProgressStatus == 0)
             {
-                String Percent = String.Format("DOWNLOAD STATUS {0}%", myval.ToString());
-                label10.Text = Percent;
+                String Percent = String.Format("DOWNLOAD STATUS {0}%", progressPercent.ToString());
+                FileTransferStatusLabel.Text = Percent;
             }
             else if (ProgressStatus == 1)
             {
-                String Percent = String.Format("UPLOAD STATUS {0}%", myval.ToString());
-                label10.Text = Percent;
+                String Percent = String.Format("UPLOAD STATUS {0}%", progressPercent.ToString());
+                FileTransferStatusLabel.Text = Percent;
             }
             else
             {
-                label10.Text = "IDLE";
+                FileTransferStatusLabel.Text = "IDLE";
             }
-            progressBar1.Value = myval;
+            FileTransferProgressBar.Value = progressPercent;
             Application.DoEvents();
         }
 
-        void CmdTxtbox_KeyPress(object sender, KeyPressEventArgs e)
+        void CommandTextBox_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar == '\r') CommandButton_Click(this, e);
         }
@@ -907,7 +907,7 @@ namespace DalriZo
             return;
         }
 
-        private void textBox4_TextChanged(object sender, EventArgs e)
+        private void MainRespTextBox_TextChanged(object sender, EventArgs e)
         {
             if (MainRespTextBox.Visible)
             {

@@ -87,7 +87,7 @@ public partial class MainForm : Form, IPrinterWriter
     private byte calval;
 
     // File transfer progress.
-    private int ProgressStatus, progressBarVal, totalbytesrd, filelen, myval, serialPort3RecBytesThres;
+    private int ProgressStatus, progressBarVal, totalbytesrd, filelen, progressPercent, serialPort3RecBytesThres;
     private bool PortRead;
 
     public enum Comm { USB, Serial, Network, LPTx }
@@ -139,15 +139,15 @@ public partial class MainForm : Form, IPrinterWriter
     private class ProgBarEventArgs : EventArgs { }
 
     /// <summary>
-    /// Raises TestChar each time NewVal is set, so the progress bar follows a transfer.
+    /// Raises ProgressChanged each time NewVal is set, so the progress bar follows a transfer.
     /// </summary>
-    private class EventChecker
+    private class ProgressReporter
     {
-        public event ProgBarEventHandler TestChar;
+        public event ProgBarEventHandler ProgressChanged;
 
         public int NewVal
         {
-            set { TestChar?.Invoke(this, new ProgBarEventArgs()); }
+            set { ProgressChanged?.Invoke(this, new ProgBarEventArgs()); }
         }
     }
 
@@ -223,8 +223,8 @@ public partial class MainForm : Form, IPrinterWriter
     private Button ResetPrinterbutton;
     private Button DeleteAllbutton;
     private Button DeleteFilebutton;
-    private Label label10;
-    public ProgressBar progressBar1;
+    private Label FileTransferStatusLabel;
+    public ProgressBar FileTransferProgressBar;
     public System.Windows.Forms.Timer timer1;
     public TabPage TicketPrint;
     public TextBox MainRespTextBox;
