@@ -22,8 +22,7 @@ namespace DalriZo
     {
         private void GetBulkDataSent(IAsyncResult ar)
         {
-            uint lengthRead = 0;
-            var encoding = new ASCIIEncoding();
+            uint lengthWritten = 0;
             var data = new byte[AppDefaults.DataBufferLength];
             var success = false;
             SendToDeviceDelegate del;
@@ -31,7 +30,7 @@ namespace DalriZo
             {
                 del = (SendToDeviceDelegate)ar.AsyncState;
 
-                del.EndInvoke(ref data, ref lengthRead, ref success, ar);
+                del.EndInvoke(ref data, ref lengthWritten, ref success, ar);
 
                 if (ProgDevice == 0)
                 {
@@ -70,8 +69,7 @@ namespace DalriZo
         // ReSharper disable ParameterTypeCanBeEnumerable.Local
         private void GetBulkDataReceived(IAsyncResult ar)
         {
-            uint lengthWritten = 0;
-            var encoding = new ASCIIEncoding();
+            uint lengthRead = 0;
             var success = false;
             var dataBuffer = new byte[AppDefaults.DataBufferLength];
             ReceiveFromDeviceDelegate del;
@@ -80,11 +78,11 @@ namespace DalriZo
             {
                 del = (ReceiveFromDeviceDelegate)ar.AsyncState;
 
-                del.EndInvoke(ref dataBuffer, ref lengthWritten, ref success, ar);
+                del.EndInvoke(ref dataBuffer, ref lengthRead, ref success, ar);
 
                 if (ar.IsCompleted == true)
                 {
-                    for (int i = 0; i <= Convert.ToInt32(lengthWritten) - 1; i++)
+                    for (int i = 0; i <= Convert.ToInt32(lengthRead) - 1; i++)
                     {
                     }
                 }
@@ -140,7 +138,6 @@ namespace DalriZo
         {
             uint lengthWritten = 0;
             var success = false;
-            var encoding = new ASCIIEncoding();
             try
             {
                 if (_deviceReady == false)
@@ -613,10 +610,10 @@ namespace DalriZo
                 LstResults.Items.Add("Error - Device not ready");
                 return;
             }
-            await processFileHexFile();
+            await ProcessHexFile();
         }
 
-        private async Task processFileHexFile()
+        private async Task ProcessHexFile()
         {
             var fileStreamBufferSize = 64;
 
@@ -666,7 +663,7 @@ namespace DalriZo
 
             byte[] cmdComplete = { 0x05 };
 
-            if (waitForUsbRx() == false)
+            if (WaitForUsbRx() == false)
             {
                 LstResults.Items.Add("Error - USB response not received");
                 return;
@@ -716,7 +713,7 @@ namespace DalriZo
 
             SendAndReceiveViaBulkTransfers(hexdata);
 
-            if (waitForUsbRx() == false)
+            if (WaitForUsbRx() == false)
             {
                 LstResults.Items.Add("Error - USB response not received");
                 return false;
@@ -736,7 +733,7 @@ namespace DalriZo
             return true;
         }
 
-        private bool waitForUsbRx()
+        private bool WaitForUsbRx()
         {
             const int timeoutMiliSeconds = 1000;
             DateTimeOffset startTime = DateTimeOffset.Now;
@@ -768,10 +765,6 @@ namespace DalriZo
 
         #endregion DLFirmware
 
-
-        #region Unused
-
-
         private void Command07Button_Click(object sender, EventArgs e)
         {
 
@@ -792,25 +785,24 @@ namespace DalriZo
                 LstResults.Items.Add(Version.ToString());
             }
         }
-        #endregion
 
         private void RtcSetButton_Click(object sender, EventArgs e)
         {
             if (CheckCommSelected() == 0) return;
             Print2USB USBComm = new Print2USB();
-            byte[] answer = { 0x1B, 0x46, 0x53, 0, 0, 0, 0, 0, 0, 0 };
+            byte[] command = { 0x1B, 0x46, 0x53, 0, 0, 0, 0, 0, 0, 0 };
             TimeSpan tim = DateTime.Now.TimeOfDay;
             int year = 2100 - Int16.Parse(DateTime.Now.ToString("yyyy"));
 
-            answer[3] = ConvertToBCD(tim.Seconds);
-            answer[4] = ConvertToBCD(tim.Minutes);
-            answer[5] = ConvertToBCD(tim.Hours);
-            answer[6] = ConvertToBCD((int)DateTime.Now.DayOfWeek);
-            if (answer[6] == 0) answer[6] = 0x07;
-            answer[7] = ConvertToBCD(Int16.Parse(DateTime.Now.ToString("dd")));
-            if (year > 0) answer[8] = ConvertToBCD(DateTime.Now.Month);
-            else answer[8] = (byte)(0x10 | ConvertToBCD(DateTime.Now.Month));
-            answer[9] = ConvertToBCD(Int16.Parse(DateTime.Now.ToString("yy")));
+            command[3] = ConvertToBCD(tim.Seconds);
+            command[4] = ConvertToBCD(tim.Minutes);
+            command[5] = ConvertToBCD(tim.Hours);
+            command[6] = ConvertToBCD((int)DateTime.Now.DayOfWeek);
+            if (command[6] == 0) command[6] = 0x07;
+            command[7] = ConvertToBCD(Int16.Parse(DateTime.Now.ToString("dd")));
+            if (year > 0) command[8] = ConvertToBCD(DateTime.Now.Month);
+            else command[8] = (byte)(0x10 | ConvertToBCD(DateTime.Now.Month));
+            command[9] = ConvertToBCD(Int16.Parse(DateTime.Now.ToString("yy")));
 
             if (UsbToolStripMenuItem.Checked)
             {
@@ -819,12 +811,12 @@ namespace DalriZo
                 if (Model == Printers.BOHAWST2.ToString())
                 {
                     Array.Clear(USBComm.UsbReceiveDataBuffer, 0, USBComm.UsbReceiveDataBuffer.Length);
-                    USBComm.SendUsbData(answer);
+                    USBComm.SendUsbData(command);
                     Thread.Sleep(100);
                     RtcOutputTextBox.Text = "Data Sent:\r\n";
-                    for (int ByteCount = 0; ByteCount < answer.Length; ByteCount++)
+                    for (int ByteCount = 0; ByteCount < command.Length; ByteCount++)
                     {
-                        RtcOutputTextBox.Text += answer[ByteCount].ToString("X2") + "\t";
+                        RtcOutputTextBox.Text += command[ByteCount].ToString("X2") + "\t";
                     }
                     RtcOutputTextBox.Text += "\r\nResponse \r\n";
                     if (USBComm.UsbReceivedByteCount > 0)
@@ -862,7 +854,7 @@ namespace DalriZo
         {
             if (CheckCommSelected() == 0) return;
             Print2USB USBComm = new Print2USB();
-            byte[] answer = { 0x1B, 0x46, 0x47 };
+            byte[] command = { 0x1B, 0x46, 0x47 };
 
             int PollCount = 2;
             bool UsbDone = false;
@@ -875,13 +867,13 @@ namespace DalriZo
                     while (UsbDone == false)
                     {
                         Array.Clear(USBComm.UsbReceiveDataBuffer, 0, USBComm.UsbReceiveDataBuffer.Length);
-                        if (USBComm.SendUsbData(answer) == false)
+                        if (USBComm.SendUsbData(command) == false)
                             return;
                         Thread.Sleep(50);
                         RtcOutputTextBox.Text = "Data Sent:\r\n";
-                        for (int ByteCount = 0; ByteCount < answer.Length; ByteCount++)
+                        for (int ByteCount = 0; ByteCount < command.Length; ByteCount++)
                         {
-                            RtcOutputTextBox.Text += answer[ByteCount].ToString("X2") + "\t";
+                            RtcOutputTextBox.Text += command[ByteCount].ToString("X2") + "\t";
                         }
                         RtcOutputTextBox.Text += "\r\n\nResponse \r\n";
                         if (USBComm.UsbReceivedByteCount == 10)
@@ -968,7 +960,7 @@ namespace DalriZo
             }
 
             Print2USB USBComm = new Print2USB();
-            byte[] answer = { 0x1B, 0x46, 0x43, (byte)(calval) };
+            byte[] command = { 0x1B, 0x46, 0x43, calval };
 
             if (UsbToolStripMenuItem.Checked)
             {
@@ -978,11 +970,11 @@ namespace DalriZo
                 {
                     Thread.Sleep(100);
                     Array.Clear(USBComm.UsbReceiveDataBuffer, 0, USBComm.UsbReceiveDataBuffer.Length);
-                    USBComm.SendUsbData(answer);
+                    USBComm.SendUsbData(command);
                     RtcOutputTextBox.Text = "Data Sent:\r\n";
-                    for (int ByteCount = 0; ByteCount < answer.Length; ByteCount++)
+                    for (int ByteCount = 0; ByteCount < command.Length; ByteCount++)
                     {
-                        RtcOutputTextBox.Text += answer[ByteCount].ToString("X2") + "\t";
+                        RtcOutputTextBox.Text += command[ByteCount].ToString("X2") + "\t";
                     }
                     RtcOutputTextBox.Text += "\r\nResponse \r\n";
                     if (USBComm.UsbReceivedByteCount > 0)
@@ -1043,12 +1035,12 @@ namespace DalriZo
         private void ConfigToolStripMenuItem_Click(object sender, EventArgs e)
         {
 
-            ConfigAppForm MainConfig = new ConfigAppForm();
-            MainConfig.StartPosition = FormStartPosition.CenterParent;
-            MainConfig.MainGuiUpdates = SettingsChangedDict.Items;
-            MainConfig.ModelName = Model;
+            ConfigAppForm configForm = new ConfigAppForm();
+            configForm.StartPosition = FormStartPosition.CenterParent;
+            configForm.MainGuiUpdates = SettingsChangedDict.Items;
+            configForm.ModelName = Model;
             this.Hide();
-            if (MainConfig.ShowDialog() == DialogResult.OK)
+            if (configForm.ShowDialog() == DialogResult.OK)
             {
                 UpdateMainFormOptions();
                 UpdateCommunicationInterface(true);
@@ -1061,11 +1053,11 @@ namespace DalriZo
 
         private void ConfigUSBHardwareIDToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            UsbHardwareIdForm MainUsbHardwareConfig = new UsbHardwareIdForm();
-            MainUsbHardwareConfig.StartPosition = FormStartPosition.CenterParent;
-            MainUsbHardwareConfig.ModelName = Model;
+            UsbHardwareIdForm usbHardwareIdForm = new UsbHardwareIdForm();
+            usbHardwareIdForm.StartPosition = FormStartPosition.CenterParent;
+            usbHardwareIdForm.ModelName = Model;
             this.Hide();
-            if (MainUsbHardwareConfig.ShowDialog() == DialogResult.OK)
+            if (usbHardwareIdForm.ShowDialog() == DialogResult.OK)
             {
                 UpdateCommunicationInterface(true);
             }
