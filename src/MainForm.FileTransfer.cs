@@ -53,7 +53,6 @@ namespace DalriZo
             man.FileCmd("OpenFile");
 
             byte[] FileBytes, RespBytes = null;
-            FileManager ManFiles = new FileManager();
             char[] seperator = new char[] { '\t', ',' };
             int MaxPackSize = 0;
             // A file must be picked from the list, because its entry supplies both the
@@ -113,8 +112,7 @@ namespace DalriZo
             // The printer-side name is sent NUL-terminated, so the terminator is added before the
             // ASCII encoding.
             SplitList[0] = SplitList[0] + '\0';
-            byte[] Filenm = new byte[SplitList[0].Length];
-            Filenm = Encoding.ASCII.GetBytes(SplitList[0]);
+            byte[] Filenm = Encoding.ASCII.GetBytes(SplitList[0]);
             // Open-file command layout: the OpenFile prefix, then the 0x72 byte, then the Pos byte
             // (0x20), which replaces cmd[1], then the NUL-terminated name.
             int NewLength = FileBuffer.Length;
@@ -122,8 +120,6 @@ namespace DalriZo
             Array.Copy(cmd, 0, FileBuffer, NewLength, cmd.Length);
             FileBuffer[NewLength + cmd.Length - 1] = Pos;
             Filenm.CopyTo(FileBuffer, NewLength + cmd.Length);
-
-            var HiByt = new byte[5];
 
             if (ComMenuItmChk == Comm.Serial)
             {
@@ -136,7 +132,6 @@ namespace DalriZo
                     Serial3Write(AuthBufr, AuthBufr.Length);
                     System.Threading.Thread.Sleep(100);
                     int NmbBytes = serialPort3.BytesToRead;
-                    RespBytes = new byte[NmbBytes];
                     RespBytes = SerialPort3_DataReceived(NmbBytes);
                     Serial3Write(man.Fat_AuthAnswer(RespBytes), 4);
                     System.Threading.Thread.Sleep(50);
@@ -251,8 +246,7 @@ namespace DalriZo
                     // more bytes than the listed size.
                     FileTransferProgressBar.Value = Math.Min(totalbytesrd * 100 / FileLen, 100);
 
-                    String Percent1 = String.Format("Download Progress {0}%", Math.Min(totalbytesrd * 100 / FileLen, 100));
-                    FileTransferStatusLabel.Text = Percent1;
+                    FileTransferStatusLabel.Text = String.Format("Download Progress {0}%", Math.Min(totalbytesrd * 100 / FileLen, 100));
                 }
                 WrFile.Write(FileBytes);
                 WrFile.Close();
@@ -380,16 +374,13 @@ namespace DalriZo
             // Only the part after the last backslash is used as the name on the printer.
             int lastSlash = FileName.Split('\\').Length - 1;
             string FileOnly = FileName.Split('\\')[lastSlash];
-            byte[] Filenm = new byte[FileOnly.Length];
-            Filenm = Encoding.ASCII.GetBytes(FileOnly);
+            byte[] Filenm = Encoding.ASCII.GetBytes(FileOnly);
 
             int NewLength = FileBuffer.Length;
             Array.Resize(ref FileBuffer, NewLength + cmd.Length + Filenm.Length + 1);
             Array.Copy(cmd, 0, FileBuffer, NewLength, cmd.Length);
             FileBuffer[NewLength + cmd.Length - 1] = Pos;
             Filenm.CopyTo(FileBuffer, NewLength + cmd.Length);
-
-            var HiByt = new byte[5];
 
             if (ComMenuItmChk == Comm.Serial)
             {
@@ -527,7 +518,6 @@ namespace DalriZo
                 Serial3Write(FileBufferDir, FileBufferDir.Length);
                 Thread.Sleep(500);
                 int NmbBytes = serialPort3.BytesToRead;
-                FileBytes1 = new byte[NmbBytes];
                 FileBytes1 = SerialPort3_DataReceived(NmbBytes);
             }
             if (ComMenuItmChk == Comm.USB)
@@ -577,7 +567,6 @@ namespace DalriZo
         {
             // With a single tab-stop value, the edit control places tab stops every that many
             // units. Here the spacing is tabWidth times the width of "M".
-            const int EM_SETTABSTOPS = 0x00CB;
             //measure the length of the letter "M" in the current font
             int letterM
                 = (int)textbox.CreateGraphics().MeasureString("M", textbox.Font).Width;
@@ -742,7 +731,6 @@ namespace DalriZo
         {
             PrinterConfigTool pct = new PrinterConfigTool();
             OpenFileDialog dlg = new OpenFileDialog();
-            DmoConverter dmoC = new DmoConverter();
 
             string PrinterConfigfileNameString = null;
 
@@ -870,13 +858,11 @@ namespace DalriZo
             progressPercent = Math.Min(totalbytesrd * 100 / filelen, 100);
             if (ProgressStatus == 0)
             {
-                String Percent = String.Format("DOWNLOAD STATUS {0}%", progressPercent.ToString());
-                FileTransferStatusLabel.Text = Percent;
+                FileTransferStatusLabel.Text = String.Format("DOWNLOAD STATUS {0}%", progressPercent.ToString());
             }
             else if (ProgressStatus == 1)
             {
-                String Percent = String.Format("UPLOAD STATUS {0}%", progressPercent.ToString());
-                FileTransferStatusLabel.Text = Percent;
+                FileTransferStatusLabel.Text = String.Format("UPLOAD STATUS {0}%", progressPercent.ToString());
             }
             else
             {
@@ -894,7 +880,6 @@ namespace DalriZo
         private void SelectScript_Click(object sender, EventArgs e)
         {
             OpenFileDialog dlg = new OpenFileDialog();
-            DmoConverter dmoC = new DmoConverter();
 
             dlg.Title = "Select A File";
             dlg.Filter = "DMO Files|*.dmo|All Files (*.*)|*.*";
@@ -990,7 +975,7 @@ namespace DalriZo
                 {
                     // Matches by substring on the USB vendor and product IDs within the PnP device
                     // ID.
-                    if (managementObject["PNPDeviceID"].ToString().Contains("USB\\VID_0613&PID_9909"))
+                    if (managementObject["PNPDeviceID"].ToString().Contains("USB\\VID_" + VendorID + "&PID_" + ProductID))
                     {
                         _deviceDetected = true;
 

@@ -533,7 +533,7 @@ namespace DalriZo
 
             // Selection is refused unless the device ID carries vendor ID 0613. The same message
             // is shown when no device was found at all.
-            if (!string.IsNullOrEmpty(usbPort) && usbPort.Contains("VID_0613"))
+            if (!string.IsNullOrEmpty(usbPort) && usbPort.Contains("VID_" + VendorID))
             {
                 try
                 {
