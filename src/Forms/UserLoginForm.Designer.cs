@@ -115,7 +115,7 @@ namespace DalriZo.Forms
             this.LoginButton.TabIndex = 6;
             this.LoginButton.Text = "Login";
             this.LoginButton.UseVisualStyleBackColor = true;
-            this.LoginButton.Click += new System.EventHandler(this.EngineeringLoginButton_Click);
+            this.LoginButton.Click += new System.EventHandler(this.LoginButton_Click);
             // 
             // LoginTipLabel
             // 
@@ -140,7 +140,7 @@ namespace DalriZo.Forms
             this.Name = "UserLoginForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "User Login";
-            this.Load += new System.EventHandler(this.SecurityForm_Load);
+            this.Load += new System.EventHandler(this.UserLoginForm_Load);
             this.groupBox1.ResumeLayout(false);
             this.groupBox1.PerformLayout();
             this.ResumeLayout(false);

@@ -27,7 +27,7 @@ namespace DalriZo.Forms
             CancelLoginButton.Click += CancelLoginButton_Click;
         }
 
-        private void SecurityForm_Load(object sender, EventArgs e)
+        private void UserLoginForm_Load(object sender, EventArgs e)
         {
             LoginTipLabel.Text = "Tip: You only need to log in once," + Environment.NewLine +
                                  "       unless you change your role.";
@@ -36,7 +36,7 @@ namespace DalriZo.Forms
             UserLoginIdTextBox.Focus();
         }
 
-        private void EngineeringLoginButton_Click(object sender, EventArgs e)
+        private void LoginButton_Click(object sender, EventArgs e)
         {
             string enteredUser = (UserLoginIdTextBox.Text ?? string.Empty).Trim();
             // The password is trimmed like the ID, so a whitespace-only password also becomes
