@@ -32,23 +32,23 @@ namespace DalriZo.Forms
             this.PasswordTextBox = new System.Windows.Forms.TextBox();
             this.NewRoleGroupBox = new System.Windows.Forms.GroupBox();
             this.AddRoleButton = new System.Windows.Forms.Button();
-            this.label1 = new System.Windows.Forms.Label();
+            this.PasswordLabel = new System.Windows.Forms.Label();
             this.RoleNameLabel = new System.Windows.Forms.Label();
             this.RolesListView = new System.Windows.Forms.ListView();
             this.RoleColumnHeader = ((System.Windows.Forms.ColumnHeader)(new System.Windows.Forms.ColumnHeader()));
             this.PasswordColumnHeader = ((System.Windows.Forms.ColumnHeader)(new System.Windows.Forms.ColumnHeader()));
-            this.groupBox1 = new System.Windows.Forms.GroupBox();
+            this.RemoveRoleGroupBox = new System.Windows.Forms.GroupBox();
             this.RemoveRoleButton = new System.Windows.Forms.Button();
-            this.label3 = new System.Windows.Forms.Label();
+            this.RemoveRoleNameLabel = new System.Windows.Forms.Label();
             this.RemoveRoleTextBox = new System.Windows.Forms.TextBox();
             this.CancelBtn = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
+            this.OkButton = new System.Windows.Forms.Button();
             this.AdminPanel = new System.Windows.Forms.Panel();
-            this.groupBox2 = new System.Windows.Forms.GroupBox();
+            this.ActiveRolesGroupBox = new System.Windows.Forms.GroupBox();
             this.NewRoleGroupBox.SuspendLayout();
-            this.groupBox1.SuspendLayout();
+            this.RemoveRoleGroupBox.SuspendLayout();
             this.AdminPanel.SuspendLayout();
-            this.groupBox2.SuspendLayout();
+            this.ActiveRolesGroupBox.SuspendLayout();
             this.SuspendLayout();
             // 
             // RoleNameTextBox
@@ -73,7 +73,7 @@ namespace DalriZo.Forms
             // NewRoleGroupBox
             // 
             this.NewRoleGroupBox.Controls.Add(this.AddRoleButton);
-            this.NewRoleGroupBox.Controls.Add(this.label1);
+            this.NewRoleGroupBox.Controls.Add(this.PasswordLabel);
             this.NewRoleGroupBox.Controls.Add(this.RoleNameLabel);
             this.NewRoleGroupBox.Controls.Add(this.RoleNameTextBox);
             this.NewRoleGroupBox.Controls.Add(this.PasswordTextBox);
@@ -95,15 +95,15 @@ namespace DalriZo.Forms
             this.AddRoleButton.UseVisualStyleBackColor = true;
             this.AddRoleButton.Click += new System.EventHandler(this.AddRoleButton_Click);
             // 
-            // label1
+            // PasswordLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F);
-            this.label1.Location = new System.Drawing.Point(45, 91);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(109, 25);
-            this.label1.TabIndex = 3;
-            this.label1.Text = "Password :";
+            this.PasswordLabel.AutoSize = true;
+            this.PasswordLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F);
+            this.PasswordLabel.Location = new System.Drawing.Point(45, 91);
+            this.PasswordLabel.Name = "PasswordLabel";
+            this.PasswordLabel.Size = new System.Drawing.Size(109, 25);
+            this.PasswordLabel.TabIndex = 3;
+            this.PasswordLabel.Text = "Password :";
             // 
             // RoleNameLabel
             // 
@@ -142,17 +142,17 @@ namespace DalriZo.Forms
             this.PasswordColumnHeader.Text = "Password";
             this.PasswordColumnHeader.Width = 160;
             // 
-            // groupBox1
+            // RemoveRoleGroupBox
             // 
-            this.groupBox1.Controls.Add(this.RemoveRoleButton);
-            this.groupBox1.Controls.Add(this.label3);
-            this.groupBox1.Controls.Add(this.RemoveRoleTextBox);
-            this.groupBox1.Location = new System.Drawing.Point(22, 254);
-            this.groupBox1.Name = "groupBox1";
-            this.groupBox1.Size = new System.Drawing.Size(468, 173);
-            this.groupBox1.TabIndex = 5;
-            this.groupBox1.TabStop = false;
-            this.groupBox1.Text = "Remove Role";
+            this.RemoveRoleGroupBox.Controls.Add(this.RemoveRoleButton);
+            this.RemoveRoleGroupBox.Controls.Add(this.RemoveRoleNameLabel);
+            this.RemoveRoleGroupBox.Controls.Add(this.RemoveRoleTextBox);
+            this.RemoveRoleGroupBox.Location = new System.Drawing.Point(22, 254);
+            this.RemoveRoleGroupBox.Name = "RemoveRoleGroupBox";
+            this.RemoveRoleGroupBox.Size = new System.Drawing.Size(468, 173);
+            this.RemoveRoleGroupBox.TabIndex = 5;
+            this.RemoveRoleGroupBox.TabStop = false;
+            this.RemoveRoleGroupBox.Text = "Remove Role";
             // 
             // RemoveRoleButton
             // 
@@ -165,15 +165,15 @@ namespace DalriZo.Forms
             this.RemoveRoleButton.UseVisualStyleBackColor = true;
             this.RemoveRoleButton.Click += new System.EventHandler(this.RemoveRoleButton_Click);
             // 
-            // label3
+            // RemoveRoleNameLabel
             // 
-            this.label3.AutoSize = true;
-            this.label3.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F);
-            this.label3.Location = new System.Drawing.Point(36, 45);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(119, 25);
-            this.label3.TabIndex = 2;
-            this.label3.Text = "Role Name :";
+            this.RemoveRoleNameLabel.AutoSize = true;
+            this.RemoveRoleNameLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F);
+            this.RemoveRoleNameLabel.Location = new System.Drawing.Point(36, 45);
+            this.RemoveRoleNameLabel.Name = "RemoveRoleNameLabel";
+            this.RemoveRoleNameLabel.Size = new System.Drawing.Size(119, 25);
+            this.RemoveRoleNameLabel.TabIndex = 2;
+            this.RemoveRoleNameLabel.Text = "Role Name :";
             // 
             // RemoveRoleTextBox
             // 
@@ -189,30 +189,30 @@ namespace DalriZo.Forms
             this.CancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.CancelBtn.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F);
             this.CancelBtn.Location = new System.Drawing.Point(807, 272);
-            this.CancelBtn.Name = "CancelLoginButton";
+            this.CancelBtn.Name = "CancelBtn";
             this.CancelBtn.Size = new System.Drawing.Size(110, 43);
             this.CancelBtn.TabIndex = 7;
             this.CancelBtn.Text = "Cancel";
             this.CancelBtn.UseVisualStyleBackColor = true;
             this.CancelBtn.Click += new System.EventHandler(this.CancelButton_Click);
             // 
-            // button1
+            // OkButton
             // 
-            this.button1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.button1.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F);
-            this.button1.Location = new System.Drawing.Point(933, 272);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(110, 43);
-            this.button1.TabIndex = 8;
-            this.button1.Text = "OK";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.OkayButton_Click);
+            this.OkButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.OkButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F);
+            this.OkButton.Location = new System.Drawing.Point(933, 272);
+            this.OkButton.Name = "OkButton";
+            this.OkButton.Size = new System.Drawing.Size(110, 43);
+            this.OkButton.TabIndex = 8;
+            this.OkButton.Text = "OK";
+            this.OkButton.UseVisualStyleBackColor = true;
+            this.OkButton.Click += new System.EventHandler(this.OkButton_Click);
             // 
             // AdminPanel
             // 
-            this.AdminPanel.Controls.Add(this.groupBox2);
-            this.AdminPanel.Controls.Add(this.groupBox1);
-            this.AdminPanel.Controls.Add(this.button1);
+            this.AdminPanel.Controls.Add(this.ActiveRolesGroupBox);
+            this.AdminPanel.Controls.Add(this.RemoveRoleGroupBox);
+            this.AdminPanel.Controls.Add(this.OkButton);
             this.AdminPanel.Controls.Add(this.NewRoleGroupBox);
             this.AdminPanel.Controls.Add(this.CancelBtn);
             this.AdminPanel.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -222,17 +222,17 @@ namespace DalriZo.Forms
             this.AdminPanel.Size = new System.Drawing.Size(1073, 474);
             this.AdminPanel.TabIndex = 9;
             // 
-            // groupBox2
+            // ActiveRolesGroupBox
             // 
-            this.groupBox2.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            this.ActiveRolesGroupBox.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.groupBox2.Controls.Add(this.RolesListView);
-            this.groupBox2.Location = new System.Drawing.Point(515, 32);
-            this.groupBox2.Name = "groupBox2";
-            this.groupBox2.Size = new System.Drawing.Size(528, 201);
-            this.groupBox2.TabIndex = 9;
-            this.groupBox2.TabStop = false;
-            this.groupBox2.Text = "Active Roles";
+            this.ActiveRolesGroupBox.Controls.Add(this.RolesListView);
+            this.ActiveRolesGroupBox.Location = new System.Drawing.Point(515, 32);
+            this.ActiveRolesGroupBox.Name = "ActiveRolesGroupBox";
+            this.ActiveRolesGroupBox.Size = new System.Drawing.Size(528, 201);
+            this.ActiveRolesGroupBox.TabIndex = 9;
+            this.ActiveRolesGroupBox.TabStop = false;
+            this.ActiveRolesGroupBox.Text = "Active Roles";
             // 
             // RoleManagerForm
             // 
@@ -244,13 +244,13 @@ namespace DalriZo.Forms
             this.Name = "RoleManagerForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Role Manager";
-            this.Load += new System.EventHandler(this.AdminPanel_Load);
+            this.Load += new System.EventHandler(this.RoleManagerForm_Load);
             this.NewRoleGroupBox.ResumeLayout(false);
             this.NewRoleGroupBox.PerformLayout();
-            this.groupBox1.ResumeLayout(false);
-            this.groupBox1.PerformLayout();
+            this.RemoveRoleGroupBox.ResumeLayout(false);
+            this.RemoveRoleGroupBox.PerformLayout();
             this.AdminPanel.ResumeLayout(false);
-            this.groupBox2.ResumeLayout(false);
+            this.ActiveRolesGroupBox.ResumeLayout(false);
             this.ResumeLayout(false);
 
         }
@@ -261,18 +261,18 @@ namespace DalriZo.Forms
         private System.Windows.Forms.TextBox PasswordTextBox;
         private System.Windows.Forms.GroupBox NewRoleGroupBox;
         private System.Windows.Forms.Button AddRoleButton;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label PasswordLabel;
         private System.Windows.Forms.Label RoleNameLabel;
         private System.Windows.Forms.ListView RolesListView;
-        private System.Windows.Forms.GroupBox groupBox1;
+        private System.Windows.Forms.GroupBox RemoveRoleGroupBox;
         private System.Windows.Forms.Button RemoveRoleButton;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label RemoveRoleNameLabel;
         private System.Windows.Forms.TextBox RemoveRoleTextBox;
         private System.Windows.Forms.Button CancelBtn;
         private System.Windows.Forms.ColumnHeader RoleColumnHeader;
         private System.Windows.Forms.ColumnHeader PasswordColumnHeader;
-        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button OkButton;
         private System.Windows.Forms.Panel AdminPanel;
-        private System.Windows.Forms.GroupBox groupBox2;
+        private System.Windows.Forms.GroupBox ActiveRolesGroupBox;
     }
 }

@@ -18,7 +18,7 @@ namespace DalriZo.Forms
             this.Config = WorkstationTelleNo.Instance.Config;
         }
 
-        private void AdminPanel_Load(object sender, EventArgs e)
+        private void RoleManagerForm_Load(object sender, EventArgs e)
         {
             this.LoadUserRoles();
         }
@@ -36,8 +36,8 @@ namespace DalriZo.Forms
 
                 // A fixed mask is shown only for roles that have a password, so its length is
                 // never revealed.
-                string strTemp = string.IsNullOrEmpty(userRole.Password) ? string.Empty : "********";
-                item.SubItems.Add(strTemp);
+                string passwordMask = string.IsNullOrEmpty(userRole.Password) ? string.Empty : "********";
+                item.SubItems.Add(passwordMask);
                 this.RolesListView.Items.Add(item);
             }
         }
@@ -127,7 +127,7 @@ namespace DalriZo.Forms
             this.DialogResult = DialogResult.Cancel;
         }
 
-        private void OkayButton_Click(object sender, EventArgs e)
+        private void OkButton_Click(object sender, EventArgs e)
         {
             this.Config.Save();
             this.DialogResult = DialogResult.OK;
