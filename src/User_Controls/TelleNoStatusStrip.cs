@@ -30,7 +30,7 @@ namespace DalriZo.User_Controls
         private string _statusInterface = string.Empty;
         private string _statusMapFile = string.Empty;
         private string _modelName = string.Empty;
-        private bool _statusData = false;
+        private bool _dirtyData = false;
         private bool _statusMapEnabled = true;
         private bool _statusInterfaceEnabled = true;
 
@@ -44,10 +44,10 @@ namespace DalriZo.User_Controls
             InitializeComponent();
             // Visibility is applied again on Load so a ShowStatusMapFile value set before the
             // control is shown takes effect on the label.
-            this.Load += telleNoStatusStrip1_Load;
+            this.Load += TelleNoStatusStrip_Load;
         }
 
-        private void telleNoStatusStrip1_Load(object sender, EventArgs e)
+        private void TelleNoStatusStrip_Load(object sender, EventArgs e)
         {
             if (ShowStatusMapFile)
                 mapFileToolStripStatusLabel.Visible = true;
@@ -111,11 +111,11 @@ namespace DalriZo.User_Controls
 
         public bool DirtyData
         {
-            get { return _statusData; }
+            get { return _dirtyData; }
             set
             {
-                _statusData = value;
-                if (_statusData)
+                _dirtyData = value;
+                if (_dirtyData)
                 {
                     // The two texts differ in spacing ("State:" against "State :"), so anything
                     // matching on the label text must allow for both.
