@@ -30,7 +30,7 @@ namespace DalriZo
     public partial class MainForm : Form, IPrinterWriter
     {
         /// <summary>
-        /// Method for Write Configuration Button Events
+        /// Reads the file picked in the list from the printer and saves it where the user chooses
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
