@@ -87,7 +87,7 @@ public partial class MainForm : Form, IPrinterWriter
     private byte calval;
 
     // File transfer progress.
-    private int ProgressStatus, progressBarVal, totalbytesrd, filelen, myval, serialPort3RecBytesThres;
+    private int ProgressStatus, progressBarVal, totalbytesrd, filelen, progressPercent, serialPort3RecBytesThres;
     private bool PortRead;
 
     public enum Comm { USB, Serial, Network, LPTx }
@@ -139,15 +139,15 @@ public partial class MainForm : Form, IPrinterWriter
     private class ProgBarEventArgs : EventArgs { }
 
     /// <summary>
-    /// Raises TestChar each time NewVal is set, so the progress bar follows a transfer.
+    /// Raises ProgressChanged each time NewVal is set, so the progress bar follows a transfer.
     /// </summary>
-    private class EventChecker
+    private class ProgressReporter
     {
-        public event ProgBarEventHandler TestChar;
+        public event ProgBarEventHandler ProgressChanged;
 
         public int NewVal
         {
-            set { TestChar?.Invoke(this, new ProgBarEventArgs()); }
+            set { ProgressChanged?.Invoke(this, new ProgBarEventArgs()); }
         }
     }
 
@@ -223,8 +223,8 @@ public partial class MainForm : Form, IPrinterWriter
     private Button ResetPrinterbutton;
     private Button DeleteAllbutton;
     private Button DeleteFilebutton;
-    private Label label10;
-    public ProgressBar progressBar1;
+    private Label FileTransferStatusLabel;
+    public ProgressBar FileTransferProgressBar;
     public System.Windows.Forms.Timer timer1;
     public TabPage TicketPrint;
     public TextBox MainRespTextBox;
@@ -243,17 +243,17 @@ public partial class MainForm : Form, IPrinterWriter
     private GroupBox DockingBoardGroupBox;
     private ListBox LstResults;
     private Button CmdFindDevice;
-    private Button button3;
-    private Button button2;
-    private Button button1;
+    private Button PowerButtonIndicator;
+    private Button CancelPrintButtonIndicator;
+    private Button InfoButtonIndicator;
     private CheckBox BT_Paired;
-    private CheckBox checkBox6;
+    private CheckBox EthernetBridgeResetCheckBox;
     private CheckBox DockingBoardOnOff_CB;
-    private CheckBox checkBox4;
-    private CheckBox checkBox3;
-    private CheckBox checkBox2;
+    private CheckBox UsbPdResetCheckBox;
+    private CheckBox ExtUsbPortEnableCheckBox;
+    private CheckBox WifiCheckBox;
     private CheckBox SysStatus;
-    private Button EethernetBridgeReset_button;
+    private Button EthernetBridgeReset_button;
     private Button UsbPdReset_button;
     private Button ExtUsbPortEnable_button;
     private Button WifiLed_button;
@@ -261,18 +261,18 @@ public partial class MainForm : Form, IPrinterWriter
     private Button BtPairedLed_button;
     private Button DockingBoardOnOff_button;
     private System.Windows.Forms.Timer UsbPdTimer;
-    private Label label1;
+    private Label SwVersionLabel;
     private Button SwVerbutton;
     private GroupBox FwDownloadGroupBox;
-    private TextBox textBox1;
-    private Button DLFbutton;
-    private Button BlVersionButton;
-    private Button UsbPdDownloadButton;
+    private TextBox HexFileTextBox;
+    private Button SelectHexFileButton;
+    private Button BootloaderVersionButton;
+    private Button HexDownloadButton;
     private Button EraseButton;
-    private Button button7;
-    private Label label3;
+    private Button Command07Button;
+    private Label BootloaderVersionLabel;
     private Label ProgressLabel;
-    private ProgressBar progressBar2;
+    private ProgressBar HexDownloadProgressBar;
     private Label DLProgress;
     private TextBox textBox8;
     private Label PushTwiceLabel;
@@ -283,7 +283,7 @@ public partial class MainForm : Form, IPrinterWriter
     private Button RTCSetbutton;
     private GroupBox CalibrationGroupBox;
     private GroupBox RtcCmndGroupBox;
-    private TextBox textBox10;
+    private TextBox CalValueTextBox;
     private TextBox MeasFrq;
     private Label MeasuredFreqLabel;
     private TextBox RtcOutputTextBox;

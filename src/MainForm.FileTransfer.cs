@@ -30,18 +30,18 @@ namespace DalriZo
     public partial class MainForm : Form, IPrinterWriter
     {
         /// <summary>
-        /// Method for Write Configuration Button Events
+        /// Reads the file picked in the list from the printer and saves it where the user chooses
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
         void ReadSavebutton_Click(object sender, EventArgs e)
         {
-            // Progress events from MyData go to ChangeProgressBar; ProgressStatus 0 makes it label
-            // the bar as a download.
-            EventChecker MyData = new EventChecker();
-            MyData.TestChar += new ProgBarEventHandler(ChangeProgressBar);
+            // Progress events go to ChangeProgressBar; ProgressStatus 0 makes it label the bar as a
+            // download.
+            ProgressReporter progress = new ProgressReporter();
+            progress.ProgressChanged += new ProgBarEventHandler(ChangeProgressBar);
             ProgressStatus = 0;
-            progressBar1.Value = 0;
+            FileTransferProgressBar.Value = 0;
             // Closes the serial port before a new transfer starts; Serial3Write is then relied on
             // to reach the printer for the rest of this method.
             if (serialPort3.IsOpen) serialPort3.Close();
@@ -53,7 +53,6 @@ namespace DalriZo
             man.FileCmd("OpenFile");
 
             byte[] FileBytes, RespBytes = null;
-            FileManager ManFiles = new FileManager();
             char[] seperator = new char[] { '\t', ',' };
             int MaxPackSize = 0;
             // A file must be picked from the list, because its entry supplies both the
@@ -113,8 +112,7 @@ namespace DalriZo
             // The printer-side name is sent NUL-terminated, so the terminator is added before the
             // ASCII encoding.
             SplitList[0] = SplitList[0] + '\0';
-            byte[] Filenm = new byte[SplitList[0].Length];
-            Filenm = Encoding.ASCII.GetBytes(SplitList[0]);
+            byte[] Filenm = Encoding.ASCII.GetBytes(SplitList[0]);
             // Open-file command layout: the OpenFile prefix, then the 0x72 byte, then the Pos byte
             // (0x20), which replaces cmd[1], then the NUL-terminated name.
             int NewLength = FileBuffer.Length;
@@ -122,8 +120,6 @@ namespace DalriZo
             Array.Copy(cmd, 0, FileBuffer, NewLength, cmd.Length);
             FileBuffer[NewLength + cmd.Length - 1] = Pos;
             Filenm.CopyTo(FileBuffer, NewLength + cmd.Length);
-
-            var HiByt = new byte[5];
 
             if (ComMenuItmChk == Comm.Serial)
             {
@@ -136,7 +132,6 @@ namespace DalriZo
                     Serial3Write(AuthBufr, AuthBufr.Length);
                     System.Threading.Thread.Sleep(100);
                     int NmbBytes = serialPort3.BytesToRead;
-                    RespBytes = new byte[NmbBytes];
                     RespBytes = ReadSerialPort3(NmbBytes);
                     Serial3Write(man.Fat_AuthAnswer(RespBytes), 4);
                     System.Threading.Thread.Sleep(50);
@@ -246,13 +241,12 @@ namespace DalriZo
 
                         Array.Resize(ref FileBytes, FileBytes.Length + prnusb.UsbReceivedByteCount);
                     }
-                    MyData.NewVal = totalbytesrd;
+                    progress.NewVal = totalbytesrd;
                     // Math.Min keeps the bar and its label within 100 when the printer returns
                     // more bytes than the listed size.
-                    progressBar1.Value = Math.Min(totalbytesrd * 100 / FileLen, 100);
+                    FileTransferProgressBar.Value = Math.Min(totalbytesrd * 100 / FileLen, 100);
 
-                    String Percent1 = String.Format("Download Progress {0}%", Math.Min(totalbytesrd * 100 / FileLen, 100));
-                    label10.Text = Percent1;
+                    FileTransferStatusLabel.Text = String.Format("Download Progress {0}%", Math.Min(totalbytesrd * 100 / FileLen, 100));
                 }
                 WrFile.Write(FileBytes);
                 WrFile.Close();
@@ -326,15 +320,15 @@ namespace DalriZo
                 LptComm lptx = new LptComm();
                 lptx.SendLptData(FileBufferClose, LptComm.Action.ReadWrite);
             }
-            progressBar1.Value = 100;
-            label10.Text = "DOWNLOAD COMPLETE";
+            FileTransferProgressBar.Value = 100;
+            FileTransferStatusLabel.Text = "DOWNLOAD COMPLETE";
             Application.DoEvents();
             serialPort3.Close();
         }
 
         void FreeSpacebutton_Click(object sender, EventArgs e)
         {
-            progressBar1.Value = 0;
+            FileTransferProgressBar.Value = 0;
             byte dr = 1;
             // Builds the free-space query; the last byte is the drive number.
             byte[] getspace = new byte[] { 0x1b, 0x1e, 0x73, dr };
@@ -343,12 +337,12 @@ namespace DalriZo
 
         void ROMtoFilebutton_Click(object sender, EventArgs e)
         {
-            progressBar1.Value = 0;
+            FileTransferProgressBar.Value = 0;
         }
 
         void FileslistBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            progressBar1.Value = 0;
+            FileTransferProgressBar.Value = 0;
         }
 
 
@@ -361,8 +355,8 @@ namespace DalriZo
         {
             FileManager man = new FileManager();
             Print2USB prnusb = new Print2USB();
-            EventChecker MyData = new EventChecker();
-            MyData.TestChar += new ProgBarEventHandler(ChangeProgressBar);
+            ProgressReporter progress = new ProgressReporter();
+            progress.ProgressChanged += new ProgBarEventHandler(ChangeProgressBar);
             ProgressStatus = 1;
             // Write-file open command: same layout as the read, but with 0x77. The resize adds one
             // more byte, which stays zero and ends the name.
@@ -380,16 +374,13 @@ namespace DalriZo
             // Only the part after the last backslash is used as the name on the printer.
             int lastSlash = FileName.Split('\\').Length - 1;
             string FileOnly = FileName.Split('\\')[lastSlash];
-            byte[] Filenm = new byte[FileOnly.Length];
-            Filenm = Encoding.ASCII.GetBytes(FileOnly);
+            byte[] Filenm = Encoding.ASCII.GetBytes(FileOnly);
 
             int NewLength = FileBuffer.Length;
             Array.Resize(ref FileBuffer, NewLength + cmd.Length + Filenm.Length + 1);
             Array.Copy(cmd, 0, FileBuffer, NewLength, cmd.Length);
             FileBuffer[NewLength + cmd.Length - 1] = Pos;
             Filenm.CopyTo(FileBuffer, NewLength + cmd.Length);
-
-            var HiByt = new byte[5];
 
             if (ComMenuItmChk == Comm.Serial)
             {
@@ -462,10 +453,10 @@ namespace DalriZo
                     TotalPackLength += MaxBytes;
                     totalbytesrd = TotalPackLength;
 
-                    // Setting NewVal raises the progress event, which recomputes myval from
-                    // totalbytesrd and filelen.
-                    MyData.NewVal = 0;
-                    progressBar1.Value = myval;
+                    // Setting NewVal raises the progress event, which recomputes progressPercent
+                    // from totalbytesrd and filelen.
+                    progress.NewVal = 0;
+                    FileTransferProgressBar.Value = progressPercent;
                     Application.DoEvents();
                 }
 
@@ -527,7 +518,6 @@ namespace DalriZo
                 Serial3Write(FileBufferDir, FileBufferDir.Length);
                 Thread.Sleep(500);
                 int NmbBytes = serialPort3.BytesToRead;
-                FileBytes1 = new byte[NmbBytes];
                 FileBytes1 = ReadSerialPort3(NmbBytes);
             }
             if (ComMenuItmChk == Comm.USB)
@@ -570,14 +560,13 @@ namespace DalriZo
                 }
             }
             timer1.Enabled = false;
-            label10.Text = "UPLOAD COMPLETE";
+            FileTransferStatusLabel.Text = "UPLOAD COMPLETE";
         }
 
         public static void SetTabWidth(TextBox textbox, int tabWidth)
         {
             // With a single tab-stop value, the edit control places tab stops every that many
             // units. Here the spacing is tabWidth times the width of "M".
-            const int EM_SETTABSTOPS = 0x00CB;
             //measure the length of the letter "M" in the current font
             int letterM
                 = (int)textbox.CreateGraphics().MeasureString("M", textbox.Font).Width;
@@ -632,7 +621,7 @@ namespace DalriZo
             return 0;
         }
 
-        public void checkBox1_CheckedChanged(object sender, EventArgs e)
+        public void RemovePreambleCheckBox_CheckedChanged(object sender, EventArgs e)
         {
             // The checkbox toggles the flag rather than reading Checked, so it relies on every
             // change firing this event exactly once.
@@ -656,7 +645,7 @@ namespace DalriZo
 
             NetWrkRecieve RcvdVal = default(NetWrkRecieve);
             RcvdVal.nmbItems = 0;
-            byte[] rcvheader = null;
+            byte[] chunk = null;
             Byte[] rcvbuffer = new Byte[256];
             TcpClient tclient = null;
             NetworkStream nstream = null;
@@ -697,9 +686,9 @@ namespace DalriZo
                     {
                         bytesToSend = Filelen;
                     }
-                    rcvheader = new byte[bytesToSend];
-                    SourceStream.Read(rcvheader, 0, bytesToSend);
-                    nstream.Write(rcvheader, 0, rcvheader.Length);
+                    chunk = new byte[bytesToSend];
+                    SourceStream.Read(chunk, 0, bytesToSend);
+                    nstream.Write(chunk, 0, chunk.Length);
                 }
 
                 // One read of up to 256 bytes, bounded by the 2 s ReceiveTimeout, collects the
@@ -742,7 +731,6 @@ namespace DalriZo
         {
             PrinterConfigTool pct = new PrinterConfigTool();
             OpenFileDialog dlg = new OpenFileDialog();
-            DmoConverter dmoC = new DmoConverter();
 
             string PrinterConfigfileNameString = null;
 
@@ -867,26 +855,24 @@ namespace DalriZo
         {
             // Percentage done, for example 500 of 2000 bytes gives 25. A printer that sends more
             // than the listed size leaves it at 100, the bar's maximum.
-            myval = Math.Min(totalbytesrd * 100 / filelen, 100);
+            progressPercent = Math.Min(totalbytesrd * 100 / filelen, 100);
             if (ProgressStatus == 0)
             {
-                String Percent = String.Format("DOWNLOAD STATUS {0}%", myval.ToString());
-                label10.Text = Percent;
+                FileTransferStatusLabel.Text = String.Format("DOWNLOAD STATUS {0}%", progressPercent.ToString());
             }
             else if (ProgressStatus == 1)
             {
-                String Percent = String.Format("UPLOAD STATUS {0}%", myval.ToString());
-                label10.Text = Percent;
+                FileTransferStatusLabel.Text = String.Format("UPLOAD STATUS {0}%", progressPercent.ToString());
             }
             else
             {
-                label10.Text = "IDLE";
+                FileTransferStatusLabel.Text = "IDLE";
             }
-            progressBar1.Value = myval;
+            FileTransferProgressBar.Value = progressPercent;
             Application.DoEvents();
         }
 
-        void CmdTxtbox_KeyPress(object sender, KeyPressEventArgs e)
+        void CommandTextBox_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar == '\r') CommandButton_Click(this, e);
         }
@@ -894,7 +880,6 @@ namespace DalriZo
         private void SelectScript_Click(object sender, EventArgs e)
         {
             OpenFileDialog dlg = new OpenFileDialog();
-            DmoConverter dmoC = new DmoConverter();
 
             dlg.Title = "Select A File";
             dlg.Filter = "DMO Files|*.dmo|All Files (*.*)|*.*";
@@ -907,7 +892,7 @@ namespace DalriZo
             return;
         }
 
-        private void textBox4_TextChanged(object sender, EventArgs e)
+        private void MainRespTextBox_TextChanged(object sender, EventArgs e)
         {
             if (MainRespTextBox.Visible)
             {
@@ -990,7 +975,7 @@ namespace DalriZo
                 {
                     // Matches by substring on the USB vendor and product IDs within the PnP device
                     // ID.
-                    if (managementObject["PNPDeviceID"].ToString().Contains("USB\\VID_0613&PID_9909"))
+                    if (managementObject["PNPDeviceID"].ToString().Contains("USB\\VID_" + VendorID + "&PID_" + ProductID))
                     {
                         _deviceDetected = true;
 

@@ -22,8 +22,7 @@ namespace DalriZo
     {
         private void GetBulkDataSent(IAsyncResult ar)
         {
-            uint lengthRead = 0;
-            var encoding = new ASCIIEncoding();
+            uint lengthWritten = 0;
             var data = new byte[AppDefaults.DataBufferLength];
             var success = false;
             SendToDeviceDelegate del;
@@ -31,7 +30,7 @@ namespace DalriZo
             {
                 del = (SendToDeviceDelegate)ar.AsyncState;
 
-                del.EndInvoke(ref data, ref lengthRead, ref success, ar);
+                del.EndInvoke(ref data, ref lengthWritten, ref success, ar);
 
                 if (ProgDevice == 0)
                 {
@@ -70,8 +69,7 @@ namespace DalriZo
         // ReSharper disable ParameterTypeCanBeEnumerable.Local
         private void GetBulkDataReceived(IAsyncResult ar)
         {
-            uint lengthWritten = 0;
-            var encoding = new ASCIIEncoding();
+            uint lengthRead = 0;
             var success = false;
             var dataBuffer = new byte[AppDefaults.DataBufferLength];
             ReceiveFromDeviceDelegate del;
@@ -80,11 +78,11 @@ namespace DalriZo
             {
                 del = (ReceiveFromDeviceDelegate)ar.AsyncState;
 
-                del.EndInvoke(ref dataBuffer, ref lengthWritten, ref success, ar);
+                del.EndInvoke(ref dataBuffer, ref lengthRead, ref success, ar);
 
                 if (ar.IsCompleted == true)
                 {
-                    for (int i = 0; i <= Convert.ToInt32(lengthWritten) - 1; i++)
+                    for (int i = 0; i <= Convert.ToInt32(lengthRead) - 1; i++)
                     {
                     }
                 }
@@ -140,7 +138,6 @@ namespace DalriZo
         {
             uint lengthWritten = 0;
             var success = false;
-            var encoding = new ASCIIEncoding();
             try
             {
                 if (_deviceReady == false)
@@ -187,7 +184,7 @@ namespace DalriZo
 
         }
 
-        private void DockingBoardOnOff_CB_CheckedChanged_1(object sender, EventArgs e)
+        private void DockingBoardOnOff_CB_CheckedChanged(object sender, EventArgs e)
         {
             if (DockingBoardOnOff_CB.Checked == true)
             {
@@ -214,7 +211,7 @@ namespace DalriZo
             }
         }
 
-        private void BT_Paired_CheckedChanged_1(object sender, EventArgs e)
+        private void BT_Paired_CheckedChanged(object sender, EventArgs e)
         {
             if (BT_Paired.Checked == true)
             {
@@ -230,9 +227,9 @@ namespace DalriZo
 
         }
 
-        private void checkBox2_CheckedChanged_1(object sender, EventArgs e)
+        private void WifiCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox2.Checked == true)
+            if (WifiCheckBox.Checked == true)
             {
                 Data2Send[1] = ((byte)(Data2Send[1] | 0x00020));
                 WifiLed_button.BackColor = Color.Lime;
@@ -246,9 +243,9 @@ namespace DalriZo
 
         }
 
-        private void checkBox3_CheckedChanged_1(object sender, EventArgs e)
+        private void ExtUsbPortEnableCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox3.Checked == true)
+            if (ExtUsbPortEnableCheckBox.Checked == true)
             {
                 Data2Send[1] = ((byte)(Data2Send[1] | 0x00002));
                 ExtUsbPortEnable_button.BackColor = Color.Lime;
@@ -263,9 +260,9 @@ namespace DalriZo
 
         }
 
-        private void checkBox4_CheckedChanged_1(object sender, EventArgs e)
+        private void UsbPdResetCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox4.Checked == true)
+            if (UsbPdResetCheckBox.Checked == true)
             {
                 Data2Send[1] = ((byte)(Data2Send[1] & ~0x00088));
                 UsbPdReset_button.BackColor = Color.Red;
@@ -278,17 +275,17 @@ namespace DalriZo
             RequestToSendDataViaBulkTransfer(Data2Send);
         }
 
-        private void checkBox6_CheckedChanged_1(object sender, EventArgs e)
+        private void EthernetBridgeResetCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox6.Checked == true)
+            if (EthernetBridgeResetCheckBox.Checked == true)
             {
                 Data2Send[1] = ((byte)(Data2Send[1] & ~0x000C0));
-                EethernetBridgeReset_button.BackColor = Color.Red;
+                EthernetBridgeReset_button.BackColor = Color.Red;
             }
             else
             {
                 Data2Send[1] = ((byte)(Data2Send[1] | 0x00040));
-                EethernetBridgeReset_button.BackColor = Color.Lime;
+                EthernetBridgeReset_button.BackColor = Color.Lime;
             }
             RequestToSendDataViaBulkTransfer(Data2Send);
         }
@@ -480,36 +477,36 @@ namespace DalriZo
 
                     if (((Datareturn[2] & 0x00040) >> 6) == 1)
                     {
-                        button3.BackColor = Color.Lime;
-                        button3.Text = "Power Button";
+                        PowerButtonIndicator.BackColor = Color.Lime;
+                        PowerButtonIndicator.Text = "Power Button";
                     }
                     else
                     if (((Datareturn[2] & 0x00040) >> 6) == 0)
                     {
-                        button3.BackColor = Color.Red;
-                        button3.Text = "Power Button Pressed";
+                        PowerButtonIndicator.BackColor = Color.Red;
+                        PowerButtonIndicator.Text = "Power Button Pressed";
                     }
                     if (((Datareturn[2] & 0x00020) >> 5) == 1)
                     {
-                        button2.BackColor = Color.Lime;
-                        button2.Text = "Cancel Print Button";
+                        CancelPrintButtonIndicator.BackColor = Color.Lime;
+                        CancelPrintButtonIndicator.Text = "Cancel Print Button";
                     }
                     else
                       if (((Datareturn[2] & 0x00020) >> 5) == 0)
                     {
-                        button2.BackColor = Color.Red;
-                        button2.Text = "Cancel Print Button Pressed";
+                        CancelPrintButtonIndicator.BackColor = Color.Red;
+                        CancelPrintButtonIndicator.Text = "Cancel Print Button Pressed";
                     }
                     if (((Datareturn[2] & 0x00010) >> 4) == 1)
                     {
-                        button1.BackColor = Color.Lime;
-                        button1.Text = "Info Button";
+                        InfoButtonIndicator.BackColor = Color.Lime;
+                        InfoButtonIndicator.Text = "Info Button";
                     }
                     else
                       if (((Datareturn[2] & 0x00010) >> 4) == 0)
                     {
-                        button1.BackColor = Color.Red;
-                        button1.Text = "Info Button Pressed";
+                        InfoButtonIndicator.BackColor = Color.Red;
+                        InfoButtonIndicator.Text = "Info Button Pressed";
                     }
 
                 }
@@ -528,7 +525,7 @@ namespace DalriZo
                             Thread.Sleep(50);
                             Datareturn[i] = Datareturn[i + 1];
                         }
-                        label1.Text = "Rev " + Encoding.ASCII.GetString(Datareturn, 0, 7).TrimEnd('\0');
+                        SwVersionLabel.Text = "Rev " + Encoding.ASCII.GetString(Datareturn, 0, 7).TrimEnd('\0');
                     }
 
                 }
@@ -537,7 +534,7 @@ namespace DalriZo
             Application.DoEvents();
         }
         #region DLFirmware
-        private void DLFbutton_Click(object sender, EventArgs e)
+        private void SelectHexFileButton_Click(object sender, EventArgs e)
         {
             OpenFileDialog xDlg = new OpenFileDialog();
 
@@ -551,12 +548,12 @@ namespace DalriZo
 
             if (xDlg.ShowDialog() == DialogResult.OK)
             {
-                textBox1.Text = xDlg.FileName;
+                HexFileTextBox.Text = xDlg.FileName;
             }
 
         }
 
-        private void button4_Click(object sender, EventArgs e)
+        private void BootloaderVersionButton_Click(object sender, EventArgs e)
         {
             UsbPdTimer.Stop();
             GetUsbData[0] = (byte)DataCommands.ReadUsbPdBLVer;
@@ -577,7 +574,7 @@ namespace DalriZo
                 }
 
                 Version1 = Version1 + "\tStatus\t " + Datareturn[3].ToString("X2");
-                label3.Text = Version1.ToString();
+                BootloaderVersionLabel.Text = Version1.ToString();
                 LstResults.Items.Add(Version1.ToString());
             }
             UsbPdTimer.Start();
@@ -604,7 +601,7 @@ namespace DalriZo
             }
         }
 
-        private async void button6_Click(object sender, EventArgs e)
+        private async void HexDownloadButton_Click(object sender, EventArgs e)
         {
             UsbPdTimer.Stop();
             _usbRxReceived = true;
@@ -613,10 +610,10 @@ namespace DalriZo
                 LstResults.Items.Add("Error - Device not ready");
                 return;
             }
-            await processFileHexFile();
+            await ProcessHexFile();
         }
 
-        private async Task processFileHexFile()
+        private async Task ProcessHexFile()
         {
             var fileStreamBufferSize = 64;
 
@@ -630,9 +627,9 @@ namespace DalriZo
 
             UsbPdTimer.Stop();
 
-            int lineCount = System.IO.File.ReadAllLines(textBox1.Text).Count(l => l.Length > 0);
+            int lineCount = System.IO.File.ReadAllLines(HexFileTextBox.Text).Count(l => l.Length > 0);
 
-            using (FileStream fileStream = File.OpenRead(textBox1.Text))
+            using (FileStream fileStream = File.OpenRead(HexFileTextBox.Text))
             {
                 using (StreamReader streamReader = new StreamReader(fileStream, Encoding.UTF8, true, fileStreamBufferSize))
                 {
@@ -657,7 +654,7 @@ namespace DalriZo
 
                         percentComplete = (lineNumber * 100 / lineCount);
 
-                        progressBar2.Value = (int)percentComplete;
+                        HexDownloadProgressBar.Value = (int)percentComplete;
 
                         DLProgress.Text = percentComplete.ToString() + " %";
                     }
@@ -666,7 +663,7 @@ namespace DalriZo
 
             byte[] cmdComplete = { 0x05 };
 
-            if (waitForUsbRx() == false)
+            if (WaitForUsbRx() == false)
             {
                 LstResults.Items.Add("Error - USB response not received");
                 return;
@@ -716,7 +713,7 @@ namespace DalriZo
 
             SendAndReceiveViaBulkTransfers(hexdata);
 
-            if (waitForUsbRx() == false)
+            if (WaitForUsbRx() == false)
             {
                 LstResults.Items.Add("Error - USB response not received");
                 return false;
@@ -736,7 +733,7 @@ namespace DalriZo
             return true;
         }
 
-        private bool waitForUsbRx()
+        private bool WaitForUsbRx()
         {
             const int timeoutMiliSeconds = 1000;
             DateTimeOffset startTime = DateTimeOffset.Now;
@@ -768,11 +765,7 @@ namespace DalriZo
 
         #endregion DLFirmware
 
-
-        #region Unused
-
-
-        private void button7_Click(object sender, EventArgs e)
+        private void Command07Button_Click(object sender, EventArgs e)
         {
 
             GetUsbData[0] = 0x07;
@@ -792,25 +785,24 @@ namespace DalriZo
                 LstResults.Items.Add(Version.ToString());
             }
         }
-        #endregion
 
         private void RtcSetButton_Click(object sender, EventArgs e)
         {
             if (CheckCommSelected() == 0) return;
             Print2USB USBComm = new Print2USB();
-            byte[] answer = { 0x1B, 0x46, 0x53, 0, 0, 0, 0, 0, 0, 0 };
+            byte[] command = { 0x1B, 0x46, 0x53, 0, 0, 0, 0, 0, 0, 0 };
             TimeSpan tim = DateTime.Now.TimeOfDay;
             int year = 2100 - Int16.Parse(DateTime.Now.ToString("yyyy"));
 
-            answer[3] = ConvertToBCD(tim.Seconds);
-            answer[4] = ConvertToBCD(tim.Minutes);
-            answer[5] = ConvertToBCD(tim.Hours);
-            answer[6] = ConvertToBCD((int)DateTime.Now.DayOfWeek);
-            if (answer[6] == 0) answer[6] = 0x07;
-            answer[7] = ConvertToBCD(Int16.Parse(DateTime.Now.ToString("dd")));
-            if (year > 0) answer[8] = ConvertToBCD(DateTime.Now.Month);
-            else answer[8] = (byte)(0x10 | ConvertToBCD(DateTime.Now.Month));
-            answer[9] = ConvertToBCD(Int16.Parse(DateTime.Now.ToString("yy")));
+            command[3] = ConvertToBCD(tim.Seconds);
+            command[4] = ConvertToBCD(tim.Minutes);
+            command[5] = ConvertToBCD(tim.Hours);
+            command[6] = ConvertToBCD((int)DateTime.Now.DayOfWeek);
+            if (command[6] == 0) command[6] = 0x07;
+            command[7] = ConvertToBCD(Int16.Parse(DateTime.Now.ToString("dd")));
+            if (year > 0) command[8] = ConvertToBCD(DateTime.Now.Month);
+            else command[8] = (byte)(0x10 | ConvertToBCD(DateTime.Now.Month));
+            command[9] = ConvertToBCD(Int16.Parse(DateTime.Now.ToString("yy")));
 
             if (UsbToolStripMenuItem.Checked)
             {
@@ -819,12 +811,12 @@ namespace DalriZo
                 if (Model == Printers.BOHAWST2.ToString())
                 {
                     Array.Clear(USBComm.UsbReceiveDataBuffer, 0, USBComm.UsbReceiveDataBuffer.Length);
-                    USBComm.SendUsbData(answer);
+                    USBComm.SendUsbData(command);
                     Thread.Sleep(100);
                     RtcOutputTextBox.Text = "Data Sent:\r\n";
-                    for (int ByteCount = 0; ByteCount < answer.Length; ByteCount++)
+                    for (int ByteCount = 0; ByteCount < command.Length; ByteCount++)
                     {
-                        RtcOutputTextBox.Text += answer[ByteCount].ToString("X2") + "\t";
+                        RtcOutputTextBox.Text += command[ByteCount].ToString("X2") + "\t";
                     }
                     RtcOutputTextBox.Text += "\r\nResponse \r\n";
                     if (USBComm.UsbReceivedByteCount > 0)
@@ -862,7 +854,7 @@ namespace DalriZo
         {
             if (CheckCommSelected() == 0) return;
             Print2USB USBComm = new Print2USB();
-            byte[] answer = { 0x1B, 0x46, 0x47 };
+            byte[] command = { 0x1B, 0x46, 0x47 };
 
             int PollCount = 2;
             bool UsbDone = false;
@@ -875,13 +867,13 @@ namespace DalriZo
                     while (UsbDone == false)
                     {
                         Array.Clear(USBComm.UsbReceiveDataBuffer, 0, USBComm.UsbReceiveDataBuffer.Length);
-                        if (USBComm.SendUsbData(answer) == false)
+                        if (USBComm.SendUsbData(command) == false)
                             return;
                         Thread.Sleep(50);
                         RtcOutputTextBox.Text = "Data Sent:\r\n";
-                        for (int ByteCount = 0; ByteCount < answer.Length; ByteCount++)
+                        for (int ByteCount = 0; ByteCount < command.Length; ByteCount++)
                         {
-                            RtcOutputTextBox.Text += answer[ByteCount].ToString("X2") + "\t";
+                            RtcOutputTextBox.Text += command[ByteCount].ToString("X2") + "\t";
                         }
                         RtcOutputTextBox.Text += "\r\n\nResponse \r\n";
                         if (USBComm.UsbReceivedByteCount == 10)
@@ -954,7 +946,7 @@ namespace DalriZo
 
         private void MeasFreq_TextChanged(object sender, EventArgs e)
         {
-            textBox10.Text = "Text Changed";
+            CalValueTextBox.Text = "Text Changed";
             CalculateCalVal();
         }
 
@@ -968,7 +960,7 @@ namespace DalriZo
             }
 
             Print2USB USBComm = new Print2USB();
-            byte[] answer = { 0x1B, 0x46, 0x43, (byte)(calval) };
+            byte[] command = { 0x1B, 0x46, 0x43, calval };
 
             if (UsbToolStripMenuItem.Checked)
             {
@@ -978,11 +970,11 @@ namespace DalriZo
                 {
                     Thread.Sleep(100);
                     Array.Clear(USBComm.UsbReceiveDataBuffer, 0, USBComm.UsbReceiveDataBuffer.Length);
-                    USBComm.SendUsbData(answer);
+                    USBComm.SendUsbData(command);
                     RtcOutputTextBox.Text = "Data Sent:\r\n";
-                    for (int ByteCount = 0; ByteCount < answer.Length; ByteCount++)
+                    for (int ByteCount = 0; ByteCount < command.Length; ByteCount++)
                     {
-                        RtcOutputTextBox.Text += answer[ByteCount].ToString("X2") + "\t";
+                        RtcOutputTextBox.Text += command[ByteCount].ToString("X2") + "\t";
                     }
                     RtcOutputTextBox.Text += "\r\nResponse \r\n";
                     if (USBComm.UsbReceivedByteCount > 0)
@@ -1035,7 +1027,7 @@ namespace DalriZo
                     calval = (byte)(((short)Math.Round(cal, MidpointRounding.ToEven) & 0x0f) | 0x10);
                 else
                     calval = (byte)(Math.Round(cal, MidpointRounding.ToEven));
-                textBox10.Text = calval.ToString("X2");
+                CalValueTextBox.Text = calval.ToString("X2");
             }
             return true;
         }
@@ -1043,12 +1035,12 @@ namespace DalriZo
         private void ConfigToolStripMenuItem_Click(object sender, EventArgs e)
         {
 
-            ConfigAppForm MainConfig = new ConfigAppForm();
-            MainConfig.StartPosition = FormStartPosition.CenterParent;
-            MainConfig.MainGuiUpdates = SettingsChangedDict.Items;
-            MainConfig.ModelName = Model;
+            ConfigAppForm configForm = new ConfigAppForm();
+            configForm.StartPosition = FormStartPosition.CenterParent;
+            configForm.MainGuiUpdates = SettingsChangedDict.Items;
+            configForm.ModelName = Model;
             this.Hide();
-            if (MainConfig.ShowDialog() == DialogResult.OK)
+            if (configForm.ShowDialog() == DialogResult.OK)
             {
                 UpdateMainFormOptions();
                 UpdateCommunicationInterface(true);
@@ -1061,11 +1053,11 @@ namespace DalriZo
 
         private void ConfigUSBHardwareIDToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            UsbHardwareIdForm MainUsbHardwareConfig = new UsbHardwareIdForm();
-            MainUsbHardwareConfig.StartPosition = FormStartPosition.CenterParent;
-            MainUsbHardwareConfig.ModelName = Model;
+            UsbHardwareIdForm usbHardwareIdForm = new UsbHardwareIdForm();
+            usbHardwareIdForm.StartPosition = FormStartPosition.CenterParent;
+            usbHardwareIdForm.ModelName = Model;
             this.Hide();
-            if (MainUsbHardwareConfig.ShowDialog() == DialogResult.OK)
+            if (usbHardwareIdForm.ShowDialog() == DialogResult.OK)
             {
                 UpdateCommunicationInterface(true);
             }
