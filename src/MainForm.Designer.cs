@@ -1627,7 +1627,7 @@ namespace DalriZo
             // UsbPdTimer
             // 
             this.UsbPdTimer.Interval = 500;
-            this.UsbPdTimer.Tick += new System.EventHandler(this.timer2_Tick);
+            this.UsbPdTimer.Tick += new System.EventHandler(this.UsbPdTimer_Tick);
             // 
             // MainForm
             // 

@@ -457,7 +457,7 @@ namespace DalriZo
                 if (_deviceRemovedWatcher != null) _deviceRemovedWatcher.Stop();
             }
         }
-        private void timer2_Tick(object sender, EventArgs e)
+        private void UsbPdTimer_Tick(object sender, EventArgs e)
         {
             if (!MainTabControl.SelectedTab.Name.Equals(Printers.USBPD.ToString()))
             {
